@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace Assets.Scripts.UI.Components.GifRecording
+{
+    public class GifSettingsWindow : Window
+    {
+        [SerializeField]
+        private ToggleButton _recordGifs;
+
+        [SerializeField]
+        private string _localizationKeyEnabled;
+
+        [SerializeField]
+        private string _localizationKeyDisabled;
+
+        [SerializeField]
+        private TextLocalizator _statusTextLocalizator;
+
+        /// <summary>
+        /// Subscribing only while enabled keeps the hidden window from reacting; the label is not
+        /// refreshed on enable, only on the next state change.
+        /// </summary>
+        private void OnEnable()
+        {
+            _recordGifs.State.Changed += IsGifRecordingActivatedOnChanged;
+        }
+
+        private void OnDisable()
+        {
+            _recordGifs.State.Changed -= IsGifRecordingActivatedOnChanged;
+        }
+
+        private void IsGifRecordingActivatedOnChanged(bool flag)
+        {
+            _statusTextLocalizator.SetLocalizationKey(flag ? _localizationKeyEnabled : _localizationKeyDisabled);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Assets.Scripts.Game;
+using Assets.Scripts.Services;
+
+/// <summary>
+/// Pre-creates 200 coins and hands them out in a ring buffer.
+/// </summary>
+public class CoinPullScript : MonoBehaviour
+{
+    [SerializeField]
+    private CoinScript _coin;
+
+    void Start()
+    {
+
+        // CoinSpawn indexes this list directly, so it fails until the pool has been filled.
+        for (int i = 0; i < 200; i++)
+        {
+            CoinsStatic.Add(Instantiate(_coin, _coin.transform.position, Quaternion.identity));
+            CoinsStatic[i].transform.parent = gameObject.transform;
+            CoinsStatic[i].IsInPool = true;
+        }
+    }
+
+    void Update()
+    {
+    }
+
+    private static List<CoinScript> CoinsStatic = new List<CoinScript>();
+    private static int _curBloodNum;
+
+    public static void CoinSpawn(int count, Vector3 pos)
+    {
+        // Incrementing before use means index 0 is skipped on the first pass. After wrapping, the
+        // next index used is 1.
+        for (int i = 1; i <= count; i++)
+        {
+            _curBloodNum += 1;
+            CoinsStatic[_curBloodNum].transform.position = pos;
+            CoinsStatic[_curBloodNum].gameObject.SetActive(true);
+            CoinsStatic[_curBloodNum].Shot();
+            // Wraps before the end of the list, so older coins are reused even while they are
+            // still active.
+            if (_curBloodNum == CoinsStatic.Count - 1)
+                _curBloodNum = 0;
+
+        }
+
+    }
+}

@@ -1,0 +1,21 @@
+using Com.Google.Android.Gms.Games.Stats;
+using UnityEngine;
+
+namespace Com.Google.Android.Gms.Games.Stats
+{
+	/// <summary>
+	/// Player statistics binding for Google Play.
+	/// </summary>
+	public interface PlayerStats {
+		float getAverageSessionLength();
+		float getChurnProbability();
+		int getDaysSinceLastPlayed();
+		int getNumberOfPurchases();
+		int getNumberOfSessions();
+		float getSessionPercentile();
+		float getSpendPercentile();
+		float getSpendProbability();
+		float getHighSpenderProbability();
+		float getTotalSpendNext28Days();
+	}
+}

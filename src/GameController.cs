@@ -1,0 +1,849 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using System.Collections;
+using Soomla.Store;
+using StuckPixel;
+
+public class GameController : MonoBehaviour {
+	public LevelController LevelController;
+	public CharacterController[] CharacterList;
+	public bool[] AvailableArmors;
+	public List<string> AvailableArmorNames;
+	public string[] AvailableArmorNamesArray;
+	public bool[] ArmorsForTestDrive;
+	public bool[] CharactersToPlay;
+	public bool IsCharactersToPlaySet;
+	public int CharsToPlayCount;
+	public int CurCharIndex;
+	public static CharacterController PlayerCharacter;
+	public static bool isGameStarted;
+	public bool isGameOver;
+	public float GameOverTimeOut;
+	public float GameOverTimer;
+	public int Points;
+	public ScoreScript ScoreScript;
+	public int Phase;
+	public int[] PhaseBorders;
+	public SwordSkillContrScript SwordScript;
+    public CameraScript CameraScript;
+    
+    public static int Coins;
+    public int CounterCoins;
+    public Button ChestButton;
+    public AudioClip Hit;
+    
+    public int PointsToChest;
+    public int PointsToBoss;
+    int _curPointsToBoss;
+    public int PointsToUnlockable;
+    int _curPointsToUnlockable;
+    public int PointsToLockedChest;
+    public static int _curPointsToLockedChest;
+    public int PointsToSecondPlanObj;
+    int _curPointsToSecondPlanObj;
+    public int PointsToThirdPlanObj;
+    int _curPointsToThirdPlanObj;
+    public int PointsToFourthPlanObj;
+    int _curPointsToFourthPlanObj = 1000;
+
+    public static int PointsToNextLockedChest = 800;
+
+	public  UIController UIController;
+    public  bool IsTutorial;
+	public static int LockedChests;
+
+    public Image Heart;
+
+	public bool _isMute;
+	
+    public bool IsInertionOn;
+    public bool IsCameraInertionOn;
+
+    private int _curPointsToChest = 10;
+
+    public 	int BestScore;
+    public HeroTowerScript HeroTower;
+	
+    public bool TowerJump;
+
+    // Next chest timer
+	public static bool IsGiftTime;
+    public GiftChest GiftChestTemplate;
+    public GiftChest GiftChest;
+    public GameObject GiftSpawnPoint;
+    public DateTime PrevGiftTime;
+    public DateTime CurTime;
+    public DateTime NextGiftTime;
+    public float GiftInterval;
+    public NotificationsManager NotificationsManager;
+
+    //Ad
+    public DateTime NextAdTime;
+
+    //TestDrive 
+    public DateTime NextTestDriveTime;
+
+    public static int PlayerSessionNum;
+    public int CurSessions;
+
+    public Leaderboards Leaderboards;
+    public bool IsIntroPlayed;
+    public bool IsIntroPlaying;
+    public bool IsIntroPause;
+    public int IntroBlock;
+
+    public Image TeleportForward;
+    public Image TeleportBackWard;
+
+    public AudioClip HitSoundDinamic;
+	public static AudioClip HitSoundStatic;
+    public static AudioSource AudioSrc;
+    public bool IsArmorWindowEneble;
+    public AudioClip GameplayTheme;
+    public float[] GameplayTrackPoints;
+    public Texture2D tex;
+    int TestDriveCounter;
+
+    public static bool IsNoBlood;
+    public ExclamScript Exclam;
+
+    public int[] KingChestRewards;
+
+    public GameObject BigEyes;
+    public KittenScript KittenPublic;
+    public static KittenScript KittenStatic;
+    public AnimationCurve CharDash;
+    public static AnimationCurve CharDashStatic;
+    public int KingsChestNum;
+    public RouletteHouseScript RouletteHouse;
+    public AdManager AdManager;
+
+    public GameObject TowerChestSpawn;
+    public ChestScript GiftTowerChestPref;
+    public ChestScript TowerChestPref;
+    public ChestScript TowerChest;
+
+    public GameObject TutorialSpawn;
+    public LevelBlock LevelBlock_Tutorial;
+    public LevelBlock LevelBlock_Tutorial_Pref;
+
+    void Start() {
+        if (PlayerPrefs.HasKey ("Lang"))
+        {
+            LocalizationText.SetLanguage(PlayerPrefs.GetString ("Lang"));
+        }
+        else
+        {
+            LocalizationText.SetLanguage(Application.systemLanguage.ToString());
+        }
+
+        CharDashStatic = CharDash;
+        Screen.autorotateToLandscapeLeft = true;
+        Screen.autorotateToPortrait = true;
+        Screen.autorotateToLandscapeRight = true;
+        Screen.autorotateToPortraitUpsideDown = true;
+        Screen.orientation = ScreenOrientation.AutoRotation;
+
+
+        AudioSrc = GetComponent<AudioSource>();
+		HitSoundStatic = HitSoundDinamic;
+
+        PlayerSessionNum = PlayerPrefs.GetInt("PlayerSessionNum");
+
+        if (PlayerSessionNum == 0) {
+            IsTutorial = true;
+            isGameStarted = true;
+            UIController.LogoText.gameObject.SetActive(false);
+        } // Ставим флаг на обучение
+
+        LevelController.CloudController.gameObject.SetActive(true);
+
+        if (PlayerSessionNum > 4) {
+            Phase = 1;
+        }
+		
+		/// Get Hero Tower level
+		if (PlayerPrefs.GetInt ("TowerLevel") > 0) {
+			HeroTower.TowerLevel = PlayerPrefs.GetInt ("TowerLevel");
+			HeroTower.BuildTower ();
+		}
+        UIController.TowerUpgradePriceSet();
+
+        /// Next gift time
+        if (PlayerPrefs.HasKey("NextGiftTime")) {
+            long tempGiftTime = Convert.ToInt64(PlayerPrefs.GetString("NextGiftTime"));
+            NextGiftTime = DateTime.FromBinary(tempGiftTime);
+        }
+
+        //TestDrive Next time
+        if (PlayerPrefs.HasKey("NextTestDriveTime")) {
+            long tesetDriveTime = Convert.ToInt64(PlayerPrefs.GetString("NextTestDriveTime", "0"));
+            NextTestDriveTime = DateTime.FromBinary(tesetDriveTime);
+        }
+        //Ad Next time
+        if (PlayerPrefs.HasKey("NextAdTime")) {
+            long adTime = Convert.ToInt64(PlayerPrefs.GetString("NextAdTime", "0"));
+            NextAdTime = DateTime.FromBinary(adTime);
+        }
+        if (PlayerPrefs.HasKey("KingsChestNum")) {
+            KingsChestNum = PlayerPrefs.GetInt("KingsChestNum");
+        }
+
+
+        ///
+        /// If test drive broke
+        ///
+        if (PlayerPrefs.GetInt("InTestItem") > 0) {
+            StopTestDrive();
+        }
+
+
+        SetHero();
+		// Frame rate
+		Application.targetFrameRate = 60;
+
+        /// Unlockable chests
+        _curPointsToUnlockable = PointsToUnlockable;
+        LockedChests = PlayerPrefs.GetInt("LockedChests");
+
+        if (LockedChests == 0)
+        {
+            _curPointsToLockedChest = PointsToLockedChest;
+        }
+        else if (PlayerPrefs.GetInt("CurPointsToLockedChest") > 0)
+        {
+            _curPointsToLockedChest = PlayerPrefs.GetInt("CurPointsToLockedChest");
+        }
+        
+		// Best Score
+		BestScore = PlayerPrefs.GetInt ("BestScore");
+		UIController.BestScore.text = BestScore.ToString ();
+		// Mute
+		if (PlayerPrefs.GetInt ("Mute") == 1) {
+			AudioListener.volume = 0;
+		} else {
+			AudioListener.volume = 1;
+		}
+
+        // View blood
+        if (PlayerPrefs.HasKey("NoBlood"))
+        {
+            if (PlayerPrefs.GetInt("NoBlood") == 1)
+            {
+                IsNoBlood = true;
+            }
+            else
+            {
+                IsNoBlood = false;
+            }
+        }
+        else
+        {
+            IsNoBlood = true;
+        }
+
+        KittenStatic = KittenPublic;
+
+        if (PlayerPrefs.HasKey("NextIntroTime")) {
+            DateTime _currTime = DateTime.Parse(PlayerPrefs.GetString("NextIntroTime"));
+
+            if (_currTime > DateTime.Now) {
+                IsIntroPlayed = true;
+                UIController.ShowStartMenu();
+            }
+        }
+    }
+	
+	void Update() {
+        // Score is distance divided by 2.72 and advances by at most one point per frame, so a long
+        // dash catches up over several frames. The tutorial run never scores.
+        if (PlayerCharacter.Dist /2.72f > Points && IsTutorial == false) {
+			Points += 1;
+            // A piggy-bank hero queues one coin to spawn for every point earned.
+            if (PlayerCharacter.IsPiggyBank) {
+                PlayerCharacter.CoinsToSpawn += 1;
+            }
+            ScoreScript.Score = Points;
+
+			// The chest countdown starts at 10 on launch and then reloads from PointsToChest. The
+			// == 0 test means a PointsToChest of zero or less never fires again after the first
+			// chest.
+			_curPointsToChest -= 1;
+            if (_curPointsToChest == 0) {
+                LevelController.SpawnController.IsChestTime = true;
+                _curPointsToChest = PointsToChest;
+            }
+
+            // Unlockables count down only once the hero tower has at least one level.
+            if (HeroTower.TowerLevel > 0) {
+                _curPointsToUnlockable -= 1;
+                if (_curPointsToUnlockable == 0) {
+                    LevelController.IsUnlockableTime = true;
+                    _curPointsToUnlockable = PointsToUnlockable;
+                }
+            }
+
+
+			// Uses <= 0 because the counter starts at zero, so the first third-plan object is
+			// placed on the first point.
+			_curPointsToThirdPlanObj -= 1;
+			if (_curPointsToThirdPlanObj <= 0) {
+				LevelController.ThirdPlanObjSet ();
+				_curPointsToThirdPlanObj = PointsToThirdPlanObj;
+			}
+		}
+
+        // Phase moves up one step per frame while Points is past the current border. It stops at
+        // the last index, so PhaseBorders[Phase] stays in range.
+        if (Points > PhaseBorders[Phase] && Phase != PhaseBorders.Length - 1)
+        {
+            Phase++;                
+        }
+			
+		if (isGameOver) {
+            GameOverTimer += Time.deltaTime;
+            // Game-over handling waits GameOverTimeOut seconds after PostScreenshot sets
+            // isGameOver.
+            if (GameOverTimer >= GameOverTimeOut && isGameOver) { 
+                // A new best score takes priority over the trial-run offer and the normal
+                // game-over screen on that frame.
+                if (Points > BestScore) {
+                    isGameOver = false;
+                    BestScore = Points;
+                    Leaderboards.RepScore(Points);
+                    PlayerPrefs.SetInt("BestScore", Points);
+                    if (PlayerSessionNum > 5) {
+                        UIController.NewHighScore(tex, true);
+                    } else {
+                        // In the first sessions isGameOver stays true, so the next frame falls
+                        // through to the trial-run or game-over branch. BestScore now equals
+                        // Points, so it does not re-enter this branch.
+                        isGameOver = true;
+                    }
+                } else if (PlayerPrefs.GetInt("InTestItem") > 0  && TestDriveCounter == 0) {
+					// show buy armor buttons
+					UIController.ShowBuySkinLine(PlayerPrefs.GetInt("InTestItem"), "Test_Drive");
+                    StopTestDrive();
+
+					UIController.ShowGameOverMenu ();
+
+					isGameOver = false;
+				} else {
+                    isGameOver = false;
+                    UIController.GameOver(tex);
+					GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, "Level", Points);
+                    GameAnalyticsSDK.GameAnalytics.NewDesignEvent("GameNum", (float)PlayerSessionNum);
+                    if (CameraScript._portrait)
+                    {
+                        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Camera_portrait");
+                    }
+                    else if (CameraScript._landscape)
+                    {
+                        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Camera_landscape");
+                    }
+                }
+			}
+		}
+	}
+
+    /// <summary>
+    /// After session 10 with at least one locked chest, the longer PointsToNextLockedChest gap
+    /// (default 800) is used. Otherwise the gap is 300.
+    /// </summary>
+    public static void LockedChestSet() {
+        if (PlayerSessionNum > 10 && LockedChests > 0) {
+            _curPointsToLockedChest = PointsToNextLockedChest;
+        } else {
+            _curPointsToLockedChest = 300;
+        }
+    }
+
+    /// <summary>
+    /// The tutorial run resets after a delay and skips coin syncing and the screenshot.
+    /// </summary>
+    public void GameOver()
+    {
+		if (IsTutorial) {
+			Invoke ("GameReset", 0.7f);
+			return;
+		}
+
+		// Coins holds the total the player should own. Only a positive difference from the store
+		// balance is granted, so calling this twice does not pay twice, and a lower total never
+		// takes coins away.
+		if (Coins > StoreInventory.GetItemBalance ("coins")) {
+			GameAnalyticsSDK.GameAnalytics.NewResourceEvent (GameAnalyticsSDK.GAResourceFlowType.Source, "Coins", Coins - StoreInventory.GetItemBalance ("coins"), "Gameplay", "Coins");
+			StoreInventory.GiveItem ("coins", Coins - StoreInventory.GetItemBalance ("coins"));
+		}
+
+		// The screenshot coroutine is what sets isGameOver, which starts the timer in Update.
+		StartCoroutine (PostScreenshot());
+    }
+
+    public void GameReset()
+    {
+        // The trial skin is restored only when no trial runs remain.
+        if (PlayerPrefs.GetInt("InTestItem") > 0 && TestDriveCounter == 0) {
+            StopTestDrive();
+        }
+
+        // SetHero runs before LevelController.Reset so the level gets the new character and
+        // rigidbody.
+        SetHero();
+
+        if (PlayerSessionNum > 4) {
+            Phase = 1;
+        } else {
+            Phase = 0;
+        }
+
+        LevelController.Reset();
+
+		isGameOver = false;
+		GameOverTimer = 0;
+		Points = 0;
+		ScoreScript.Score = Points;
+
+
+		_curPointsToBoss = 50;
+		_curPointsToSecondPlanObj = 0;
+
+        _curPointsToUnlockable = PointsToUnlockable;
+
+        TowerJump = false;
+
+        // The screenshot texture from the last run is destroyed before assets are unloaded, so
+        // each run keeps only one texture.
+        if (tex) {            
+            Destroy(tex);
+        }
+
+        Resources.UnloadUnusedAssets();
+    }
+
+	public void SetHero() {
+        // Session zero is the tutorial. It spawns at TutorialSpawn and keeps any existing
+        // character.
+        if (PlayerPrefs.GetInt("PlayerSessionNum") == 0) {
+            if (LevelBlock_Tutorial == null) {
+                LevelBlock_Tutorial = Instantiate(LevelBlock_Tutorial_Pref, LevelBlock_Tutorial_Pref.transform.position, Quaternion.identity) as LevelBlock;
+            }
+
+            PlayerCharacter = Instantiate(CharacterList[CurCharIndex], TutorialSpawn.transform.position, Quaternion.identity) as CharacterController;
+        } else {
+            if (LevelBlock_Tutorial) {
+                Destroy(LevelBlock_Tutorial.gameObject);
+            }
+
+
+		    if (PlayerCharacter) {
+		        PlayerCharacter.Destr();
+		    }
+
+            // With no tower, the hero spawns at a fixed ground point. Otherwise it spawns just
+            // left of the top tower block's connection.
+            if (HeroTower.Tower.Count == 0) {
+                PlayerCharacter = Instantiate(CharacterList[CurCharIndex], new Vector3(-1.55f, -1.45f, -0.1f), Quaternion.identity) as CharacterController;
+            } else {
+                PlayerCharacter = Instantiate(CharacterList[CurCharIndex], new Vector3(HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.x - 0.2f, HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.y, -0.1f), Quaternion.identity) as CharacterController;            
+            }
+        }
+
+
+		PlayerCharacter.LevelController = LevelController;
+        if (TowerChest != null) {
+            Destroy(TowerChest.gameObject);
+        }
+
+        // A value of 1 selects TowerChestPref and 0 selects GiftTowerChestPref. Any other stored
+        // value leaves TowerChest destroyed, and the next line would then fail.
+        if (PlayerPrefs.GetInt("GiftTowerChest") == 1) {
+            TowerChest = Instantiate(TowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity) as ChestScript;
+        } else if (PlayerPrefs.GetInt("GiftTowerChest") == 0) {
+            TowerChest = Instantiate(GiftTowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity) as ChestScript;
+        }
+
+
+        TowerChest.GameController = this;
+
+        // Every skin gets its movement and dash tuning from CharacterList[0], so skins differ only
+        // in looks and flags.
+        PlayerCharacter.DashAccelTime = CharacterList[0].DashAccelTime;
+        PlayerCharacter.DashCruiseTime = CharacterList[0].DashCruiseTime;
+        PlayerCharacter.DashDecelTime = CharacterList[0].DashDecelTime;
+        PlayerCharacter.DashFreaseTime = CharacterList[0].DashFreaseTime;
+
+        PlayerCharacter.Speed = CharacterList[0].Speed;
+        PlayerCharacter.DashAcceleration = CharacterList[0].DashAcceleration;
+        PlayerCharacter.CruiseSpeed = CharacterList[0].CruiseSpeed;
+        PlayerCharacter.DashDeceleration = CharacterList[0].DashDeceleration;
+		LevelController.PlayerCharacter = PlayerCharacter;
+		LevelController.SetRigidBody ();
+        CameraScript.PlayerCharacter = PlayerCharacter;
+        if (PlayerCharacter.IsGlobalConfetti) {
+            LevelController.GlobalConfetti.gameObject.SetActive(true);
+        } else {
+            LevelController.GlobalConfetti.gameObject.SetActive(false);
+        }
+    }
+    public void GiftTime() {
+        IsGiftTime = true;
+    }
+
+    public void StartKigsGoldQuest() {
+        GiftChest = Instantiate(GiftChestTemplate, GiftSpawnPoint.transform.position, Quaternion.identity) as GiftChest;
+        GiftChest.GameController = this;
+        GiftChest.GetComponent<Animator>().Play("Spawn");
+
+        ScheduleGift();
+    }
+
+    public void StopTutorial() {
+        isGameStarted = false;
+        SetExclam();
+        Invoke("ShowTapText", 1.5f);
+
+        LevelController.HeightCorrect();
+        UIController.ShowCurtains ();
+    }
+
+    void ShowTapText() {
+        PlayerCharacter.StartX = PlayerCharacter.CharacterControllerTransform.position.x;
+        PlayerCharacter.Dist = 0;
+        IsTutorial = false;
+        UIController.GoButton.gameObject.SetActive(true);
+
+        UIController.IsUiActive = true;
+
+        Go();
+
+        LevelController.StopVertCorrect();
+
+		Points = 0;
+    }
+
+	public void ResetKingsRewardTime()
+	{
+        // Setting the next gift time to the present makes the gift due at once.
+        NextGiftTime = UnbiasedTime.Instance.Now();
+	}
+
+    public void Go() {
+        if (PlayerCharacter)
+        {
+			// Taps during a zoom are ignored, not queued.
+			if (LevelController._zooming || LevelController._zoomingOut) {
+				//wait of zoom to complete
+				return;
+			}
+
+            if (IsTutorial)
+            {
+                UIController.IsUiActive = false;
+                UIController.GameStart();
+            }
+
+			else if (!isGameStarted && !isGameOver && IsArmorWindowEneble) {
+				UIController.HideArmor ();
+				LevelController.ZoomOutHero ();
+			}
+
+            else if (IsIntroPlayed == false && IsIntroPlaying == false && UIController.IsUiActive == true) {
+                UIController.HideStartMenu();
+                UIController.IsUiActive = false;
+                LevelController.ShowIntroBlock(IntroBlock);
+                // Only intro block 0 sets the next intro for 86400 seconds (24 hours) later. Start
+                // compares it against local time.
+                if (IntroBlock == 0) {
+                    DateTime _timeToShowAgain = DateTime.Now.AddSeconds(86400);
+                    PlayerPrefs.SetString("NextIntroTime", _timeToShowAgain.ToString());
+                }
+                IsIntroPlaying = true;
+            }
+
+            else if (IsIntroPlayed == false && IsIntroPlaying == true && IsIntroPause == true && UIController.IsUiActive == true) {
+                LevelController.ReturnToBegin();
+                UIController.HideUnlockLine();
+                UIController.CustomShareButton.gameObject.SetActive(false);
+                UIController.IsUiActive = true;
+
+                UIController.HideStartMenu();
+            }
+
+			else if (!isGameStarted && !isGameOver && !TowerJump && IsIntroPlayed == true && UIController.IsUiActive == true) {
+				UIController.IsUiActive = false;
+                UIController.GameStart ();
+				PlayerCharacter.Go ();
+				isGameStarted = true;
+				TowerJump = true;
+
+                // The session count rises only when a real run starts, and it is saved at once
+                // because Start uses it to pick tutorial and phase.
+                PlayerSessionNum += 1;
+                PlayerPrefs.SetInt("PlayerSessionNum", PlayerSessionNum);
+                CurSessions++;
+
+                // Trial runs use up the trial counter instead of counting plays of that
+                // character's Id.
+                if (TestDriveCounter > 0) {
+                    TestDriveCounter--;
+                } else {
+					PlayerPrefs.SetInt(PlayerCharacter.Id, PlayerPrefs.GetInt(PlayerCharacter.Id) + 1);
+                }
+			}
+        }
+    }
+
+    public static void AddCoin(int CoinsNum)
+    {
+        Coins = Coins + CoinsNum;
+    }
+
+	public static void HitSound() {
+		AudioSrc.PlayOneShot (HitSoundStatic);
+	}
+
+	/// <summary>
+	/// Only some in-memory state is cleared. Coins and counters reset here, then every saved pref
+	/// is deleted.
+	/// </summary>
+	public void ResetPrefs() {
+		Coins = 0;
+		_curPointsToLockedChest = PointsToLockedChest;
+		LockedChests = 0;
+		BestScore = 0;
+		UIController.BestScore.text = 0.ToString();
+
+		PlayerPrefs.DeleteAll ();
+	} 
+
+    public void InertionSwitcher() {
+        if (IsInertionOn) {
+            IsInertionOn = false;
+        } else {
+            IsInertionOn = true;
+        }
+    }
+
+    public void CameraInertionSwitcher() {
+        if (IsCameraInertionOn) {
+            IsCameraInertionOn = false;
+        } else {
+            IsCameraInertionOn = true;
+        }
+    }
+    public void ScheduleGift() {
+        KingsChestNum++;
+        PlayerPrefs.SetInt("KingsChestNum", KingsChestNum);
+        // The first king's chest is scheduled 180 seconds out. Later ones use GiftInterval.
+        if (KingsChestNum > 1) {
+            NextGiftTime = UnbiasedTime.Instance.Now().AddSeconds(GiftInterval);
+            PlayerPrefs.SetString("NextGiftTime", NextGiftTime.ToBinary().ToString());
+        } else { // Первый раз  через 3 мин
+            NextGiftTime = UnbiasedTime.Instance.Now().AddSeconds(180);
+            PlayerPrefs.SetString("NextGiftTime", NextGiftTime.ToBinary().ToString());
+        }
+    }
+
+    /// <summary>
+    /// Same setup as SetHero, but spawned at y -3.2 for the fitting view.
+    /// </summary>
+    public void CharacterFitting(int FittingCharInd) {
+        if (PlayerCharacter) {
+            PlayerCharacter.Destr();
+		}
+
+
+
+        if (HeroTower.Tower.Count == 0) {
+            PlayerCharacter = Instantiate(CharacterList[FittingCharInd], new Vector3(-1.55f, -3.2f, -0.1f), Quaternion.identity) as CharacterController;
+		} else {
+            PlayerCharacter = Instantiate(CharacterList[FittingCharInd], new Vector3(HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.x - 0.2f, HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.y, -0.1f), Quaternion.identity) as CharacterController;            
+        }
+
+
+		PlayerCharacter.LevelController = LevelController;
+
+        PlayerCharacter.DashAccelTime = CharacterList[0].DashAccelTime;
+        PlayerCharacter.DashCruiseTime = CharacterList[0].DashCruiseTime;
+        PlayerCharacter.DashDecelTime = CharacterList[0].DashDecelTime;
+        PlayerCharacter.DashFreaseTime = CharacterList[0].DashFreaseTime;
+
+        PlayerCharacter.Speed = CharacterList[0].Speed;
+        PlayerCharacter.DashAcceleration = CharacterList[0].DashAcceleration;
+        PlayerCharacter.CruiseSpeed = CharacterList[0].CruiseSpeed;
+        PlayerCharacter.DashDeceleration = CharacterList[0].DashDeceleration;
+		LevelController.PlayerCharacter = PlayerCharacter;
+		LevelController.SetRigidBody ();
+		CameraScript.PlayerCharacter = PlayerCharacter;
+        if (PlayerCharacter.IsGlobalConfetti) {
+            LevelController.GlobalConfetti.gameObject.SetActive(true);
+        } else {
+            LevelController.GlobalConfetti.gameObject.SetActive(false);
+        }
+
+    }
+
+	/// <summary>
+	/// The current index is saved before switching so StopTestDrive can restore it. The skin is
+	/// granted in the store for the trial.
+	/// </summary>
+	public void StartTestDrive(int item) {
+        PlayerPrefs.SetInt("InTestItem", item);
+
+        PlayerPrefs.SetInt("CurCharIndex", CurCharIndex);
+
+        StoreInventory.GiveItem(CharacterList[item].Id, 1);
+        StoreInventory.EquipVirtualGood(CharacterList[item].Id);
+        
+		CurCharIndex = item;
+
+        // A trial lasts three runs, counted down in Go.
+        TestDriveCounter = 3;
+
+		GameReset ();
+		UIController.GameReset ();
+
+
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("TestDrive", (float)item);
+	}
+
+    /// <summary>
+    /// Item 0 in InTestItem means no trial, so index 0 must not be a trial skin. Restoring falls
+    /// back to character 0 if the saved skin is no longer owned.
+    /// </summary>
+    public void StopTestDrive()  {
+        StoreInventory.TakeItem(CharacterList[PlayerPrefs.GetInt("InTestItem")].Id, 1);
+        AvailableArmors[PlayerPrefs.GetInt("InTestItem")] = false;
+        PlayerPrefs.SetInt("InTestItem", 0);
+
+        if (AvailableArmors [PlayerPrefs.GetInt (("CurCharIndex"))]) {
+			CurCharIndex = PlayerPrefs.GetInt (("CurCharIndex"));
+            StoreInventory.EquipVirtualGood(CharacterList[CurCharIndex].Id);
+		} else {
+			CurCharIndex = 0;
+            StoreInventory.EquipVirtualGood(CharacterList[CurCharIndex].Id);
+
+		}
+    }
+
+	public void ArmorAvlCheck() {
+		// The last entry in CharacterList is never checked, and owned flags are only ever set
+		// here, never cleared.
+		for (int i = 0; i < CharacterList.Length - 1; i++) {
+            if (StoreInventory.GetItemBalance(CharacterList[i].Id) > 0)
+            {
+				AvailableArmors[i] = true;
+			}
+		}
+	}
+
+    public void SetIntroBlock(int _introBlockNum) {
+        IsIntroPlaying = false;
+        IsIntroPlayed = false;
+        IntroBlock = _introBlockNum;
+        LevelController.NewTowerLevel = _introBlockNum;
+    }
+
+	public IEnumerator PostScreenshot() {
+		// ReadPixels must wait until the frame has finished rendering, or it captures an
+		// incomplete image.
+		yield return new WaitForEndOfFrame();
+
+		int width = Screen.width;
+		int height = Screen.height;
+		tex = new Texture2D( width, height, TextureFormat.RGB24, false );
+
+		//render ScreenShot into 2D Texture
+		tex.ReadPixels( new Rect(0, 0, width, height), 0, 0); 
+		tex.Apply();
+		
+
+		// The game-over state starts only after the capture, so the timer in Update runs once tex
+		// exists.
+		isGameStarted = false;
+		isGameOver = true;
+		UIController.IsUiActive = true;
+    }
+
+	public void Share() {
+		UIController.NewHighScore (tex, false);
+	}
+
+    public void ShareMedia() {
+        byte[] _bytes = tex.EncodeToPNG();
+
+        SPAndroidShare.ShareByteArray(_bytes, "Will Hero", "https://play.google.com/store/apps/details?id=com.Landeza.WillHero", false, true);
+
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("ShareButton", (float)PlayerSessionNum);
+    }
+
+    public void CustomShare() {
+        UIController.DashHeroCustomTitle.gameObject.SetActive(true);
+        StartCoroutine(CustomScreenshot());
+    }
+
+    public IEnumerator CustomScreenshot() {
+        yield return new WaitForEndOfFrame();
+
+        int width = Screen.width;
+        int height = Screen.height;
+        tex = new Texture2D(width, height, TextureFormat.RGB24, false);
+
+        //render ScreenShot into 2D Texture
+        tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+        tex.Apply();
+
+        byte[] byteArray = tex.EncodeToPNG();
+        SPAndroidShare.ShareByteArray(byteArray, "Will Hero", "https://play.google.com/store/apps/details?id=com.Landeza.WillHero", false, true);
+
+        Destroy(tex);
+        UIController.DashHeroCustomTitle.gameObject.SetActive(false);
+    }
+
+    public void SetExclam() {
+        
+        ExclamScript _currExclam = Instantiate(Exclam, PlayerCharacter.transform.position, Quaternion.identity) as ExclamScript;
+        _currExclam.parent = PlayerCharacter;
+	}
+
+    public void RestPurchases() {
+        SoomlaStore.RestoreTransactions();
+	}
+
+    public void CharactersToPlaySet() {
+        // Runs once per launch. Characters whose saved play count is exactly zero become
+        // candidates, and characters with no key at all are left out.
+        if (IsCharactersToPlaySet) {
+            return;
+        }
+
+        for (int i = 0; i < CharacterList.Length; i++)  {
+            if (PlayerPrefs.HasKey(CharacterList[i].Id)) {
+                if (PlayerPrefs.GetInt(CharacterList[i].Id) == 0) {
+                    CharactersToPlay[i] = true;
+                    CharsToPlayCount++;
+                }
+            }
+        }
+
+        IsCharactersToPlaySet = true;
+    }
+
+    public void GetTowerGift() {
+        isGameStarted = false;
+        
+        PlayerPrefs.SetInt("GiftTowerChest", 1);
+        int _randNum = 0;
+
+        // Draws from index 2 upward until an unowned skin comes up. If every skin from 2 on is
+        // owned, this never ends.
+        while (_randNum == 0 || AvailableArmors[_randNum]) {
+            _randNum = UnityEngine.Random.Range(2, CharacterList.Length);
+        }
+
+        UIController.ShowPurchaseWindow(_randNum);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SkillsWindow : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Linq;
+
+/// <summary>
+/// Copies the inspector lists into static lists that TreeHolder reads.
+/// </summary>
+public class TreesController : MonoBehaviour {
+
+    public Sprite[] Trees;
+    public TreeHolder[] TreeHolders;
+
+    public static List<Sprite> TreesStatic = new List<Sprite>();
+    public static List<TreeHolder> TreeHoldersStatic = new List<TreeHolder>();
+
+	void Awake(){
+        // The static lists are never cleared, so every Awake adds the entries again.
+        foreach (Sprite _t in Trees){
+            TreesStatic.Add(_t);
+        }
+        foreach (TreeHolder _tH in TreeHolders){
+            TreeHoldersStatic.Add(_tH);
+        }
+	}
+}
+
+/// <summary>
+/// Assigns distinct random tree sprites to its slots once.
+/// </summary>
+public class TreeHolder : MonoBehaviour {
+
+    public List<GameObject> Trees;
+    public List<int> TreesNum;
+
+    public float MinX;
+    public float MaxX;
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+    void OnEnable() {
+        // Already chosen, so reenabling keeps the same trees.
+        if (TreesNum.Count > 0)
+            return;
+        
+        for (int i = 0; i < Trees.Count; i++) {
+            if (i == 0){
+                int _num = Random.Range(0, TreesController.TreesStatic.Count);
+                TreesNum.Add(_num);
+                Trees[i].GetComponent<SpriteRenderer>().sprite = TreesController.TreesStatic[_num];
+            }
+            else if (i > 0){
+                int _num = Random.Range(0, TreesController.TreesStatic.Count);
+                int _cycPr = 0;
+                // Rerolls duplicates; if there are more slots than distinct sprites, it gives up
+                // after 1000 tries and leaves the rest unchanged.
+                while (TreesNum.Any(n => n == _num)) {
+                    _num = Random.Range(0, TreesController.TreesStatic.Count);
+                    _cycPr += 1;
+                    if (_cycPr > 1000){
+                        Debug.Log("Fail to set trees, " + TreesNum.Count);
+                        foreach (int _n in TreesNum)
+                            Debug.Log(_n);
+                        return;
+                    }
+                }
+                TreesNum.Add(_num);
+                Trees[i].GetComponent<SpriteRenderer>().sprite = TreesController.TreesStatic[_num];
+            }
+        }
+    }
+}
