@@ -6,6 +6,9 @@ public class BloodManagerScript : MonoBehaviour
 	public List<BloodScript> Bloods;
 	private static List<BloodScript> BloodsStatic = new List<BloodScript>();
 	private static int _curBloodNum;
+	// the shared pools that ObjectPullCreator makes once
+	public static RabbitPullScript RabbitsPull;
+	public static BoulderPartsPullScript BoulderPull;
 
 	/// <summary>
 	/// Copies this instance's pool into a static list so BloodSpawn can be called without a

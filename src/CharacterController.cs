@@ -1,4 +1,9 @@
+using System.Collections.Generic;
+using Assets.Scripts.DailyQuests;
+using Assets.Scripts.Player.Weapons;
+using Assets.Scripts.UI.Weapons;
 using UnityEngine;
+using Bombs = Assets.Scripts.Player.Weapons.Bombs;
 
 
 /// <summary>
@@ -169,6 +174,27 @@ public class CharacterController : MonoBehaviour {
 	public CoinScript Coin;
 	public Sprite SpriteForPrev;
 
+	public WeaponsController WeaponsPrefab; // prefab of the newer weapons, copied for this hero in Start
+	private WeaponsController _weapons;
+	private static readonly Dictionary<string, WeaponType> _skillWeapons = new Dictionary<string, WeaponType> {
+		{ "sword", WeaponType.Sword }, { "longsword", WeaponType.Sword }, { "throwingaxe", WeaponType.Axe }, { "throwingknife", WeaponType.Knives }, { "bomb", WeaponType.Bomb }
+	};
+
+	// scrolls
+	private Scroll _scroll; // the scroll cast last
+	private bool _isCasting;
+	private bool _isBreakthrough;
+	private bool _isDiving;
+
+	public event System.Action<CharacterController> Jumped;
+	public event System.Action<CharacterController, Monster> PerformedAttack;
+
+	public Transform CachedTransform { get { return CharacterControllerTransform; } }
+	public bool IsDashing { get { return _dashing; } }
+	public bool StopShooting { get; private set; }
+	public IEnumerable<WeaponType> AvailableWeaponTypes { get { return _weapons.AvailableWeaponTypes; } }
+	public Sprite PreviewSprite { get { return SpriteForPrev ? SpriteForPrev : GetComponent<SpriteRenderer>().sprite; } }
+
 	void Start () {
 		CurHitPoints = HitPoints;
 		SwordSkill = false;
@@ -184,6 +210,17 @@ public class CharacterController : MonoBehaviour {
 		// Caps how fast a bump may throw the hero left, at -22 units per second.
 		_minBumpSpeed = new Vector2(-22f, 0);
 		_audioSource = GetComponent<AudioSource>();
+
+		if ( WeaponsPrefab ) {
+			_weapons = Instantiate(WeaponsPrefab);
+			_weapons.Initialize(this);
+			WeaponPalette.Initialize(_weapons);
+		}
+		WeaponItem.Opened += WeaponItemOnOpened;
+	}
+
+	void OnDestroy () {
+		WeaponItem.Opened -= WeaponItemOnOpened;
 	}
 
 
@@ -246,6 +283,13 @@ public class CharacterController : MonoBehaviour {
 	void FixedUpdate () {
 		if( !IsDead ) {
 
+			// A breakthrough lasts one dash, a dive until the hero lands.
+			if ( (_isBreakthrough && !_dashing) || (_isDiving && isGrounded) ) {
+				_isBreakthrough = false;
+				_isDiving = false;
+				_scroll.Interrupt();
+			}
+
 			if ( isSwordSwipe ) {
 				_swipeTimeout += Time.deltaTime;
 				// The sword swing animation is held for 0.1 s of accumulated fixed time and then
@@ -280,6 +324,7 @@ public class CharacterController : MonoBehaviour {
 					if( this.ThrowingKnifeSkill && this.ThrowingKnife) {
 						ThrowKnife();
 					}
+					UseWeapon(WeaponType.Knives);
 				}
 			} else if ( _dashing ) {
 
@@ -312,6 +357,7 @@ public class CharacterController : MonoBehaviour {
 					if(this.ThrowingKnifeSkill && this.ThrowingKnife) {
 						ThrowKnife();
 					}
+					UseWeapon(WeaponType.Knives);
 					_dashing = false;
 
 					// After more than 15 dashes without a jump, a 0.1 s cooldown is added. Jump
@@ -429,9 +475,14 @@ public class CharacterController : MonoBehaviour {
 		// Allows one bomb drop per jump.
 		_isBombDroped = false;
 		_dashSeriesCount = 0;
+		if ( Jumped != null ) {
+			Jumped(this);
+		}
 	}
 
 	public void Dash() {
+		UseWeapon(WeaponType.Axe);
+
 		// Coins are spawned only on the first dash, because the count is then zeroed.
 		if( IsPiggyBank ) {
 			if( CoinsToSpawn > 0 ) {
@@ -489,13 +540,16 @@ public class CharacterController : MonoBehaviour {
 		Instantiate(ThrowingKnifeShell, CharacterControllerTransform.position + new Vector3(0f,0.5f,0f), ThrowingKnifeShell.transform.rotation );
 	}
 	
-	public void Attack() {
+	public void Attack(Monster monster) {
 		if( NestBoxBird != null ) {
 			Instantiate(NestBoxBird, transform.position, Quaternion.identity);
 		}
 		_audioSource.PlayOneShot(HitSound);
 		if ( _dashing ) {
 			_audioSource.PlayOneShot(HitSound);
+			if ( PerformedAttack != null ) {
+				PerformedAttack(this, monster);
+			}
 			if( this.SwordSkill ) {
 				SwordSwipe();
 			}
@@ -678,6 +732,9 @@ public class CharacterController : MonoBehaviour {
 			this.LongSwordObj.gameObject.SetActive(false);
 			Instantiate(LongSwordDrop, this.CharacterControllerTransform.position, Quaternion.identity);
 		}
+		if ( _weapons != null ) {
+			_weapons.DropAll(this.CharacterControllerTransform.position);
+		}
 	}
 	
 	public void Bump() {
@@ -714,6 +771,9 @@ public class CharacterController : MonoBehaviour {
 					if ( BombSkill && !_isBombDroped ) {
 						DropBomb();
 					}
+					if ( _weapons != null && _weapons.Active is Bombs.Bomb ) {
+						((Bombs.Bomb)_weapons.Active).TryToDrop();
+					}
 				}
 			}
 			
@@ -742,6 +802,13 @@ public class CharacterController : MonoBehaviour {
 	}
 
 	public void SkillObt(string skill) { // setting skill by name and updating animation
+		// A hero with the newer weapons takes the weapon there instead.
+		if ( _weapons != null ) {
+			if ( _skillWeapons.ContainsKey(skill) ) {
+				TakeWeapon(_skillWeapons[skill]);
+			}
+			return;
+		}
 		
 		// Only one weapon is held at a time. The current one goes to the back and its stat changes
 		// are undone before the new skill is applied.
@@ -880,5 +947,86 @@ public class CharacterController : MonoBehaviour {
 	public void StopMovment() {
 		_rigidbody.velocity = new Vector2(0f, 0f);
 		_dashing = false;
+	}
+
+	public void StopWalking() {
+		StopMovment();
+		_nextDash = false;
+	}
+
+	public void Revive() {
+		IsDead = false;
+		_rigidbody.fixedAngle = true;
+		_rigidbody.angularVelocity = 0f;
+		CharacterControllerTransform.rotation = Quaternion.identity;
+		_anim.SetBool("DeathAbove", false);
+		StopMovment();
+	}
+
+	// Picking up gains a level of the weapon and holds it.
+	private void TakeWeapon(WeaponType type) {
+		_weapons.ImproveWeapon(type);
+		_weapons.TakeWeapon(type);
+	}
+
+	private void UseWeapon(WeaponType type) {
+		if ( _weapons != null && _weapons.Active.Type == type ) {
+			_weapons.Active.Use();
+		}
+	}
+
+	// The pickup names the weapon as an AcquirableObjectType, whose weapon names match WeaponType's.
+	private void WeaponItemOnOpened(CharacterController character, AcquirableObjectType type) {
+		if ( character == this && _weapons != null ) {
+			TakeWeapon((WeaponType)System.Enum.Parse(typeof(WeaponType), type.ToString()));
+		}
+	}
+
+	public void PickUpScroll(int scrollId) {
+		Scroll scroll = ScrollsController.ScrollsInst.PickScroll(scrollId);
+		// A scroll comes charged.
+		for ( int i = scroll.Energy; i < scroll.MaxEnergy; i++ ) {
+			scroll.RestoreEnergy();
+		}
+	}
+
+	public void RemoveScroll() {
+		ScrollsController.ScrollsInst.RemoveScroll();
+	}
+
+	public void CastSCroll() {
+		Scroll scroll = ScrollsController.ScrollsInst.CurScroll;
+		if ( _isCasting || scroll == null || !scroll.IsReady ) return;
+		_isCasting = true;
+		_scroll = scroll;
+		_scroll.Initialize(this);
+		_scroll.Cast();
+		// The cast plays for the scroll's CastTimeout, then the scroll is used.
+		Invoke("UseScroll", _scroll.CastTimeout);
+	}
+
+	private void UseScroll() {
+		_isCasting = false;
+		if ( IsDead ) {
+			_scroll.BreakCast();
+		} else {
+			_scroll.Use();
+		}
+	}
+
+	public void Breakthrough() {
+		_isBreakthrough = true;
+		Dash();
+	}
+
+	public void Dive() {
+		StopMovment();
+		_isDiving = true;
+		_rigidbody.velocity = new Vector2(0f, -Speed);
+	}
+
+	// The hero's weapons stay quiet while the dragon breathes fire.
+	public void DragonBreath(bool isBreathing) {
+		StopShooting = isBreathing;
 	}
 }

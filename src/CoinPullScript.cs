@@ -20,6 +20,7 @@ public class CoinPullScript : MonoBehaviour
             CoinsStatic.Add(Instantiate(_coin, _coin.transform.position, Quaternion.identity));
             CoinsStatic[i].transform.parent = gameObject.transform;
             CoinsStatic[i].IsInPool = true;
+            CoinsStatic[i].gameObject.SetActive(false);
         }
     }
 

@@ -18,15 +18,29 @@ public class CoinScript : MonoBehaviour
     private Rigidbody2D _rigidbody;
     public int CoinPrice;
     public float Acceleration;
+    public bool IsInPool; // a pooled coin goes back to its pool when collected, instead of being destroyed
 
 	private void Start()
+	{
+		// A pooled coin is launched by its pool through Shot.
+		if (!IsInPool)
+		{
+			Shot();
+		}
+	}
+
+	public void Shot()
 	{
 		// Starts as physics debris with a random sideways push, a vertical force from VertForce to
 		// 1.2 times VertForce, and spin. After 1–2 s it homes to the UI counter.
 		LifeTime = Random.Range(1f, 2f);
+		LifeTimer = 0f;
+		_speed = 0f;
 		int V = Random.Range(-50, 50);
 		float F = Random.Range(VertForce, VertForce * 1.2f);
 		_rigidbody = GetComponent<Rigidbody2D>();
+		_rigidbody.isKinematic = false;
+		_rigidbody.velocity = Vector2.zero;
 		_rigidbody.AddForce(new Vector2(V, F));
 		int T = Random.Range(-100, 100);
 		_rigidbody.AddTorque(T);
@@ -61,7 +75,14 @@ public class CoinScript : MonoBehaviour
 			if (_dashTime <= 0.15f)
 			{
 				UIController.AddCoin(CoinPrice);
-				Destroy(gameObject);
+				if (IsInPool)
+				{
+					gameObject.SetActive(false);
+				}
+				else
+				{
+					Destroy(gameObject);
+				}
 			}
 		}
 	}

@@ -5,8 +5,12 @@ using System.Collections.Generic;
 using System.Collections;
 using Soomla.Store;
 using StuckPixel;
+using Assets.Scripts.Extentions;
+using Assets.Scripts.Localization;
+using GameData = Assets.Scripts.Services.GameData;
+using GameSettings = Assets.Scripts.Services.GameSettings;
 
-public class GameController : MonoBehaviour {
+public class GameController : MonoSingleton<GameController> {
 	public LevelController LevelController;
 	public CharacterController[] CharacterList;
 	public bool[] AvailableArmors;
@@ -26,7 +30,6 @@ public class GameController : MonoBehaviour {
 	public ScoreScript ScoreScript;
 	public int Phase;
 	public int[] PhaseBorders;
-	public SwordSkillContrScript SwordScript;
     public CameraScript CameraScript;
     
     public static int Coins;
@@ -64,7 +67,7 @@ public class GameController : MonoBehaviour {
     private int _curPointsToChest = 10;
 
     public 	int BestScore;
-    public HeroTowerScript HeroTower;
+    public Assets.Scripts.HeroTower.HeroTower HeroTower;
 	
     public bool TowerJump;
 
@@ -88,7 +91,7 @@ public class GameController : MonoBehaviour {
     public static int PlayerSessionNum;
     public int CurSessions;
 
-    public Leaderboards Leaderboards;
+    public Assets.Scripts.Services.NativeLeaderboards Leaderboards;
     public bool IsIntroPlayed;
     public bool IsIntroPlaying;
     public bool IsIntroPause;
@@ -104,7 +107,7 @@ public class GameController : MonoBehaviour {
     public AudioClip GameplayTheme;
     public float[] GameplayTrackPoints;
     public Texture2D tex;
-    int TestDriveCounter;
+    public int TestDriveCounter { get; private set; }
 
     public static bool IsNoBlood;
     public ExclamScript Exclam;
@@ -118,7 +121,15 @@ public class GameController : MonoBehaviour {
     public static AnimationCurve CharDashStatic;
     public int KingsChestNum;
     public RouletteHouseScript RouletteHouse;
-    public AdManager AdManager;
+    public Assets.Scripts.Services.AdManager AdManager;
+    public ItemsManager ItemsManager;
+
+    public static bool IsGamePaused;
+    public static bool IsGoButtonActive;
+
+    public static event Action RoundStarted;
+    public static event Action RoundFinished;
+    public static event Action Reset;
 
     public GameObject TowerChestSpawn;
     public ChestScript GiftTowerChestPref;
@@ -129,22 +140,17 @@ public class GameController : MonoBehaviour {
     public LevelBlock LevelBlock_Tutorial;
     public LevelBlock LevelBlock_Tutorial_Pref;
 
-    void Start() {
-        if (PlayerPrefs.HasKey ("Lang"))
-        {
-            LocalizationText.SetLanguage(PlayerPrefs.GetString ("Lang"));
-        }
-        else
-        {
-            LocalizationText.SetLanguage(Application.systemLanguage.ToString());
-        }
+    protected override void Awake() {
+        base.Awake();
+        // Boot work: saved language (or the system one), saved screen orientation, statistics
+        // subscriptions.
+        LocalizationText.Initialize();
+        GameData.Settings.Initialize();
+        Assets.Scripts.StatisticsTracker.Initialize();
+    }
 
+    void Start() {
         CharDashStatic = CharDash;
-        Screen.autorotateToLandscapeLeft = true;
-        Screen.autorotateToPortrait = true;
-        Screen.autorotateToLandscapeRight = true;
-        Screen.autorotateToPortraitUpsideDown = true;
-        Screen.orientation = ScreenOrientation.AutoRotation;
 
 
         AudioSrc = GetComponent<AudioSource>();
@@ -164,18 +170,14 @@ public class GameController : MonoBehaviour {
             Phase = 1;
         }
 		
-		/// Get Hero Tower level
-		if (PlayerPrefs.GetInt ("TowerLevel") > 0) {
-			HeroTower.TowerLevel = PlayerPrefs.GetInt ("TowerLevel");
-			HeroTower.BuildTower ();
-		}
+		/// The hero tower builds itself from GameData.Tower; an old coin tower ("TowerLevel") is
+		/// refunded once.
+		GameData.TowerMigration.Start();
         UIController.TowerUpgradePriceSet();
 
         /// Next gift time
-        if (PlayerPrefs.HasKey("NextGiftTime")) {
-            long tempGiftTime = Convert.ToInt64(PlayerPrefs.GetString("NextGiftTime"));
-            NextGiftTime = DateTime.FromBinary(tempGiftTime);
-        }
+        NextGiftTime = GameData.NextGiftTime.Value;
+        GameData.NextGiftTime.Changed += value => NextGiftTime = value;
 
         //TestDrive Next time
         if (PlayerPrefs.HasKey("NextTestDriveTime")) {
@@ -195,7 +197,7 @@ public class GameController : MonoBehaviour {
         ///
         /// If test drive broke
         ///
-        if (PlayerPrefs.GetInt("InTestItem") > 0) {
+        if (GameData.Characters.IsTestDriveActive) {
             StopTestDrive();
         }
 
@@ -218,7 +220,7 @@ public class GameController : MonoBehaviour {
         }
         
 		// Best Score
-		BestScore = PlayerPrefs.GetInt ("BestScore");
+		BestScore = GameData.Highscore;
 		UIController.BestScore.text = BestScore.ToString ();
 		// Mute
 		if (PlayerPrefs.GetInt ("Mute") == 1) {
@@ -253,6 +255,10 @@ public class GameController : MonoBehaviour {
                 IsIntroPlayed = true;
                 UIController.ShowStartMenu();
             }
+        }
+        // Otherwise the start screen waits for the tap that plays the intro block.
+        if (!IsIntroPlayed && !IsTutorial) {
+            UIController.StartScreenIntro();
         }
     }
 	
@@ -311,9 +317,7 @@ public class GameController : MonoBehaviour {
                 // game-over screen on that frame.
                 if (Points > BestScore) {
                     isGameOver = false;
-                    BestScore = Points;
-                    Leaderboards.RepScore(Points);
-                    PlayerPrefs.SetInt("BestScore", Points);
+                    ScoreApply();
                     if (PlayerSessionNum > 5) {
                         UIController.NewHighScore(tex, true);
                     } else {
@@ -322,9 +326,9 @@ public class GameController : MonoBehaviour {
                         // Points, so it does not re-enter this branch.
                         isGameOver = true;
                     }
-                } else if (PlayerPrefs.GetInt("InTestItem") > 0  && TestDriveCounter == 0) {
+                } else if (GameData.Characters.IsTestDriveActive  && TestDriveCounter == 0) {
 					// show buy armor buttons
-					UIController.ShowBuySkinLine(PlayerPrefs.GetInt("InTestItem"), "Test_Drive");
+					UIController.ShowBuySkinLine(GameData.Characters.TestDriveCharacterId, "Test_Drive");
                     StopTestDrive();
 
 					UIController.ShowGameOverMenu ();
@@ -332,7 +336,7 @@ public class GameController : MonoBehaviour {
 					isGameOver = false;
 				} else {
                     isGameOver = false;
-                    UIController.GameOver(tex);
+                    OnGameOver(true);
 					GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, "Level", Points);
                     GameAnalyticsSDK.GameAnalytics.NewDesignEvent("GameNum", (float)PlayerSessionNum);
                     if (CameraScript._portrait)
@@ -377,15 +381,100 @@ public class GameController : MonoBehaviour {
 			GameAnalyticsSDK.GameAnalytics.NewResourceEvent (GameAnalyticsSDK.GAResourceFlowType.Source, "Coins", Coins - StoreInventory.GetItemBalance ("coins"), "Gameplay", "Coins");
 			StoreInventory.GiveItem ("coins", Coins - StoreInventory.GetItemBalance ("coins"));
 		}
+		GameData.Resources.Coins.Value = Coins;
+
+		if (RoundFinished != null) RoundFinished();
 
 		// The screenshot coroutine is what sets isGameOver, which starts the timer in Update.
 		StartCoroutine (PostScreenshot());
     }
 
+    /// <summary>
+    /// Shows the game over. With isReviveOffered, once revive is unlocked, the revive offer comes
+    /// first; its "no" calls this again with false.
+    /// </summary>
+    public void OnGameOver(bool isReviveOffered)
+    {
+        if (isReviveOffered && PlayerSessionNum >= GameSettings.ReviveUnlockRound) {
+            UIController.GameOverScreen.OfferRevive();
+            return;
+        }
+        UIController.GameOver(tex);
+    }
+
+    /// <summary>
+    /// Takes the run back from its game over; the caller revives the hero.
+    /// </summary>
+    public void OnRevive()
+    {
+        isGameStarted = true;
+        isGameOver = false;
+        GameOverTimer = 0;
+        LevelController._isGameOver = false;
+        UIController.IsUiActive = false;
+    }
+
+    /// <summary>
+    /// A better score becomes the saved best score and is reported to the leaderboard.
+    /// </summary>
+    public void ScoreApply()
+    {
+        if (Points > GameData.Highscore) {
+            GameData.Highscore = Points;
+            Leaderboards.RepScore(Points);
+        }
+        BestScore = GameData.Highscore;
+    }
+
+    public void PrincessSaving()
+    {
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PrincessSaving", (float)PlayerSessionNum);
+    }
+
+    /// <summary>
+    /// A princess reached during a live run is saved; after the hero's death nothing happens.
+    /// </summary>
+    public bool PrincessSaved()
+    {
+        if (!isGameStarted) return false;
+        GameData.WasPrincessSaved = true;
+        return true;
+    }
+
+    /// <summary>
+    /// A random skin the player doesn't own (indices 0, 1 and the last never), or -1.
+    /// </summary>
+    public int RandomNotOwnedHelmetId
+    {
+        get {
+            List<int> ids = new List<int>();
+            for (int i = 2; i < AvailableArmors.Length - 1; i++) {
+                if (!AvailableArmors[i]) ids.Add(i);
+            }
+            return ids.Count == 0 ? -1 : ids[UnityEngine.Random.Range(0, ids.Count)];
+        }
+    }
+
+    /// <summary>
+    /// Up to count different skins offered for a test drive, picked at random among the ones not
+    /// owned.
+    /// </summary>
+    public List<int> GetTestDriveHelmetsIds(int count)
+    {
+        List<int> ids = new List<int>();
+        for (int i = 2; i < AvailableArmors.Length - 1; i++) {
+            if (!AvailableArmors[i] && ArmorsForTestDrive[i]) ids.Add(i);
+        }
+        while (ids.Count > count) {
+            ids.RemoveAt(UnityEngine.Random.Range(0, ids.Count));
+        }
+        return ids;
+    }
+
     public void GameReset()
     {
         // The trial skin is restored only when no trial runs remain.
-        if (PlayerPrefs.GetInt("InTestItem") > 0 && TestDriveCounter == 0) {
+        if (GameData.Characters.IsTestDriveActive && TestDriveCounter == 0) {
             StopTestDrive();
         }
 
@@ -421,6 +510,8 @@ public class GameController : MonoBehaviour {
         }
 
         Resources.UnloadUnusedAssets();
+
+        if (Reset != null) Reset();
     }
 
 	public void SetHero() {
@@ -457,11 +548,10 @@ public class GameController : MonoBehaviour {
             Destroy(TowerChest.gameObject);
         }
 
-        // A value of 1 selects TowerChestPref and 0 selects GiftTowerChestPref. Any other stored
-        // value leaves TowerChest destroyed, and the next line would then fail.
-        if (PlayerPrefs.GetInt("GiftTowerChest") == 1) {
+        // Once the gift tower chest is opened, the ordinary tower chest takes its place.
+        if (GameData.IsTowerGiftChestOpened) {
             TowerChest = Instantiate(TowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity) as ChestScript;
-        } else if (PlayerPrefs.GetInt("GiftTowerChest") == 0) {
+        } else {
             TowerChest = Instantiate(GiftTowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity) as ChestScript;
         }
 
@@ -582,7 +672,7 @@ public class GameController : MonoBehaviour {
                 // The session count rises only when a real run starts, and it is saved at once
                 // because Start uses it to pick tutorial and phase.
                 PlayerSessionNum += 1;
-                PlayerPrefs.SetInt("PlayerSessionNum", PlayerSessionNum);
+                GameSettings.GameSessionsAmount.Value = PlayerSessionNum;
                 CurSessions++;
 
                 // Trial runs use up the trial counter instead of counting plays of that
@@ -592,6 +682,8 @@ public class GameController : MonoBehaviour {
                 } else {
 					PlayerPrefs.SetInt(PlayerCharacter.Id, PlayerPrefs.GetInt(PlayerCharacter.Id) + 1);
                 }
+
+                if (RoundStarted != null) RoundStarted();
 			}
         }
     }
@@ -636,14 +728,14 @@ public class GameController : MonoBehaviour {
     }
     public void ScheduleGift() {
         KingsChestNum++;
-        PlayerPrefs.SetInt("KingsChestNum", KingsChestNum);
+        GameSettings.KingChestsAmount.Value = KingsChestNum;
         // The first king's chest is scheduled 180 seconds out. Later ones use GiftInterval.
         if (KingsChestNum > 1) {
             NextGiftTime = UnbiasedTime.Instance.Now().AddSeconds(GiftInterval);
-            PlayerPrefs.SetString("NextGiftTime", NextGiftTime.ToBinary().ToString());
+            GameData.NextGiftTime.Value = NextGiftTime;
         } else { // Первый раз  через 3 мин
             NextGiftTime = UnbiasedTime.Instance.Now().AddSeconds(180);
-            PlayerPrefs.SetString("NextGiftTime", NextGiftTime.ToBinary().ToString());
+            GameData.NextGiftTime.Value = NextGiftTime;
         }
     }
 
@@ -691,7 +783,7 @@ public class GameController : MonoBehaviour {
 	/// granted in the store for the trial.
 	/// </summary>
 	public void StartTestDrive(int item) {
-        PlayerPrefs.SetInt("InTestItem", item);
+        GameData.Characters.TestDriveCharacterId = item;
 
         PlayerPrefs.SetInt("CurCharIndex", CurCharIndex);
 
@@ -715,9 +807,9 @@ public class GameController : MonoBehaviour {
     /// back to character 0 if the saved skin is no longer owned.
     /// </summary>
     public void StopTestDrive()  {
-        StoreInventory.TakeItem(CharacterList[PlayerPrefs.GetInt("InTestItem")].Id, 1);
-        AvailableArmors[PlayerPrefs.GetInt("InTestItem")] = false;
-        PlayerPrefs.SetInt("InTestItem", 0);
+        StoreInventory.TakeItem(CharacterList[GameData.Characters.TestDriveCharacterId].Id, 1);
+        AvailableArmors[GameData.Characters.TestDriveCharacterId] = false;
+        GameData.Characters.TestDriveCharacterId = 0;
 
         if (AvailableArmors [PlayerPrefs.GetInt (("CurCharIndex"))]) {
 			CurCharIndex = PlayerPrefs.GetInt (("CurCharIndex"));
@@ -835,7 +927,7 @@ public class GameController : MonoBehaviour {
     public void GetTowerGift() {
         isGameStarted = false;
         
-        PlayerPrefs.SetInt("GiftTowerChest", 1);
+        GameData.IsTowerGiftChestOpened = true;
         int _randNum = 0;
 
         // Draws from index 2 upward until an unowned skin comes up. If every skin from 2 on is

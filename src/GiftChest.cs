@@ -1,5 +1,4 @@
 using UnityEngine;
-using PrototypeSheepyJump;
 
 /// <summary>
 /// Gift chest that hops in place until the player touches it, then opens and bursts into CoinsNum

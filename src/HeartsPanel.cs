@@ -90,6 +90,12 @@ public class HeartsPanel : MonoBehaviour
     /// </summary>
     public void Revive()
     {
+        // Without a heart left, the offer to buy hearts opens instead.
+        if (RequestHearts() <= 0)
+        {
+            BuyHearts();
+            return;
+        }
         if (!PlayerPrefs.HasKey("HeartRecovery"))
         {
             Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", UnbiasedTime.Instance.Now().AddSeconds(this._recoveryTime));
@@ -105,6 +111,8 @@ public class HeartsPanel : MonoBehaviour
                 Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", Assets.Scripts.Services.PlayerPrefs.GetDateTime("HeartRecovery", default(DateTime)).AddSeconds(this._recoveryTime));
             }
         }
+        GameController.Instance.OnRevive();
+        GameController.PlayerCharacter.Revive();
         this.Hide();
     }
 

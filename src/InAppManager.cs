@@ -81,6 +81,7 @@ public class InAppManager : MonoBehaviour
     public void onSoomlaStoreInitialized()
     {
         GameController.Coins = StoreInventory.GetItemBalance(StoreAssets.COINS_ITEM_ID);
+        Assets.Scripts.Services.GameData.Resources.Coins.Value = GameController.Coins;
         VirtualGoods = StoreInfo.Goods;
         if (StoreInventory.GetItemBalance(GameController.CharacterList[0].Id) == 0)
         {

@@ -16,6 +16,8 @@ public class LevelBlock : MonoBehaviour {
     private Vector3 _blockDefPos;
 
     public GoldSpawnPoint[] GoldSpawnPointList;
+    // The princess block's chest, opened when she is saved.
+    public ChestScript BigChest;
 
 	// Use this for initialization
 	void Start () {
@@ -43,6 +45,10 @@ public class LevelBlock : MonoBehaviour {
             LevelController.BlockSet();
             _isTriggered = true;
         }
+    }
+
+    public void OpenBigChest() {
+        BigChest.Open();
     }
 
     public void SwitchExitPoints() {

@@ -89,6 +89,9 @@ public class LevelController : MonoBehaviour {
 	public AnimationCurve _fallFollofSpeed;
 	int _introBlockN;
 	bool _isHeightCor;
+
+	// Raised when the zoom to the hero ends and the armor window has opened.
+	public static event System.Action ZoomedIn;
 	
 	private Vector3 _vector3x= new Vector3(1, 0, 0);
 	private Vector3 _vector3y= new Vector3(0, 1, 0);
@@ -162,6 +165,7 @@ public class LevelController : MonoBehaviour {
 					_speed = 0;
 					GameController.UIController.ShowArmor();
 					GameController.IsArmorWindowEneble = true;
+					if (ZoomedIn != null) ZoomedIn();
 				}
 			}
 			else {
@@ -516,6 +520,19 @@ public class LevelController : MonoBehaviour {
 	
 	public void FalligDef(){
 		_isFalling = true;
+	}
+
+	/// <summary>
+	/// A portal's countdown is over: the teleport flash shows for a second.
+	/// </summary>
+	public void TeleportationBegining(string world){
+		Debug.Log("Teleportation to " + world);
+		GameController.TeleportForward.gameObject.SetActive(true);
+		Invoke("TeleportationEnd", 1f);
+	}
+
+	void TeleportationEnd(){
+		GameController.TeleportForward.gameObject.SetActive(false);
 	}
 	
 }

@@ -1,3 +1,5 @@
+using Assets.Scripts;
+using Assets.Scripts.Player.Weapons;
 using UnityEngine;
 
 /// <summary>
@@ -106,6 +108,8 @@ public class Monster : MonoBehaviour
 	public Sprite SheepSprite;
 	public AudioClip SheepSound;
 	private bool _isSheep;
+
+	public static event System.Action<Monster, GameObject, DeathType> Died;
 
 	void Start ()
 	{
@@ -327,6 +331,11 @@ public class Monster : MonoBehaviour
 
 	public void Death ()
 	{
+		Death(null, true, WeaponType.None);
+	}
+
+	public void Death (GameObject source, bool spawnCoins, WeaponType weaponType)
+	{
 		LastCry();
 
 		// LastCry is played even for a monster that is already dead; the rest runs only once.
@@ -348,12 +357,13 @@ public class Monster : MonoBehaviour
 			}
 
 			UIController.Combo();
+			RaiseDied(source, ToDeathType(weaponType));
 
 			// Random.Range with integers excludes the upper bound, so this is always 1.
 			int RandomBlow;
 			RandomBlow = Random.Range(1, 2);
 
-			for (int CoinNums=0; CoinNums < Coins; CoinNums ++)
+			for (int CoinNums=0; spawnCoins && CoinNums < Coins; CoinNums ++)
 			{
 				Instantiate(Coin, _transform.position, Quaternion.identity);
 			}
@@ -425,6 +435,7 @@ public class Monster : MonoBehaviour
 			}
 
 			UIController.Combo();
+			RaiseDied(null, DeathType.Abyss);
 
 			int RandomBlow;
 			RandomBlow = Random.Range(1, 2);
@@ -453,6 +464,11 @@ public class Monster : MonoBehaviour
 
 	public void Damage (float _damage)
 	{
+		ReceiveDamage(null, WeaponType.None, _damage, true);
+	}
+
+	public void ReceiveDamage (GameObject source, WeaponType weaponType, float _damage, bool spawnCoins)
+	{
 		// A raised shield blocks any damage below 2.
 		if (ShieldOn && _damage < 2)
 		{
@@ -476,7 +492,27 @@ public class Monster : MonoBehaviour
 
 		if (HitPoints <= 0)
 		{
-			Death ();
+			Death (source, spawnCoins, weaponType);
+		}
+	}
+
+	private void RaiseDied (GameObject source, DeathType deathType)
+	{
+		if (Died != null)
+		{
+			Died(this, source, deathType);
+		}
+	}
+
+	private static DeathType ToDeathType (WeaponType weaponType)
+	{
+		switch (weaponType)
+		{
+			case WeaponType.Sword: return DeathType.Sword;
+			case WeaponType.Axe: return DeathType.Axe;
+			case WeaponType.Knives: return DeathType.Knife;
+			case WeaponType.Bomb: return DeathType.Bomb;
+			default: return DeathType.Undefined;
 		}
 	}
 
@@ -494,7 +530,8 @@ public class Monster : MonoBehaviour
 					{
 						if ((Coll.gameObject.tag == "Player") && (!_isHited))
 						{
-							GameController.PlayerCharacter.Attack();
+							// The hero's weapon strikes only a monster this contact may damage (see below).
+							GameController.PlayerCharacter.Attack((Drop && ClubWeapon) || ShieldOn ? null : this);
 
 							// A dropping club carrier takes no damage from this contact but still
 							// pushes the player back.
@@ -503,7 +540,7 @@ public class Monster : MonoBehaviour
 							}
 							else if (!ShieldOn)
 							{
-								if (GameController.PlayerCharacter.Damage > 0 && GameController.PlayerCharacter._dashing)
+								if ((GameController.PlayerCharacter.SwordSkill || GameController.PlayerCharacter.LongSwordSkill) && GameController.PlayerCharacter._dashing)
 								{
 									HitPoints -= GameController.PlayerCharacter.Damage;
 									_flashAnim.Play("Flash");

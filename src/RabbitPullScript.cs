@@ -17,6 +17,7 @@ public class RabbitPullScript : MonoBehaviour
             var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as SheepScript;
             ObjectList.Add(prefab);
             ObjectList[i].gameObject.transform.parent = gameObject.transform;
+            ObjectList[i].gameObject.SetActive(false);
         }
     }
 

@@ -1,6 +1,6 @@
 using Assets.Scripts;
 using Assets.Scripts.Extentions;
-using Assets.Scripts.Services.GameData;
+using static Assets.Scripts.Services.GameData;
 using Assets.Scripts.UI;
 using TMPro;
 using UnityEngine;

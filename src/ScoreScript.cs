@@ -6,6 +6,8 @@ using UnityEngine.UI;
 /// </summary>
 public class ScoreScript : MonoBehaviour {
 	
+	public static ScoreScript Instance;
+
 	public int Score;
 	
 	private int ShownScore;
@@ -14,6 +16,10 @@ public class ScoreScript : MonoBehaviour {
 	
 	private Animator _animScore;
 	
+	void Awake () {
+		Instance = this;
+	}
+
 	// Use this for initialization
 	void Start () {
 		text = GetComponent <Text> ();
@@ -29,5 +35,13 @@ public class ScoreScript : MonoBehaviour {
 			_animScore.Play("Blink");
 		}
 
+	}
+
+	/// <summary>
+	/// The game-over screen shows the run's final score at once, without the blink.
+	/// </summary>
+	public void GameOver () {
+		text.text = ""+Score;
+		ShownScore = Score;
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PrototypeSheepyJump;
 
 	/// <summary>
 	/// Hopping sheep: pauses on the ground for a random time, then jumps, with a slow hover at the
@@ -141,6 +140,17 @@ using PrototypeSheepyJump;
 		
 		Destroy(gameObject);
 		
+	}
+
+	/// <summary>
+	/// Handed out again by RabbitPullScript: falls from where it was put and starts hopping anew.
+	/// </summary>
+	public void AppearFromPull(){
+		GetComponent<Rigidbody2D>().velocity *= 0;
+		_pushing = false;
+		_jumping = true;
+		isGrounded = false;
+		JumpTime = 0;
 	}
 	
 	void OnCollisionEnter2D(Collision2D Coll){

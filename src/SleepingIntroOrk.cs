@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Weapons;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.GameEvents;
 using UnityEngine;
 
 public class SleepingIntroOrk : MonoBehaviour

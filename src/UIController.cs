@@ -8,14 +8,29 @@ using Random = UnityEngine.Random;
 using Soomla.Store;
 using UnityEngine.EventSystems;
 using GameAnalyticsSDK;
+using Assets.Scripts.Localization;
+using GameData = Assets.Scripts.Services.GameData;
+using GameSettings = Assets.Scripts.Services.GameSettings;
 
 public class UIController : MonoBehaviour
 {
     public int ActiveArmorButton;
 
     public GameController GameController;
-    public AdManager ADManager;
+    public Assets.Scripts.Services.AdManager ADManager;
     public CharacterController DemoHero;
+
+    public Assets.Scripts.UI.StartMenuScreen StartMenuScreen;
+    public Assets.Scripts.UI.GameOverScreen GameOverScreen;
+    public Assets.Scripts.UI.Windows.DailyQuestsWindow DailyQuestsWindow;
+    public Assets.Scripts.UI.Windows.TempOfferWindow TempOfferWindow;
+    public Assets.Scripts.UI.TowerMigrationNotifier TowerMigrationNotifier;
+    // The bottom panel, rolled out under the shop and tower windows.
+    public GameObject BotPanel;
+    public ScrollRect ArmorWindowScrollRect;
+
+    // Set when a new high score makes asking for a rating timely; the game-over screen reads it.
+    public static bool IsGoodRateButtonMoment;
 
     public Image Chest;
     public Image Armor;
@@ -78,6 +93,10 @@ public class UIController : MonoBehaviour
 
     public Button ArmorWindowPlayButton;
     public List<Image> ArmorImages; 
+
+    public List<Image> ArmorWindowHelmets {
+        get { return ArmorImages; }
+    }
 
     public Image ChestWindow;
     private Animator _chestWinAnim;
@@ -147,7 +166,7 @@ public class UIController : MonoBehaviour
 
     public Text BestScore;
 
-    public HeroTowerScript HeroTower;
+    public Assets.Scripts.HeroTower.HeroTower HeroTower;
     public Button UpgradeTowerButton;
     private Animator _animUpgradeTowerButton;
     public Text TowerUpgradePrice;
@@ -271,8 +290,6 @@ public class UIController : MonoBehaviour
     public Image UnlockLine;
     private Animator _animUnlockLine;
 
-    public Notifier Notifier;
-
     public bool IsUiActive = true;
 
     public Image TUComingSoon;
@@ -393,6 +410,8 @@ public class UIController : MonoBehaviour
         _coinsTargetTransform = CoinsTarget.transform;
         _animTopCurtain = TopCurtain.GetComponent<Animator>();
         _animBotCurtain = BotCurtain.GetComponent<Animator>();
+
+        DailyQuestsWindow.Initialize();
     }
 
 
@@ -564,7 +583,7 @@ public class UIController : MonoBehaviour
 
                 // A running test drive is stopped before another armor is equipped, so the test
                 // skin doesn't linger.
-                if (PlayerPrefs.GetInt("InTestItem") > 0) GameController.StopTestDrive();
+                if (GameData.Characters.IsTestDriveActive) GameController.StopTestDrive();
 
                 StoreInventory.EquipVirtualGood(GameController.CharacterList[ActiveArmorButton].Id);
                 GameController.CurCharIndex = ActiveArmorButton;
@@ -585,6 +604,14 @@ public class UIController : MonoBehaviour
     public void CloseArmor() {
         _armorWinAnim.Play("WindowHide");
         GameController.CharacterFitting(GameController.CurCharIndex);
+    }
+
+    /// <summary>
+    /// Scrolls the armor window so the helmet sits in the middle; isChecked also selects it.
+    /// </summary>
+    public void CenterArmorWindowOnHelmet(int helmetIndex, bool isChecked) {
+        ArmorWindowScrollRect.horizontalNormalizedPosition = (float)helmetIndex / (ArmorImages.Count - 1);
+        if (isChecked) CheckArmor(helmetIndex);
     }
 
     public void ShowStartMenu() {
@@ -649,10 +676,14 @@ public class UIController : MonoBehaviour
         BestScore.gameObject.SetActive(true);
 
         GoButton.gameObject.SetActive(true);
+
+        StartMenuScreen.Show(!GameController.IsTutorial);
     }
 
     public void HideStartMenu() {
         if (!IsUiActive) return;
+
+        StartMenuScreen.Hide();
 
         if (ArmorButton.IsActive()) {
             _animArmorButton.Play("Hide");
@@ -687,6 +718,33 @@ public class UIController : MonoBehaviour
         UpgradeTowerButton.gameObject.SetActive(false);
         UpgradeTowerBar.gameObject.SetActive(false);
     }
+
+    /// <summary>
+    /// The start screen before the intro block: the tap text invites the tap that plays it.
+    /// </summary>
+    public void StartScreenIntro() {
+        TapText.gameObject.SetActive(true);
+        IsUiActive = true;
+        StartMenuScreen.ShowIntro();
+    }
+
+    public void ShowCoins() {
+        CoinCounter.gameObject.SetActive(true);
+        CoinImage.gameObject.SetActive(true);
+    }
+
+    public void ShowBotPanel() {
+        BotPanel.SetActive(true);
+    }
+
+    public void RolloutBotPanel() {
+        BotPanel.SetActive(true);
+        BotPanel.GetComponent<Animator>().Play("Rollout");
+    }
+
+    public void RolldownBotPanel() {
+        BotPanel.GetComponent<Animator>().Play("Rolldown");
+    }
     #endregion
 
     #region Settings
@@ -707,6 +765,12 @@ public class UIController : MonoBehaviour
     public void HideSettings()
     {
         SettingsWindow.gameObject.SetActive(false);
+        // Settings opened by the pause button: closing them resumes the run.
+        if (GameController.IsGamePaused) {
+            Time.timeScale = 1;
+            GameController.IsGamePaused = false;
+            return;
+        }
         ShowGameOverMenu();
         GameController.isGameOver = true;
     }
@@ -716,6 +780,7 @@ public class UIController : MonoBehaviour
 
     public void GameOver(Texture2D tex)
     {
+        GameOverScreen.TryToActivate();
 
         // Session 5 with no kings chest taken yet: only the gift banner is shown and the whole
         // game-over menu is skipped, steering the player to the first chest.
@@ -757,8 +822,8 @@ public class UIController : MonoBehaviour
                 return;
             }
             //Item test drive offer
-            if (PlayerPrefs.GetInt("InTestItem") > 0) {
-                ShowBuySkinLine(PlayerPrefs.GetInt("InTestItem"), "Test_Drive");
+            if (GameData.Characters.IsTestDriveActive) {
+                ShowBuySkinLine(GameData.Characters.TestDriveCharacterId, "Test_Drive");
                 return;
             }
             //Black armor offer
@@ -766,15 +831,15 @@ public class UIController : MonoBehaviour
                 Random.Range(1, 15) == 1) {
                 // When an offer is rolled while a test drive is running, nothing is shown, but the
                 // return still skips the remaining banners.
-                if (PlayerPrefs.GetInt("InTestItem") == 0) ShowBuyPiggyBankLine("Offer");
+                if (!GameData.Characters.IsTestDriveActive) ShowBuyPiggyBankLine("Offer");
                 return;
             }
             if (Random.Range(1, 15) == 1) {
-                if (PlayerPrefs.GetInt("InTestItem") == 0) ShowBuySkinLine(0, "Offer");
+                if (!GameData.Characters.IsTestDriveActive) ShowBuySkinLine(0, "Offer");
                 return;
             }
             // The test drive offer also waits for its own two-hour cooldown (see StartTestDrive).
-            if (Random.Range(1, 9) == 1 && PlayerPrefs.GetInt("InTestItem") == 0 &&
+            if (Random.Range(1, 9) == 1 && !GameData.Characters.IsTestDriveActive &&
                      GameController.NextTestDriveTime < UnbiasedTime.Instance.Now()) {
                 ShowTestDriveLine();
                 return;
@@ -829,7 +894,7 @@ public class UIController : MonoBehaviour
                 TimeToKingsRewardLineTimer.text = _ts.Hours.ToString() + "h. " + _ts.Minutes.ToString() + "m.";
                 //We aren’t offering an ad reward if it isn’t ready
                 if (GameController.PlayerSessionNum > 10 && GameController.NextAdTime < UnbiasedTime.Instance.Now()
-                    && ADManager.IsRewardedReady()){
+                    && ADManager.IsRewardReady){
                     AdLine.gameObject.SetActive(true);
                     _animAdLine.Play("Appear");
                     _adBannerCounter += Random.Range(0, 2);
@@ -839,7 +904,7 @@ public class UIController : MonoBehaviour
 
         // After session 10 a rewarded ad is preloaded on every game over, so the ad banner or
         // button can appear later.
-        if (GameController.PlayerSessionNum > 10 && !ADManager.IsRewardedReady()){
+        if (GameController.PlayerSessionNum > 10 && !ADManager.IsRewardReady){
             ADManager.RequestRew();
         }
 
@@ -970,6 +1035,7 @@ public class UIController : MonoBehaviour
 
     public void GameReset()
     {
+        GameOverScreen.Hide(true);
 
         SettingsButton.gameObject.SetActive(false);
         RestartButtom.gameObject.SetActive(false);
@@ -1005,6 +1071,7 @@ public class UIController : MonoBehaviour
 
     public void GameStart()
     {
+        StartMenuScreen.Hide();
         if (ArmorButton.IsActive()) _animArmorButton.Play("Hide");
         if (ChestButton.IsActive()) _animChestButton.Play("Hide");
 
@@ -1073,10 +1140,13 @@ public class UIController : MonoBehaviour
             StoreInventory.TakeItem("coins", HeroTower.FirstPrice + HeroTower.Tower.Count * HeroTower.PricePerFloor);
 
             GameController.Coins -= HeroTower.FirstPrice + HeroTower.Tower.Count * HeroTower.PricePerFloor;
+            GameData.Resources.Coins.Value = GameController.Coins;
 
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Coins", HeroTower.FirstPrice + HeroTower.Tower.Count * HeroTower.PricePerFloor,
                 "TowerUpgrade", "Coins");
 
+            // The level is saved first; the tower then adds its new floor.
+            GameData.Tower.CurrentLevel.Value++;
             HeroTower.UpgradeTower();
             // The price is taken again after UpgradeTower, because the floor count has changed.
             TowerUpgradePriceInt = HeroTower.FirstPrice + HeroTower.Tower.Count * HeroTower.PricePerFloor;
@@ -1141,6 +1211,26 @@ public class UIController : MonoBehaviour
         Invoke("FindingHide", 2);
     }
 
+    // The newer weapons show the same line under the old weapon names.
+    public void FindingAppear(Assets.Scripts.Player.Weapons.WeaponType weaponType)
+    {
+        switch (weaponType)
+        {
+            case Assets.Scripts.Player.Weapons.WeaponType.Sword:
+                FindingAppear("Sword", 1);
+                break;
+            case Assets.Scripts.Player.Weapons.WeaponType.Bomb:
+                FindingAppear("Bombs", 1);
+                break;
+            case Assets.Scripts.Player.Weapons.WeaponType.Axe:
+                FindingAppear("Throwing Axe", 1);
+                break;
+            case Assets.Scripts.Player.Weapons.WeaponType.Knives:
+                FindingAppear("Throwing Knives", 1);
+                break;
+        }
+    }
+
     void FindingHide() {
         WeaponLine.gameObject.SetActive(false);
     }
@@ -1157,6 +1247,34 @@ public class UIController : MonoBehaviour
     #endregion
 
     #region Get Coins on Ads
+    /// <summary>
+    /// The menus' ad buttons: "gold" gives CoinsForAd coins, "reroll" spins the roulette again.
+    /// The reward follows the AdManager's AdFinished for that tag.
+    /// </summary>
+    public void ShowRewardedAd(string adTag) {
+        if (!ADManager.IsRewardReady) return;
+        Assets.Scripts.Services.AdManager.AdFinished += AdManagerOnAdFinished;
+        ADManager.ShowRewardedAd(adTag);
+    }
+
+    void AdManagerOnAdFinished(string adTag) {
+        Assets.Scripts.Services.AdManager.AdFinished -= AdManagerOnAdFinished;
+        if (adTag == "gold") {
+            ShowAdReward();
+            if (GameController.PlayerCharacter.IsDead) {
+                HideGameOverMenu();
+            }
+            else if (GameController.LevelController.IsInRouletteHouse) {
+                HideRouletteHouseUi();
+            }
+            GameController.NextAdTime = UnbiasedTime.Instance.Now().AddSeconds(180);
+            GameSettings.NextAdTime.Value = GameController.NextAdTime;
+        }
+        else if (adTag == "reroll") {
+            GameController.RouletteHouse.Reroll();
+        }
+    }
+
     public void ShowAdReward() {
         AdRewardWindow.gameObject.SetActive(true);
         CloseAdReward.gameObject.SetActive(true);
@@ -1167,6 +1285,7 @@ public class UIController : MonoBehaviour
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins",
             GameController.AdManager.CoinsForAd, "ADS_Reward", "Coins");
         GameController.Coins += GameController.AdManager.CoinsForAd;
+        GameData.Resources.Coins.Value = GameController.Coins;
     }
 
     public void HideAdReward() {
@@ -1250,6 +1369,16 @@ public class UIController : MonoBehaviour
         GameController.CurCharIndex = _armorIndex;
     }
 
+    /// <summary>
+    /// ItemsManager has already unlocked the armor; isFirstPurchase picks the "found" or "already
+    /// in the collection" text. Armors come one at a time, so count is not shown.
+    /// </summary>
+    public void ShowPurchaseWindow(int _armorIndex, bool isFirstPurchase, int count)
+    {
+        ShowPurchaseWindow(_armorIndex);
+        YouFoundText.text = LocalizationText.GetText(isFirstPurchase ? "You Found" : "Already in the collection");
+    }
+
     public void HidePurchaseWindow()
     {
         PurchaseWindow.gameObject.SetActive(false);
@@ -1281,6 +1410,7 @@ public class UIController : MonoBehaviour
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins", 20000,
             "Piggy_purchase", "Coins");
         GameController.Coins += 20000;
+        GameData.Resources.Coins.Value = GameController.Coins;
     }
 
     public void HidePiggyPurchaseWindow()
@@ -1329,6 +1459,12 @@ public class UIController : MonoBehaviour
         GameController.isGameOver = true;
         Debug.Log("KW");
     }
+
+    // After a progress sync has reset the run, the king's chest window greets the player.
+    public void TEMP_ShowKingsChestWindowAfterProgressSync()
+    {
+        ShowKingsChestWindow();
+    }
     public void OpenKingChest()
     {
         _animKingsChestWindowChest.Play("ChestOpening");
@@ -1363,6 +1499,7 @@ public class UIController : MonoBehaviour
                 GameController.Coins - (int)StoreInventory.GetItemBalance("coins"), "Gift", "Coins");
             StoreInventory.GiveItem("coins", GameController.Coins - (int)StoreInventory.GetItemBalance("coins"));
         }
+        GameData.Resources.Coins.Value = GameController.Coins;
 
         // KingsChestNum on GameController is read here, while the branches above read the
         // PlayerPrefs key of the same name.
@@ -1614,7 +1751,7 @@ public class UIController : MonoBehaviour
     {
         // Any running test drive is stopped before the purchase starts, so the purchase flow
         // begins with the player's own armor.
-        if (PlayerPrefs.GetInt("InTestItem") > 0) GameController.StopTestDrive();
+        if (GameData.Characters.IsTestDriveActive) GameController.StopTestDrive();
         InAppManager.BuyArmor(GameController.CharacterList[_offeredItem].Id, "Banner");
     }
 
@@ -1691,6 +1828,7 @@ public class UIController : MonoBehaviour
     public void ShowRouletteHouseUi(){
         if (!IsUiActive) return;
 
+        RouletteHouseWindow.gameObject.SetActive(true);
         _animRouletteHW.Play("Appear");
         CoinCounter.gameObject.SetActive(true);
         CoinImage.gameObject.SetActive(true);
@@ -1710,7 +1848,7 @@ public class UIController : MonoBehaviour
             if (GameController.NextAdTime < UnbiasedTime.Instance.Now()){
                 // Offers the coins-for-ad button only once a rewarded ad is loaded; otherwise it
                 // starts a load so the button can show on a later visit.
-                if (ADManager.IsRewardedReady()){
+                if (ADManager.IsRewardReady){
                     GetCoinRoulettButton.gameObject.SetActive(true);
                     _animGetCoinRoulettButton.Play("Appear");
                 }else{
@@ -1719,7 +1857,7 @@ public class UIController : MonoBehaviour
                     ADManager.RequestRew();
                 }
             }else if(GameController.NextAdTime > UnbiasedTime.Instance.Now() 
-                && ADManager.IsRewardedReady()){
+                && ADManager.IsRewardReady){
                 System.TimeSpan _ts = new System.TimeSpan();
                 _ts = GameController.NextAdTime - UnbiasedTime.Instance.Now();
                 if(_ts.TotalSeconds < 180)
@@ -1764,7 +1902,7 @@ public class UIController : MonoBehaviour
         _animGetPriseButton.Play("Appear");
 
         // The reroll button appears only when a rewarded ad is ready to pay for it.
-        if (!ADManager.IsRewardedReady()) return;
+        if (!ADManager.IsRewardReady) return;
              RerollButton.gameObject.SetActive(true);
              _animRerollButton.Play("Appear");
     }

@@ -21,6 +21,23 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
 
+        internal static bool Loading { get; private set; }
+
+        /// <summary>Builds a scene as Unity loads one: objects and references first, then Awake and OnEnable on every active object.</summary>
+        public static void LoadScene(Action build)
+        {
+            Loading = true;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                Loading = false;
+            }
+            foreach (var go in Objects.Where(o => o.transform.parent == null && o.activeSelf).ToList()) ActivationChanged(go, true);
+        }
+
         /// <summary>Runs frames of FrameTime until the given unscaled seconds have passed.</summary>
         public static void Advance(float seconds)
         {
@@ -154,7 +171,7 @@ namespace UnityEngine
 
         internal static void ActivationChanged(GameObject go, bool active)
         {
-            if (active && !go.activeInHierarchy) return;
+            if (active && (!go.activeInHierarchy || Loading)) return;
             foreach (var mb in go.Components.OfType<MonoBehaviour>().ToList())
             {
                 if (active) Awaken(mb);
@@ -306,7 +323,7 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from) CopyFields(from, pair.Value, map);
             clone.transform.AttachQuietly(parent);
-            if (clone.activeInHierarchy) ActivationChanged(clone, true);
+            if (clone.activeInHierarchy && !Loading) ActivationChanged(clone, true);
             return clone;
         }
 

@@ -169,7 +169,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Components.Add(c);
-            if (activeInHierarchy) Engine.Awaken(c);
+            if (activeInHierarchy && !Engine.Loading) Engine.Awaken(c);
             return c;
         }
 

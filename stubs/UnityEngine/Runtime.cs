@@ -137,8 +137,9 @@ namespace UnityEngine
         {
             get
             {
-                return _persistentDataPath ?? (_persistentDataPath = System.IO.Path.Combine(
-                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game"));
+                var path = _persistentDataPath ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+                System.IO.Directory.CreateDirectory(path);
+                return path;
             }
             set
             {

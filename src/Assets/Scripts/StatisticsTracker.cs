@@ -20,6 +20,13 @@ namespace Assets.Scripts
             Purchaser.PurchaseSucceeded += PurchaserOnPurchaseSucceeded;
         }
 
+        /// <summary>
+        /// Called at the game's start; its first call runs the static constructor above.
+        /// </summary>
+        public static void Initialize()
+        {
+        }
+
         private static void PurchaserOnPurchaseSucceeded(Product product)
         {
             // The amount is in minor units: a localized price of 4.99 gives 499. The cast

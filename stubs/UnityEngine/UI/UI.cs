@@ -79,6 +79,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
+        public float horizontalNormalizedPosition { get; set; }
     }
 
     public class GraphicRaycaster : UIBehaviour

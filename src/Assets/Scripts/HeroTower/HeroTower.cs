@@ -22,6 +22,10 @@ namespace Assets.Scripts.HeroTower
         public int FirstPrice;
         public int PricePerFloor;
 
+        public int TowerLevel
+        {
+            get { return GameData.Tower.CurrentLevel; }
+        }
 
         private void Awake()
         {

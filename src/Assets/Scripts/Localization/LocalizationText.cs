@@ -44,6 +44,11 @@ namespace Assets.Scripts.Localization
             }
         }
 
+        public static void SetLanguage(string language)
+        {
+            Language.Value = language;
+        }
+
         private static void LanguageOnChanged(string language)
         {
             // Each change is written back to settings and reloads the whole table.

@@ -22,6 +22,11 @@ namespace Assets.Scripts.Services
         private int _InterstitialRounds = 10;
 
         /// <summary>
+        /// Coins a watched "gold" ad from the old menus gives (UIController.ShowAdReward).
+        /// </summary>
+        public int CoinsForAd;
+
+        /// <summary>
         /// True once the SDK has reported a rewarded video. It is cleared when that video finishes,
         /// when the SDK reports none, or at a round end once it is older than 300 seconds.
         /// </summary>
@@ -191,6 +196,8 @@ namespace Assets.Scripts.Services
                             case "DoubleKingsChestGold":
                                 break;
                             case "DoubleQuestReward":
+                                break;
+                            case "reroll":
                                 break;
                             default:
                                 Debug.LogError("Unexpected reward tag: " + _adTag);

@@ -141,7 +141,7 @@ namespace Assets.Scripts.Tutorial
                         {
                             // The shop tutorial starts only if no king chests are owned and a
                             // non-tutorial chest is sitting in a slot.
-                            if ((KingChestDescription.KingChestsAmount)GameSettings.KingChestsAmount == KingChestDescription.KingChestsAmount.None && _chestPanel.Slots.Any(s => s.State.Value == ChestSlot.SlotState.Occupied && s.Description.Type != LockedChestRarity.Tutorial))
+                            if ((KingChestDescription.KingChestsAmount)GameSettings.KingChestsAmount.Value == KingChestDescription.KingChestsAmount.None && _chestPanel.Slots.Any(s => s.State.Value == ChestSlot.SlotState.Occupied && s.Description.Type != LockedChestRarity.Tutorial))
                             {
                                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Shop_Tutorial_Started");
                                 GameData.TutorialStage = TutorialStage.KingsShop;

@@ -25,6 +25,11 @@ namespace Assets.Scripts.Tutorial
         /// <summary>
         /// Set far above the other stages so new stages fit in between.
         /// </summary>
-        Complete = 632451
+        Complete = 632451,
+
+        /// <summary>
+        /// The stage read when none is saved: the same as None.
+        /// </summary>
+        Unset = None
     }
 }

@@ -213,11 +213,11 @@ namespace Assets.Scripts.UI
             // A new highscore after session 10 opens the share window instead of the buttons.
             // Closing it calls TryToActivate again, and the flag then sends that call to the
             // leaderboard branch.
-            if (GameController.Points > Services.GameData.Highscore
+            if (GameController.Instance.Points > Services.GameData.Highscore
                 && Services.GameSettings.GameSessionsAmount > 10)
             {
                 _isNewHighscore = true;
-                var newLeaderboardRankIndex = _leaderboards.GetLeaderboardRankIndex(GameController.Points);
+                var newLeaderboardRankIndex = _leaderboards.GetLeaderboardRankIndex(GameController.Instance.Points);
                 var oldLeaderboardRankIndex = _leaderboards.GetLeaderboardRankIndex(Services.GameData.Highscore);
                 // The second argument is true only when the old rank index was above 3 and the new
                 // one is lower.

@@ -64,7 +64,7 @@ namespace Assets.Scripts.UI
         {
             base.Show();
             _titleLabelLocalizator.gameObject.SetActive(false);
-            _highscoreLabel.text = GameController.Points.ToString();
+            _highscoreLabel.text = GameController.Instance.Points.ToString();
             // Plays every recorded frame at the recorder's frame time, with the round score beside
             // it.
             _lastMoments.Show(MonoSingleton<FramesRecorder>.Instance.Frames,

@@ -13,7 +13,6 @@ namespace Assets.Scripts.UI
     {
         [SerializeField] private Sprite _normal;
         [SerializeField] private Sprite _pressed;
-        [SerializeField] private ETC1UIResolver _resolver;
 
         private Image _image;
         private Observable<bool> _state;

@@ -5,9 +5,7 @@ using System.Linq;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 using UnityEngine.Rendering;
-using Assets.Scripts.Data;
 using Assets.Scripts.Services.SocialNetworking;
-using Assets.Scripts.UI.Popups;
 using UnityEngine.Networking;
 using UnityEngine.Networking.Match;
 

@@ -4,9 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
 using Assets.Scripts.Extentions;
-using UI.Popups;
-using Assets.Scripts.Services.SocialNetworking.Actions;
-using Assets.Scripts.UI.Popups;
 
 namespace Assets.Scripts.Services.ContentSharing
 {

@@ -180,7 +180,10 @@ namespace Assets.Scripts.UI.LockedChests
             Empty,
             Occupied,
             UnlockInProgress,
-            Unlocked
+            Unlocked,
+            // Other names for Empty: a slot never used, and a slot whose chest was opened.
+            Vacant = Empty,
+            Opened = Empty
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Extentions;
+using Assets.Scripts.Services;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.LockedChests
