@@ -353,7 +353,7 @@ namespace UnityEngine
                 if (t == typeof(Component) || t == typeof(MonoBehaviour)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (t == typeof(Transform) && f.Name == "_parent" || f.FieldType == typeof(List<Transform>)) continue;
+                    if (t == typeof(Transform) && f.Name == "_parent" || f.IsInitOnly) continue;
                     if (!engineType && !Serialized(f)) continue;
                     f.SetValue(to, CloneValue(f.GetValue(from), map, 0));
                 }
@@ -384,7 +384,7 @@ namespace UnityEngine
                 return copy;
             }
             if (value.GetType().IsValueType || value is Delegate) return value;
-            if (value.GetType().IsDefined(typeof(SerializableAttribute)))
+            if (value.GetType().IsDefined(typeof(SerializableAttribute)) && value.GetType().Assembly != typeof(object).Assembly)
             {
                 var copy = RuntimeHelpers.GetUninitializedObject(value.GetType());
                 CopyFields(value, copy, map);

@@ -166,6 +166,8 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(required.m_Type0) == null) AddComponent(required.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Components.Add(c);
@@ -178,6 +180,16 @@ namespace UnityEngine
             foreach (var c in Components)
                 if (c is T t && !c.Destroyed) return t;
             return default(T);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return Components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.Destroyed);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return Components.Where(c => !c.Destroyed).OfType<T>().ToArray();
         }
 
         public void SendMessage(string methodName)

@@ -213,8 +213,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
+        public readonly Type m_Type0;
+
         public RequireComponent(Type type)
         {
+            m_Type0 = type;
         }
     }
 

@@ -18,6 +18,11 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
+        public Transform root
+        {
+            get { return _parent == null ? this : _parent.root; }
+        }
+
         public int childCount
         {
             get { return Children.Count; }

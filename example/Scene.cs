@@ -1,0 +1,299 @@
+// The start's scene: the engine's part of the game. It makes the scene's objects, fills the references Unity would fill
+// from the scene (blank placeholders where the scene holds art or an object the code only touches), and plays the input.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public partial class Scene
+{
+    private static readonly Type[] Kit =
+    {
+        typeof(Animator), typeof(AudioSource), typeof(SpriteRenderer), typeof(Image), typeof(BoxCollider2D), typeof(ParticleSystem), typeof(Rigidbody2D)
+    };
+
+    private static readonly Type[] OwnKitFields = { typeof(Animator), typeof(AudioSource), typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(ParticleSystem), typeof(BoxCollider2D), typeof(Collider2D) };
+
+    private readonly Dictionary<Type, Component> _sceneObjects = new Dictionary<Type, Component>();
+    private readonly Dictionary<Type, Component> _placeholders = new Dictionary<Type, Component>();
+    private GameObject _prefabs;
+
+    /// <summary>Makes a fresh scene as Unity loads one: every object and reference first, then Awake and OnEnable.</summary>
+    public static Scene Load()
+    {
+        Engine.Reset();
+        var scene = new Scene();
+        Engine.LoadScene(scene.Build);
+        return scene;
+    }
+
+    /// <summary>A game object with the components the code asks of scene objects (animator, audio, renderer...).</summary>
+    private static GameObject Placeholder(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        foreach (var type in Kit) go.AddComponent(type);
+        go.GetComponent<Rigidbody2D>().isKinematic = true;
+        return go;
+    }
+
+    /// <summary>A scene object holding T, its references filled.</summary>
+    private T Add<T>(string name = null, Transform parent = null) where T : Component
+    {
+        var component = Placeholder(name ?? typeof(T).Name, parent).AddComponent<T>();
+        _sceneObjects[typeof(T)] = component;
+        return component;
+    }
+
+    /// <summary>A prefab holding T: an active object under an inactive holder, as Unity keeps prefabs out of the scene.</summary>
+    private T Prefab<T>(string name) where T : Component
+    {
+        var component = Placeholder(name, _prefabs.transform).AddComponent<T>();
+        Resources.Register(name, component.gameObject);
+        return component;
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f == null) continue;
+            f.SetValue(target, value);
+            return;
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+
+    /// <summary>Fills every reference the scene leaves empty, as Unity's serializer would: strings empty, lists empty, objects placeholders.</summary>
+    private void FillAll()
+    {
+        var done = new HashSet<Component>();
+        List<MonoBehaviour> next;
+        while ((next = Resources.FindObjectsOfTypeAll<MonoBehaviour>().Where(c => done.Add(c)).ToList()).Count > 0)
+            foreach (var c in next) Fill(c, c.transform, 0);
+    }
+
+    private void Fill(object target, Transform owner, int depth)
+    {
+        for (var t = target.GetType(); t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))
+                    && !typeof(Delegate).IsAssignableFrom(f.FieldType) && IsEmpty(f.GetValue(target)))
+                    f.SetValue(target, Value(f.FieldType, f.Name, owner, depth));
+    }
+
+    private static bool IsEmpty(object value)
+    {
+        return value == null || value is UnityEngine.Object o && !o;
+    }
+
+    private object Value(Type type, string name, Transform owner, int depth)
+    {
+        if (type == typeof(string)) return "";
+        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        if (typeof(IList).IsAssignableFrom(type) && type.IsGenericType) return Activator.CreateInstance(type);
+        if (!typeof(UnityEngine.Object).IsAssignableFrom(type))
+        {
+            if (!type.IsDefined(typeof(SerializableAttribute)) || type.IsAbstract || type.IsInterface || depth > 5) return null;
+            var value = Activator.CreateInstance(type, true);
+            Fill(value, owner, depth + 1);
+            return value;
+        }
+        if (type.IsAbstract || type == typeof(UnityEngine.Object)) return null;
+        if (typeof(ScriptableObject).IsAssignableFrom(type)) return Load(type, type.Name);
+        if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)) return Load(type, name);
+        if (OwnKitFields.Contains(type)) return owner.gameObject.GetComponent(type);
+        if (type == typeof(GameObject) || type.Assembly != typeof(GameController).Assembly)
+        {
+            // A field named after a scene object (UIController.SettingsWindow) is that object; other objects are the owner's children.
+            var holder = _sceneObjects.Values.FirstOrDefault(o => string.Equals(o.GetType().Name, name.TrimStart('_'), StringComparison.OrdinalIgnoreCase))?.gameObject;
+            if (holder == null)
+            {
+                holder = Placeholder(name, owner);
+                if (IsWindow(name)) holder.SetActive(false);
+            }
+            if (type == typeof(GameObject)) return holder;
+            return holder.GetComponent(type) ?? holder.AddComponent(type);
+        }
+        if (_sceneObjects.TryGetValue(type, out var known)) return known;
+        // A label or button of the game's own (TextLocalizator, ButtonComponent) is the owner's child; a bigger part is one
+        // placeholder a type, kept with the prefabs, as is any field named as a prefab or template.
+        var lower = name.ToLowerInvariant();
+        if (IsLeaf(type) && !lower.Contains("pref") && !lower.Contains("template"))
+        {
+            var leaf = Placeholder(name, owner);
+            if (IsWindow(name)) leaf.SetActive(false);
+            return leaf.AddComponent(type);
+        }
+        if (_placeholders.TryGetValue(type, out known)) return known;
+        var prefab = Placeholder(type.Name, _prefabs.transform).AddComponent(type);
+        _placeholders[type] = prefab;
+        return prefab;
+    }
+
+    private static bool IsLeaf(Type type)
+    {
+        for (var t = type; t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                if (typeof(MonoBehaviour).IsAssignableFrom(element) && element.Assembly == typeof(GameController).Assembly) return false;
+            }
+        return true;
+    }
+
+    private static UnityEngine.Object Load(Type type, string path)
+    {
+        return (UnityEngine.Object)typeof(Resources).GetMethod("Load", 1, new[] { typeof(string) }).MakeGenericMethod(type).Invoke(null, new object[] { path });
+    }
+
+    // The player's input
+
+    /// <summary>Runs one command of the player's input; false on quit.</summary>
+    public bool Run(string line)
+    {
+        var parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return true;
+        switch (parts[0])
+        {
+            case "tap":
+                Input.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f));
+                Engine.Step(Engine.FrameTime);
+                break;
+            case "wait":
+                Engine.Advance(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                break;
+            case "click":
+                Click(parts[1]);
+                Engine.Step(Engine.FrameTime);
+                break;
+            case "call":
+                Call(parts[1], parts.Length > 2 ? string.Join(" ", parts.Skip(2)) : null);
+                Engine.Step(Engine.FrameTime);
+                break;
+            case "collide":
+            case "trigger":
+                Contact(Find(parts[1]), Find(parts[2]), parts[0] == "trigger");
+                Engine.Step(Engine.FrameTime);
+                break;
+            case "show":
+                Console.Write(Show());
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("Unknown command: " + parts[0]);
+                break;
+        }
+        return true;
+    }
+
+    /// <summary>The active object of that name.</summary>
+    public static GameObject Find(string name)
+    {
+        var found = Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
+        if (found == null) throw new ArgumentException("No active object named " + name);
+        return found;
+    }
+
+    public static void Click(string name)
+    {
+        var go = Find(name);
+        var button = go.GetComponent<Button>();
+        if (button != null && button.interactable) button.onClick.Invoke();
+        foreach (var handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(new PointerEventData(null));
+    }
+
+    /// <summary>What a button wired in the scene does: calls a public method on the scene's component of that type.</summary>
+    public static object Call(string target, string argument)
+    {
+        var dot = target.LastIndexOf('.');
+        var typeName = target.Substring(0, dot);
+        var methodName = target.Substring(dot + 1);
+        var component = Resources.FindObjectsOfTypeAll<MonoBehaviour>()
+            .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+            .OrderByDescending(c => c.gameObject.activeInHierarchy)
+            .FirstOrDefault(c => c.transform.root.name != "Prefabs");
+        if (component == null) throw new ArgumentException("No component " + typeName);
+        var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
+        if (method == null) throw new ArgumentException("No method " + target);
+        var args = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+        return method.Invoke(method.IsStatic ? null : component, args);
+    }
+
+    private static object Convert(string text, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, text);
+        return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>A contact between two objects, delivered to both, as the physics engine would.</summary>
+    public static void Contact(GameObject a, GameObject b, bool trigger)
+    {
+        foreach (var (self, other) in new[] { (a, b), (b, a) })
+        {
+            var behaviours = self.GetComponents<MonoBehaviour>();
+            if (trigger)
+            {
+                var collider = other.GetComponent<Collider2D>() ?? other.AddComponent<BoxCollider2D>();
+                foreach (var mb in behaviours) Engine.Call(mb, "OnTriggerEnter2D", collider);
+                continue;
+            }
+            var d = self.transform.position - other.transform.position;
+            var normal = Math.Abs(d.x) >= Math.Abs(d.y) ? new Vector2(Math.Sign(d.x) == 0 ? 1 : Math.Sign(d.x), 0) : new Vector2(0, Math.Sign(d.y));
+            var collision = new Collision2D(other, new ContactPoint2D((self.transform.position + other.transform.position) / 2f, normal));
+            foreach (var mb in behaviours) Engine.Call(mb, "OnCollisionEnter2D", collision);
+            foreach (var mb in behaviours) Engine.Call(mb, "OnCollisionStay2D", collision);
+        }
+    }
+
+    // The screen, in words
+
+    private static readonly string[] HidingStates = { "Hide", "Disappear", "GoUp", "Rolldown" };
+
+    /// <summary>Windows, screens and dialogs: what the scene keeps inactive until the code shows it.</summary>
+    private static bool IsWindow(string name)
+    {
+        return new[] { "window", "screen", "dialog", "notifier" }.Any(name.ToLowerInvariant().EndsWith);
+    }
+
+    private static bool Shown(GameObject go)
+    {
+        if (!go.activeInHierarchy || go.transform.root.name == "Prefabs") return false;
+        for (var t = go.transform; t != null; t = t.parent)
+        {
+            var state = t.GetComponent<Animator>()?.State;
+            if (state != null && HidingStates.Any(state.Contains)) return false;
+        }
+        return true;
+    }
+
+    private static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    /// <summary>The windows on screen and the texts they show.</summary>
+    public static string Show()
+    {
+        var text = new StringBuilder();
+        var shown = Resources.FindObjectsOfTypeAll<GameObject>().Where(Shown).ToList();
+        // A window whose visible part is a child window (NotEnoughCrownsScreen/_screen) shows as that child.
+        var windows = shown.Where(go => IsWindow(go.name) && !Enumerable.Range(0, go.transform.childCount).Any(i => IsWindow(go.transform.GetChild(i).name)));
+        text.AppendLine("windows: " + string.Join(", ", windows.Select(go => PathOf(go.transform))));
+        foreach (var label in shown.SelectMany(go => go.GetComponents<Component>()))
+        {
+            var value = (label as Text)?.text ?? (label as TMPro.TMP_Text)?.text ?? (label as TextMesh)?.text;
+            if (!string.IsNullOrEmpty(value)) text.AppendLine("  " + PathOf(label.transform) + ": " + value.Replace("\n", " "));
+        }
+        return text.ToString();
+    }
+}
