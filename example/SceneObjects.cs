@@ -182,8 +182,22 @@ public partial class Scene
         Set(_sceneObjects[typeof(LockedChestsSpawner)], "_minRequiredSession", 1);
         Set(_sceneObjects[typeof(LockedChestsSpawner)], "_maxTutorialChestsCount", 1);
 
+        BuildRun();
+        BuildWeapons();
+        BuildMeta();
+        BuildShop();
+        BuildTowerAndSettings();
+        BuildOnline();
         FillAll();
     }
+
+    // Each job group's scene values, in its own file.
+    partial void BuildRun();
+    partial void BuildWeapons();
+    partial void BuildMeta();
+    partial void BuildShop();
+    partial void BuildTowerAndSettings();
+    partial void BuildOnline();
 
     private CharacterController[] BuildPrefabs()
     {
