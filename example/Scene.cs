@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -20,8 +21,17 @@ public partial class Scene
 
     private static readonly Type[] OwnKitFields = { typeof(Animator), typeof(AudioSource), typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(ParticleSystem), typeof(BoxCollider2D), typeof(Collider2D) };
 
+    /// <summary>References only some prefabs hold (a hero's cart, a monster's shield): the code checks them, and the scene leaves them empty.</summary>
+    private static readonly string[] Optional =
+    {
+        "CharacterController.IronSteam", "CharacterController.Confetti", "CharacterController.NestBoxBird", "CharacterController.Cart",
+        "CharacterController.Soldier", "CharacterController.DarkKnight", "Monster.TnT", "Monster.Shield", "Monster.AxeWeapon", "Monster.ClubWeapon",
+        "GameController.LevelBlock_Tutorial", "LevelController.IntroBlock"
+    };
+
     private readonly Dictionary<Type, Component> _sceneObjects = new Dictionary<Type, Component>();
     private readonly Dictionary<Type, Component> _placeholders = new Dictionary<Type, Component>();
+    private readonly Dictionary<GameObject, int> _generation = new Dictionary<GameObject, int>();
     private GameObject _prefabs;
 
     /// <summary>Makes a fresh scene as Unity loads one: every object and reference first, then Awake and OnEnable.</summary>
@@ -85,6 +95,7 @@ public partial class Scene
         for (var t = target.GetType(); t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))
+                    && !Optional.Contains(t.Name + "." + f.Name)
                     && !typeof(Delegate).IsAssignableFrom(f.FieldType) && IsEmpty(f.GetValue(target)))
                     f.SetValue(target, Value(f.FieldType, f.Name, owner, depth));
     }
@@ -109,7 +120,9 @@ public partial class Scene
         if (type.IsAbstract || type == typeof(UnityEngine.Object)) return null;
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return Load(type, type.Name);
         if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)) return Load(type, name);
-        if (OwnKitFields.Contains(type)) return owner.gameObject.GetComponent(type);
+        // The object's own animator, audio source, body... (_windowAnimator, _audioSource); a named one (_logoAnimator) is a child's.
+        if (OwnKitFields.Contains(type) && Regex.IsMatch(name, "^_?(window|showHide)?(animator|anim|audioSource|rigidbody2D|renderer|spriteRenderer|particles|collider)$", RegexOptions.IgnoreCase))
+            return owner.gameObject.GetComponent(type);
         if (type == typeof(GameObject) || type.Assembly != typeof(GameController).Assembly)
         {
             // A field named after a scene object (UIController.SettingsWindow) is that object; other objects are the owner's children.
@@ -132,9 +145,13 @@ public partial class Scene
             if (IsWindow(name)) leaf.SetActive(false);
             return leaf.AddComponent(type);
         }
-        if (_placeholders.TryGetValue(type, out known)) return known;
-        var prefab = Placeholder(type.Name, _prefabs.transform).AddComponent(type);
-        _placeholders[type] = prefab;
+        // Each field its own (a runtime instance such as GameController.TowerChest may be destroyed), up to two steps from
+        // the scene's objects; further down, one a type, so that references between types end.
+        _generation.TryGetValue(owner.gameObject, out var generation);
+        if (generation >= 2 && _placeholders.TryGetValue(type, out known)) return known;
+        var prefab = Placeholder(generation >= 2 ? type.Name : name, _prefabs.transform).AddComponent(type);
+        _generation[prefab.gameObject] = generation + 1;
+        if (generation >= 2) _placeholders[type] = prefab;
         return prefab;
     }
 
@@ -195,10 +212,14 @@ public partial class Scene
         return true;
     }
 
-    /// <summary>The active object of that name.</summary>
+    /// <summary>The active object of that name; NAME#N is the N-th of several (the copies of one prefab share a name).</summary>
     public static GameObject Find(string name)
     {
-        var found = Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
+        var hash = name.LastIndexOf('#');
+        var nth = hash > 0 ? int.Parse(name.Substring(hash + 1)) : 1;
+        if (hash > 0) name = name.Substring(0, hash);
+        var found = Resources.FindObjectsOfTypeAll<GameObject>()
+            .Where(go => go.activeInHierarchy && (go.name == name || name.Contains('/') && ("/" + PathOf(go.transform)).EndsWith("/" + name))).Skip(nth - 1).FirstOrDefault();
         if (found == null) throw new ArgumentException("No active object named " + name);
         return found;
     }
@@ -223,9 +244,12 @@ public partial class Scene
             .FirstOrDefault(c => c.transform.root.name != "Prefabs");
         if (component == null) throw new ArgumentException("No component " + typeName);
         var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
-            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
+            .OrderBy(m => m.GetParameters().Length)
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= (argument == null ? 0 : 1) && m.GetParameters().Skip(argument == null ? 0 : 1).All(p => p.IsOptional));
         if (method == null) throw new ArgumentException("No method " + target);
-        var args = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+        // Optional parameters after the argument keep their defaults (SocialNetworksManager.Authenticate Facebook).
+        var args = (argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) })
+            .Concat(method.GetParameters().Skip(argument == null ? 0 : 1).Select(p => Type.Missing)).ToArray();
         return method.Invoke(method.IsStatic ? null : component, args);
     }
 
@@ -287,7 +311,10 @@ public partial class Scene
         var text = new StringBuilder();
         var shown = Resources.FindObjectsOfTypeAll<GameObject>().Where(Shown).ToList();
         // A window whose visible part is a child window (NotEnoughCrownsScreen/_screen) shows as that child.
-        var windows = shown.Where(go => IsWindow(go.name) && !Enumerable.Range(0, go.transform.childCount).Any(i => IsWindow(go.transform.GetChild(i).name)));
+        // A window whose parts are all hidden (GameOverScreen between runs) is not on screen.
+        var windows = shown.Where(go => IsWindow(go.name)
+                                        && !Enumerable.Range(0, go.transform.childCount).Any(i => IsWindow(go.transform.GetChild(i).name))
+                                        && (go.transform.childCount == 0 || Enumerable.Range(0, go.transform.childCount).Any(i => go.transform.GetChild(i).gameObject.activeSelf)));
         text.AppendLine("windows: " + string.Join(", ", windows.Select(go => PathOf(go.transform))));
         foreach (var label in shown.SelectMany(go => go.GetComponents<Component>()))
         {

@@ -63,6 +63,7 @@ public partial class Scene
         Add<InputManager>();
         Add<WeaponPalette>();
         Add<NotEnoughCrownsScreen>();
+        Add<UiAudioManager>();
 
         var ui = Add<UIController>();
         Add<InAppManager>();
@@ -86,7 +87,8 @@ public partial class Scene
         Add<ParticlesManager>();
         Add<CloudController>();
         Add<KittenScript>("Kitten");
-        Add<ExclamScript>("Exclam");
+        // The "!" over the hero is a prefab: a placed one would destroy itself after its 5 s.
+        game.Exclam = Prefab<ExclamScript>("Exclam");
         Add<ScrollsController>();
         Add<ScrollInterface>();
         Add<Assets.Scripts.UI.Combo>();
@@ -100,7 +102,7 @@ public partial class Scene
         Add<SettingsWindow>().gameObject.SetActive(false);
         Add<PremiumPacksController>();
         Add<StartMenuScreen>().gameObject.SetActive(false);
-        Add<GameOverScreen>().gameObject.SetActive(false);
+        var gameOver = Add<GameOverScreen>();
         foreach (var window in new[]
                  {
                      typeof(DailyQuestsWindow), typeof(TempOfferWindow), typeof(TowerMigrationNotifier), typeof(ChestWindow), typeof(KingsChestWindow),
@@ -159,11 +161,9 @@ public partial class Scene
         var tower = (Assets.Scripts.HeroTower.HeroTower)_sceneObjects[typeof(Assets.Scripts.HeroTower.HeroTower)];
         tower.Blocks = Enumerable.Range(0, 9).Select(i => TowerBlockPrefab("TowerBlock" + i)).ToArray();
         tower.TowerCode = new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
-        tower.FirstPrice = 1000;
-        tower.PricePerFloor = 1000;
+        tower.FirstPrice = 100;
+        tower.PricePerFloor = 50;
 
-        var spawn = (SpawnController)_sceneObjects[typeof(SpawnController)];
-        spawn.Chest = Prefab<ChestScript>("Chest");
         var roulette = (RouletteHouseScript)_sceneObjects[typeof(RouletteHouseScript)];
         roulette.RoulettePlayPrice = 100;
         roulette.PriseSlots = Enumerable.Range(0, 6).Select(i => Placeholder("PriseSlot" + i, roulette.transform).GetComponent<SpriteRenderer>()).ToArray();
@@ -172,11 +172,11 @@ public partial class Scene
         speech.OrkLastCries = new List<AudioClip> { Resources.Load<AudioClip>("OrkLastCry") };
 
         var hearts = (HeartsPanel)_sceneObjects[typeof(HeartsPanel)];
-        Set(hearts, "_maxHeart", 3);
+        Set(hearts, "_maxHeart", 5);
         Set(hearts, "_recoveryTime", 1800);
         Set(hearts, "_format", "{0:00}:{1:00}");
         var push = (PushNotifications)_sceneObjects[typeof(PushNotifications)];
-        Set(push, "_kingsChestSpawnIntervals", new[] { 3600, 7200, 14400 });
+        Set(push, "_kingsChestSpawnIntervals", new[] { 180, 1800, 7200, 10800, 10800, 21600 });
         Set(push, "_getBackToGameNotificationDelay", 86400);
         Set(push, "_getBackToGameNotificationRepeatPeriod", 86400L);
         Set(_sceneObjects[typeof(LockedChestsSpawner)], "_minRequiredSession", 1);
@@ -189,6 +189,10 @@ public partial class Scene
         BuildTowerAndSettings();
         BuildOnline();
         FillAll();
+        // The game-over screen's parts wait hidden until the game shows them.
+        for (var i = 0; i < gameOver.transform.childCount; i++) gameOver.transform.GetChild(i).gameObject.SetActive(false);
+        // The skins' own effects (champion's cart, soldier's ranks, dark knight, nestbox bird) are not the plain heroes'.
+        foreach (var hero in heroes) { hero.Cart = null; hero.Soldier = null; hero.DarkKnight = null; hero.NestBoxBird = null; }
     }
 
     // Each job group's scene values, in its own file.
@@ -222,7 +226,6 @@ public partial class Scene
             hero.DashDeceleration = 60f;
             hero.VertForce = 600f;
             hero.HitPoints = 1f;
-            hero.Damage = 1f;
             hero.BumpTime = 0.2f;
             hero.BumpSpeed = -5f;
             hero.Coin = coin;
@@ -251,7 +254,7 @@ public partial class Scene
     /// <summary>A level block: monsters and gold on its spawn points, a trigger that sets the next block, an exit point 20 to the right.</summary>
     private LevelBlock Block(string name, Transform parent, int monsters)
     {
-        var block = parent == null ? Add<LevelBlock>(name) : Prefab<LevelBlock>(name);
+        var block = parent == null ? Placeholder(name, null).AddComponent<LevelBlock>() : Prefab<LevelBlock>(name);
         var exit = Placeholder("ExitPoint", block.transform);
         exit.transform.localPosition = new Vector3(20f, 0f, 0f);
         block.ExitPoint = exit;
@@ -260,6 +263,8 @@ public partial class Scene
         var trigger = Placeholder("BlockTrigger", block.transform).AddComponent<LevelBlockTrigger>();
         trigger.LevelBlock = block;
         trigger.transform.localPosition = new Vector3(10f, 0f, 0f);
+        Placeholder("DeathTrigger", block.transform).transform.localPosition = new Vector3(15f, 0f, 0f);
+        Placeholder("FallTrigger", block.transform).transform.localPosition = new Vector3(12f, -5f, 0f);
         var orc = Resources.Load<GameObject>("Orc");
         block.SpawnPointList = Enumerable.Range(0, monsters).Select(i =>
         {
@@ -270,7 +275,12 @@ public partial class Scene
         }).ToArray();
         var gold = Placeholder("GoldSpawnPoint", block.transform).AddComponent<GoldSpawnPoint>();
         gold.transform.localPosition = new Vector3(4f, 1f, 0f);
-        gold.FlGold = Prefab<FlGoldScript>("FlGold").gameObject;
+        gold.FlGold = Resources.Load<GameObject>("FlGold");
+        if (gold.FlGold == null)
+        {
+            gold.FlGold = Prefab<FlGoldScript>("FlGold").gameObject;
+            gold.FlGold.GetComponent<FlGoldScript>().Coin = Resources.Load<CoinScript>("Coin");
+        }
         block.GoldSpawnPointList = new[] { gold };
         return block;
     }

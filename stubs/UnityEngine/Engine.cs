@@ -13,6 +13,14 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         private static readonly List<GameObject> Objects = new List<GameObject>();
+        private static readonly List<MonoBehaviour> Scripts = new List<MonoBehaviour>();
+        private static readonly List<Rigidbody2D> Bodies = new List<Rigidbody2D>();
+        private static readonly List<MonoBehaviour> Starting = new List<MonoBehaviour>();
+        private static readonly Dictionary<string, List<MonoBehaviour>> Ticking = new Dictionary<string, List<MonoBehaviour>>
+        {
+            { "FixedUpdate", new List<MonoBehaviour>() }, { "Update", new List<MonoBehaviour>() }, { "LateUpdate", new List<MonoBehaviour>() },
+            { "OnRenderImage", new List<MonoBehaviour>() }
+        };
         private static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         private static readonly List<(MonoBehaviour owner, string method, float time)> Invokes = new List<(MonoBehaviour, string, float)>();
         private static readonly List<(Object target, float time)> Destroys = new List<(Object, float)>();
@@ -50,8 +58,9 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.Advance(dt);
-            foreach (var mb in Behaviours().Where(b => b.Awoken && !b.Started && b.isActiveAndEnabled).ToList())
+            foreach (var mb in Starting.Where(b => !b.Destroyed && b.isActiveAndEnabled).ToArray())
             {
+                Starting.Remove(mb);
                 mb.Started = true;
                 if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
             }
@@ -62,8 +71,8 @@ namespace UnityEngine
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 Time.InFixedStep = true;
                 CallAll("FixedUpdate");
-                foreach (var body in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components.OfType<Rigidbody2D>()).ToList())
-                    body.Step(Time.fixedDeltaTime);
+                foreach (var body in Bodies.ToArray())
+                    if (!body.Destroyed && body.gameObject.activeInHierarchy) body.Step(Time.fixedDeltaTime);
                 Time.InFixedStep = false;
             }
 
@@ -75,6 +84,7 @@ namespace UnityEngine
             }
             StepCoroutines(false);
             CallAll("LateUpdate");
+            foreach (var mb in Ticking["OnRenderImage"].Where(b => !b.Destroyed && b.isActiveAndEnabled && b.GetComponent<Camera>()).ToArray()) Call(mb, "OnRenderImage", new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default), null);
             StepCoroutines(true);
 
             foreach (var d in Destroys.Where(d => d.time <= Time.time).ToList())
@@ -89,6 +99,10 @@ namespace UnityEngine
         {
             foreach (var go in Objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
             Objects.Clear();
+            Scripts.Clear();
+            Bodies.Clear();
+            Starting.Clear();
+            foreach (var ticking in Ticking.Values) ticking.Clear();
             Coroutines.Clear();
             Invokes.Clear();
             Destroys.Clear();
@@ -102,20 +116,26 @@ namespace UnityEngine
             return Objects.Where(o => !o.Destroyed).ToList();
         }
 
-        private static IEnumerable<MonoBehaviour> Behaviours()
-        {
-            return Objects.Where(o => !o.Destroyed).SelectMany(o => o.Components.OfType<MonoBehaviour>()).Where(b => !b.Destroyed);
-        }
-
         private static void CallAll(string method)
         {
-            foreach (var mb in Behaviours().Where(b => b.Started).ToList())
-                if (!mb.Destroyed && mb.isActiveAndEnabled) Call(mb, method);
+            foreach (var mb in Ticking[method].ToArray())
+                if (mb.Started && !mb.Destroyed && mb.isActiveAndEnabled) Call(mb, method);
         }
 
         internal static void Register(GameObject go)
         {
             Objects.Add(go);
+        }
+
+        internal static void Attached(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                Scripts.Add(mb);
+                foreach (var ticking in Ticking)
+                    if (Find(mb.GetType(), ticking.Key, ticking.Key == "OnRenderImage" ? 2 : 0) != null) ticking.Value.Add(mb);
+            }
+            else if (c is Rigidbody2D body) Bodies.Add(body);
         }
 
         internal static MethodInfo Find(Type type, string name, int args)
@@ -164,6 +184,7 @@ namespace UnityEngine
             if (!mb.Awoken)
             {
                 mb.Awoken = true;
+                Starting.Add(mb);
                 Call(mb, "Awake");
             }
             if (mb.enabled && !mb.Destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
@@ -218,6 +239,13 @@ namespace UnityEngine
                 Invokes.RemoveAll(i => i.owner == mb);
             }
             c.Destroyed = true;
+            if (c is MonoBehaviour script)
+            {
+                Scripts.Remove(script);
+                Starting.Remove(script);
+                foreach (var ticking in Ticking.Values) ticking.Remove(script);
+            }
+            else if (c is Rigidbody2D body) Bodies.Remove(body);
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay)
@@ -338,6 +366,7 @@ namespace UnityEngine
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.Attach(clone);
                 clone.Components.Add(copy);
+                Attached(copy);
                 map[c] = copy;
             }
             foreach (var child in original.transform.Children)

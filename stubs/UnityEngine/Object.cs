@@ -171,6 +171,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Components.Add(c);
+            Engine.Attached(c);
             if (activeInHierarchy && !Engine.Loading) Engine.Awaken(c);
             return c;
         }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ using Xunit;
 
 /// <summary>
 /// Runs a test's body as a fresh start of the program: the game, the stand-ins and the start are loaded anew, so no static
-/// state outlives a run, as on a device. Saved data lives in a folder that runs of one test share.
+/// state outlives a run, as on a device. Saved data lives in a folder that the runs of one test share.
 /// </summary>
 public sealed class Isolated : IDisposable
 {
@@ -18,8 +19,8 @@ public sealed class Isolated : IDisposable
 
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-    /// <summary>Starts the program, with the test's data folder, and runs the body in it.</summary>
-    public void Start(Action<Scene> body)
+    /// <summary>Starts the program, with the calling test's own data folder, and runs the body in it.</summary>
+    public void Start(Action<Scene> body, [CallerMemberName] string test = null)
     {
         var context = new Context();
         try
@@ -30,7 +31,7 @@ public sealed class Isolated : IDisposable
                 foreach (var f in body.Target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (f.FieldType.IsPrimitive || f.FieldType == typeof(string)) type.GetField(f.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, f.GetValue(body.Target));
             var run = context.Load(typeof(Isolated)).GetMethod(nameof(Run), BindingFlags.Static | BindingFlags.NonPublic);
-            run.Invoke(null, new[] { DataPath, target, type.GetMethod(body.Method.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) });
+            run.Invoke(null, new[] { Path.Combine(DataPath, test), target, type.GetMethod(body.Method.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) });
         }
         catch (TargetInvocationException e)
         {

@@ -43,6 +43,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -52,6 +53,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
+        [System.Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
@@ -131,9 +133,10 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    [System.Serializable]
     public class UnityEvent
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+        private List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
@@ -151,9 +154,10 @@ namespace UnityEngine.Events
         }
     }
 
+    [System.Serializable]
     public class UnityEvent<T0>
     {
-        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+        private List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call)
         {

@@ -1,0 +1,66 @@
+// The run's scene values: the score label, the buttons that start a run and restart after a game over, the chests of a run
+// (block chest, tower chests, the king's gold chest) and the princess's block.
+using Assets.Scripts.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class Scene
+{
+    private static readonly string[] ChestSkills = { "sword", "longsword", "throwingaxe", "throwingknife", "bomb" };
+
+    partial void BuildRun()
+    {
+        var game = (GameController)_sceneObjects[typeof(GameController)];
+        var ui = (UIController)_sceneObjects[typeof(UIController)];
+        var level = (LevelController)_sceneObjects[typeof(LevelController)];
+        var coin = Resources.Load<CoinScript>("Coin");
+        _sceneObjects[typeof(ScoreScript)].gameObject.AddComponent<Text>();
+        ui.GoButton = Placeholder("GoButton", ui.transform).AddComponent<Button>();
+        ui.GoButton.onClick.AddListener(game.Go);
+        var restart = Placeholder("_restartButtom", _sceneObjects[typeof(GameOverScreen)].transform).AddComponent<Button>();
+        restart.onClick.AddListener(game.GameReset);
+        restart.onClick.AddListener(ui.GameReset);
+        Set(_sceneObjects[typeof(GameOverScreen)], "_restartButtom", restart);
+
+        ((SpawnController)_sceneObjects[typeof(SpawnController)]).Chest = Chest("Chest", coin, 5);
+        game.TowerChestPref = Chest("TowerChest", coin, 10);
+        game.TowerChestPref.IsTowerChest = true;
+        game.GiftTowerChestPref = Chest("GiftTowerChest", coin, 0);
+        game.GiftTowerChestPref.IsGiftTowerChest = true;
+        game.TowerChestSpawn = Placeholder("TowerChestSpawn", game.transform);
+        game.TowerChestSpawn.transform.position = new Vector3(0f, -1.45f, 0f);
+        game.GiftChestTemplate = Prefab<GiftChest>("GiftChest");
+        game.GiftChestTemplate.Coin = coin;
+        game.GiftChestTemplate.CoinsNum = 20;
+        game.GiftChestTemplate.IsJumping = false;
+        game.GiftChestTemplate.GetComponent<Rigidbody2D>().isKinematic = false;
+        game.GiftChestTemplate.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        game.GiftSpawnPoint = Placeholder("GiftSpawnPoint", game.transform);
+        game.LevelBlock_Tutorial_Pref = Block("TutorialBlock", _prefabs.transform, 1);
+        game.TutorialSpawn = Placeholder("TutorialSpawn", game.transform);
+
+        // The princess waits at the end of the third block, a big chest beside her.
+        var block = level.LevelBlocksListPrefs[3];
+        var princess = Placeholder("Princess", block.transform).AddComponent<GirlScript>();
+        princess.transform.localPosition = new Vector3(18f, 0f, 0f);
+        block.BigChest = Chest("BigChest", coin, 30);
+        block.BigChest.transform.SetParent(block.transform, false);
+        block.BigChest.transform.localPosition = new Vector3(19f, 0f, 0f);
+        Set(Placeholder("PrincessTrigger", block.transform).AddComponent<PrincessTriggerScript>(), "LevelBlock", block);
+        var stop = Placeholder("PrincessStopTrigger", block.transform).AddComponent<PrincessStopTrigger>();
+        Set(stop, "LevelBlock", block);
+        Set(stop, "Princess", princess);
+    }
+
+    private ChestScript Chest(string name, CoinScript coin, int coins)
+    {
+        var chest = Prefab<ChestScript>(name);
+        chest.Skills = ChestSkills;
+        chest.Coin = coin;
+        chest.Coins = coins;
+        chest.IsJumping = false;
+        chest.GetComponent<Rigidbody2D>().isKinematic = false;
+        chest.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        return chest;
+    }
+}

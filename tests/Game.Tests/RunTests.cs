@@ -1,0 +1,242 @@
+using System.Linq;
+using Assets.Scripts.Localization;
+using Assets.Scripts.Services;
+using Assets.Scripts.UI;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The run: start, tutorial, dashes and points, level blocks, fights, coins, chests, game over and restart.</summary>
+public class RunTests : IClassFixture<Isolated>
+{
+    private readonly Isolated _game;
+
+    public RunTests(Isolated game)
+    {
+        _game = game;
+    }
+
+    /// <summary>The first session: the tutorial's dash, its end, the intro, then the Go button starts the first real run.</summary>
+    public static void StartFirstRun(Scene scene)
+    {
+        scene.Run("wait 1");
+        scene.Run("tap");
+        scene.Run("wait 1");
+        scene.Run("call GameController.StopTutorial");
+        scene.Run("wait 2");
+        scene.Run("click GoButton");
+        scene.Run("wait 3");
+        scene.Run("click GoButton");
+    }
+
+    private static int MonstersAlive()
+    {
+        return SpawnController.AllMonsters.Count(m => m && !m.IsDead);
+    }
+
+    [Fact]
+    public void FirstStartIsTheTutorialAndBootsTheGame()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            Assert.True(GameController.Instance.IsTutorial);
+            Assert.Equal("English", LocalizationText.Language.Value);
+            Assert.NotNull(GameController.Instance.LevelBlock_Tutorial);
+            scene.Run("tap");
+            scene.Run("wait 1");
+            Assert.True(GameController.PlayerCharacter.Dist > 0);
+            Assert.Equal(0, GameController.Instance.Points);
+        });
+    }
+
+    [Fact]
+    public void LaterStartShowsTheStartScreenAndTheSavedBestScore()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 4");
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            Assert.False(GameController.Instance.IsTutorial);
+            Assert.Null(GameController.Instance.LevelBlock_Tutorial);
+            Assert.Contains("windows: StartMenuScreen", Scene.Show());
+            Assert.Equal(GameController.Instance.BestScore.ToString(), GameController.Instance.UIController.BestScore.text);
+            Assert.True(GameController.Instance.BestScore > 0);
+        });
+    }
+
+    [Fact]
+    public void TapsDashTheHeroAndDistanceMakesPoints()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            Assert.True(GameController.isGameStarted);
+            scene.Run("wait 1");
+            var before = GameController.Instance.Points;
+            scene.Run("tap");
+            scene.Run("wait 1");
+            Assert.True(GameController.Instance.Points > before);
+            Assert.Equal(GameController.Instance.Points.ToString(), ScoreScript.Instance.GetComponent<UnityEngine.UI.Text>().text);
+        });
+    }
+
+    [Fact]
+    public void EachNewBlockHoldsMonstersAndGoldAndTheOldOnesGo()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            var level = GameController.Instance.LevelController;
+            Assert.NotEqual(0, level.CurBlock);
+            var first = MonstersAlive();
+            Assert.Equal(level.LevelBlocksList[level.CurBlock].SpawnPointList.Length, first);
+            Assert.NotNull(GameObject.FindObjectsOfType<FlGoldScript>().FirstOrDefault());
+            // The hero reaches the new block's trigger: a third block is set and the first block's monsters are cleared.
+            Scene.Contact(GameController.PlayerCharacter.gameObject, level.LevelBlocksList[level.CurBlock].GetComponentsInChildren<LevelBlockTrigger>(true)[0].gameObject, true);
+            scene.Run("wait 0.5");
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            scene.Run("wait 0.5");
+            Assert.Equal(level.LevelBlocksList[level.CurBlock].SpawnPointList.Length + level.LevelBlocksList[level.PrevBlock].SpawnPointList.Length, MonstersAlive());
+        });
+    }
+
+    [Fact]
+    public void ADashingSwordKillsAMonsterWhichCountsForTheComboAndDropsCoins()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            scene.Run("call CharacterController.SkillObt sword");
+            var monsters = MonstersAlive();
+            var kills = 0;
+            Monster.Died += (monster, source, death) => kills++;
+            scene.Run("tap");
+            scene.Run("collide Knight(Clone) Orc(Clone)");
+            Assert.Equal(1, kills);
+            Assert.Equal(monsters - 1, MonstersAlive());
+            Assert.Equal(1, Combo.Points.Value);
+            scene.Run("wait 4");
+            Assert.Equal(2, GameController.Coins);
+            Assert.Equal("2", GameController.Instance.UIController.CoinCounter.text);
+        });
+    }
+
+    [Fact]
+    public void AnUnarmedHeroIsBumpedBackAndTheMonsterLives()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            var monsters = MonstersAlive();
+            var x = GameController.PlayerCharacter.transform.position.x;
+            scene.Run("tap");
+            scene.Run("collide Knight(Clone) Orc(Clone)");
+            scene.Run("wait 0.5");
+            Assert.Equal(monsters, MonstersAlive());
+            Assert.False(GameController.PlayerCharacter.IsDead);
+            Assert.True(GameController.PlayerCharacter.transform.position.x < x + 1f);
+        });
+    }
+
+    [Fact]
+    public void GameOverPaysTheCoinsSavesTheBestScoreAndRestartBeginsAgain()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("wait 1");
+            GameController.Coins = 7;
+            var points = GameController.Instance.Points;
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            Assert.True(GameController.PlayerCharacter.IsDead);
+            scene.Run("wait 4");
+            Assert.Contains("GameOverScreen", Scene.Show().Split('\n')[0]);
+            Assert.Equal(points, GameData.Highscore);
+            Assert.Equal(7, StoreInventory.GetItemBalance("coins"));
+            scene.Run("click GameOverScreen/_restartButtom");
+            scene.Run("wait 1");
+            Assert.Equal(0, GameController.Instance.Points);
+            Assert.False(GameController.PlayerCharacter.IsDead);
+            Assert.DoesNotContain("GameOverScreen", Scene.Show().Split('\n')[0]);
+            scene.Run("click GoButton");
+            Assert.True(GameController.isGameStarted);
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            Assert.Equal(7, StoreInventory.GetItemBalance("coins"));
+            Assert.True(GameData.Highscore > 0);
+        });
+    }
+
+    [Fact]
+    public void ABlockChestGivesAWeaponAndCoins()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            var spawn = GameController.Instance.LevelController.SpawnController;
+            spawn.IsChestTime = true;
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            Assert.False(spawn.IsChestTime);
+            scene.Run("collide Knight(Clone) Chest(Clone)");
+            var hero = GameController.PlayerCharacter;
+            Assert.Contains(hero.AvailableWeaponTypes, w => w != Assets.Scripts.Player.Weapons.WeaponType.None);
+            scene.Run("wait 5");
+            Assert.Equal(4, GameController.Coins);
+        });
+    }
+
+    [Fact]
+    public void SavingThePrincessOpensTheBigChest()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            var level = GameController.Instance.LevelController;
+            level.Phases[GameController.Instance.Phase] = new[] { 3 };
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            Assert.Equal(3, level.CurBlock);
+            scene.Run("trigger Knight(Clone) PrincessTrigger");
+            scene.Run("trigger Knight(Clone) PrincessStopTrigger");
+            Assert.True(GameData.WasPrincessSaved);
+            Assert.True(level.LevelBlocksList[3].BigChest.IsOpen);
+            scene.Run("wait 3");
+            Assert.Empty(level.LevelBlocksList[3].GetComponentsInChildren<GirlScript>(false));
+        });
+    }
+
+    [Fact]
+    public void TheKingsGoldChestPaysAndTheTowerGivesAHelmetThenCoins()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("call GameController.StartKigsGoldQuest");
+            scene.Run("collide Knight(Clone) GiftChest(Clone)");
+            scene.Run("wait 8");
+            Assert.Equal(20, GameController.Coins);
+            scene.Run("collide Knight(Clone) GiftTowerChest(Clone)");
+            Assert.True(GameData.IsTowerGiftChestOpened);
+            Assert.True(GameController.Instance.UIController.PurchaseWindow.gameObject.activeSelf);
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("collide Knight(Clone) TowerChest(Clone)");
+            scene.Run("wait 8");
+            Assert.Equal(4, GameController.Coins);
+        });
+    }
+}
