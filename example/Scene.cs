@@ -158,7 +158,8 @@ public partial class Scene
     private static bool IsLeaf(Type type)
     {
         for (var t = type; t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                         .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType)))
             {
                 var element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
                 if (typeof(MonoBehaviour).IsAssignableFrom(element) && element.Assembly == typeof(GameController).Assembly) return false;

@@ -191,8 +191,6 @@ public partial class Scene
         FillAll();
         // The game-over screen's parts wait hidden until the game shows them.
         for (var i = 0; i < gameOver.transform.childCount; i++) gameOver.transform.GetChild(i).gameObject.SetActive(false);
-        // The skins' own effects (champion's cart, soldier's ranks, dark knight, nestbox bird) are not the plain heroes'.
-        foreach (var hero in heroes) { hero.Cart = null; hero.Soldier = null; hero.DarkKnight = null; hero.NestBoxBird = null; }
     }
 
     // Each job group's scene values, in its own file.
@@ -210,6 +208,7 @@ public partial class Scene
         coin.CoinPrice = 1;
         coin.LifeTime = 10f;
         coin.Acceleration = 30f;
+        var sparks = Prefab<HeroSparksScript>("Sparks");
         var heroes = new CharacterController[Heroes.GetLength(0)];
         for (var i = 0; i < heroes.Length; i++)
         {
@@ -229,6 +228,7 @@ public partial class Scene
             hero.BumpTime = 0.2f;
             hero.BumpSpeed = -5f;
             hero.Coin = coin;
+            hero.Sparks = sparks;
             hero.WeaponsPrefab = weapons;
             hero.GetComponent<Rigidbody2D>().isKinematic = false;
             hero.GetComponent<Rigidbody2D>().gravityScale = 0f;

@@ -1,9 +1,14 @@
+using Assets.Scripts.Services;
+using Assets.Scripts.UI.LockedChests;
 using UnityEngine;
 
 public class ChestScript : MonoBehaviour
 {
 	public bool IsTowerChest;
 	public bool IsGiftTowerChest;
+	// A locked chest met in a run: opened, it goes to a free slot of the chest panel.
+	public bool IsLockedChest;
+	public LockedChestRarity LockedChestRarity;
 	public float VertForce;
 	public float CurVertSpeed;
 	public float VertSpeed;
@@ -164,6 +169,14 @@ public class ChestScript : MonoBehaviour
         {
             GameController.GetTowerGift();
         }
+        else if (IsLockedChest)
+        {
+            // Counted as gathered once a slot has taken it.
+            ChestPanel.Instance.SetNewChest(LockedChestRarity, isStored =>
+            {
+                if (isStored) GameData.LockedChests.SetGatheredLockedChestsCountByRarity(LockedChestRarity, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity) + 1);
+            });
+        }
         else
         {
             if (IsTowerChest)
@@ -220,7 +233,7 @@ public class ChestScript : MonoBehaviour
                         // Skills must hold at least one entry. Random.Range(0, 0) returns 0, and
                         // Skills[0] would then be out of range.
                         int i = Random.Range(0, Skills.Length);
-                        if (!IsGiftTowerChest)
+                        if (!IsGiftTowerChest && !IsLockedChest)
                         {
                             Coll.gameObject.SendMessage("SkillObt", Skills[i]);
                         }

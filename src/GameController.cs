@@ -331,7 +331,7 @@ public class GameController : MonoSingleton<GameController> {
 					UIController.ShowBuySkinLine(GameData.Characters.TestDriveCharacterId, "Test_Drive");
                     StopTestDrive();
 
-					UIController.ShowGameOverMenu ();
+					OnGameOver(false);
 
 					isGameOver = false;
 				} else {

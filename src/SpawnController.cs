@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Assets.Scripts.Game;
 
 /// <summary>
 /// Fills the level block just set with its monsters and gold and clears those of the block left
@@ -31,12 +32,18 @@ public class SpawnController : MonoBehaviour {
 			chestPoint = Random.Range(0, block.SpawnPointList.Length);
 			IsChestTime = false;
 		}
+		// A block without a chest asks the locked chests' spawner for one, which takes a monster's place too.
+		GameObject lockedChest = chestPoint == -1 && block.SpawnPointList.Length > 0 ? LockedChestsSpawner.Instance.RequestChest() : null;
+		int lockedChestPoint = lockedChest ? Random.Range(0, block.SpawnPointList.Length) : -1;
 		for (int i = 0; i < block.SpawnPointList.Length; i++){
 			MonsterSpawnPoint point = block.SpawnPointList[i];
 			if (i == chestPoint){
 				ChestScript chest = (ChestScript)Instantiate(Chest, point.transform.position, Quaternion.identity);
 				chest.GameController = LevelController.GameController;
 				_curMonsters.Add(chest.gameObject);
+			}
+			else if (i == lockedChestPoint){
+				_curMonsters.Add((GameObject)Instantiate(lockedChest, point.transform.position, Quaternion.identity));
 			}
 			else if (point.Monster){
 				_curMonsters.Add((GameObject)Instantiate(point.Monster, point.transform.position, Quaternion.identity));

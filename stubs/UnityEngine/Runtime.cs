@@ -98,7 +98,14 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        private static ScreenOrientation _orientation = ScreenOrientation.Portrait;
+
+        /// <summary>Set to AutoRotation, it reads as the way the screen stands now.</summary>
+        public static ScreenOrientation orientation
+        {
+            get { return _orientation != ScreenOrientation.AutoRotation ? _orientation : width > height ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait; }
+            set { _orientation = value; }
+        }
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }

@@ -46,6 +46,7 @@ public sealed class Isolated : IDisposable
     private static void Run(string dataPath, object target, MethodInfo body)
     {
         Application.persistentDataPath = dataPath;
+        UnityEngine.Random.InitState(1);
         var scene = Scene.Load();
         try
         {

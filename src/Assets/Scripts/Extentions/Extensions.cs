@@ -48,7 +48,7 @@ namespace Assets.Scripts.Extentions
         /// </summary>
         public static bool IsEqual(this float value, float other)
         {
-            return Math.Abs(value - other) <= 1e-6f * Math.Max(1f, Math.Max(Math.Abs(value), Math.Abs(other)));
+            return Math.Abs(value - other) < 1e-6f * Math.Max(1f, Math.Max(Math.Abs(value), Math.Abs(other)));
         }
 
         /// <summary>

@@ -178,9 +178,9 @@ namespace Assets.Scripts.PremiumPacks
 
             // Any successful purchase retires the starter pack, whatever was bought.
             GameData.PremiumPacks.SetAvailability(_starterPack.ProductId, false);
-            // The warrior pack is only scheduled if it was ever marked available and is still
-            // available, and it stays available only while its helmet is unowned.
-            if (GameData.PremiumPacks.HasAvailability(_warriorPack.ProductId) &&
+            // The first purchase makes the warrior pack available and schedules it, unless it was
+            // retired since; it stays available only while its helmet is unowned.
+            if (!GameData.PremiumPacks.HasAvailability(_warriorPack.ProductId) ||
                      GameData.PremiumPacks.IsAvailable(_warriorPack.ProductId))
             {
                 GameData.PremiumPacks.SetAvailability(_warriorPack.ProductId,

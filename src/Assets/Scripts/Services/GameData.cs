@@ -963,6 +963,8 @@ namespace Assets.Scripts.Services
                 Resources.Coins.Value += costInCoins;
                 // Mirrors the new coin total into GameController before the notice is shown.
                 GameController.Coins = Resources.Coins.Value;
+                // The store's balance is the coins the next start reads back (InAppManager).
+                Soomla.Store.StoreInventory.GiveItem("coins", costInCoins);
                 PlayerPrefs.DeleteKey("TowerLevel");
 
                 GameController.Instance.UIController.TowerMigrationNotifier.Display(costInCoins);

@@ -68,6 +68,7 @@ namespace Assets.Scripts.UI
             _lastMoments.Initialize();
             _kingRewardButton.Initialize();
             _watchAdButton.Initialize();
+            _leaderboards.Initialize();
         }
 
         private void OnEnable()

@@ -1,0 +1,66 @@
+// The weapons', scrolls' and revive's scene values: the pickups in the level blocks, the projectiles'
+// flight, the spells' damaging parts, the scroll button, the revive offer and the hearts' dialog.
+using System.Linq;
+using Assets.Scripts.Player.Weapons.Axes;
+using Assets.Scripts.Player.Weapons.Bombs;
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class Scene
+{
+    partial void BuildWeapons()
+    {
+        // Monsters are on layer 21, where the axes, the hammer and the spells look for them.
+        Resources.Load<GameObject>("Orc").layer = 21;
+
+        var axe = Resources.Load<GameObject>("AxeProjectile").GetComponent<AxeProjectile>();
+        axe.VertForce = 800f;
+        axe.Acceleration = 40f;
+        axe.Damage = 1f;
+        Set(axe, "_attackDistance", 6f);
+        axe.GetComponent<Rigidbody2D>().isKinematic = false;
+        axe.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        var knife = Resources.Load<GameObject>("Knife").GetComponent<ThrowingKnifeShellScript>();
+        knife.Speed = 20f;
+        knife.LifeTime = 1f;
+        foreach (var bomb in new BombProjectile[] { Resources.Load<GameObject>("ThrowableBomb").GetComponent<ThrowableBomb>(), Resources.Load<GameObject>("DroppableBomb").GetComponent<DroppableBomb>() })
+            Set(bomb, "_transform", bomb.transform);
+
+        // Each regular level block holds a skill object, a weapon pickup and a scroll.
+        var level = (LevelController)_sceneObjects[typeof(LevelController)];
+        foreach (var block in level.LevelBlocksListPrefs.Skip(1))
+        {
+            var skill = Placeholder("SkillObj", block.transform).AddComponent<SkillObjScript>();
+            skill.Skill = "sword";
+            skill.transform.localPosition = new Vector3(3f, 1f, 0f);
+            var weapon = Placeholder("WeaponItem", block.transform).AddComponent<WeaponItem>();
+            weapon.transform.localPosition = new Vector3(8f, 1f, 0f);
+            Set(weapon, "_weaponSprites", new[] { Resources.Load<Sprite>("WeaponItemAxe"), Resources.Load<Sprite>("WeaponItemBomb") });
+            Placeholder("ScrollItem", block.transform).AddComponent<ScrollItem>().transform.localPosition = new Vector3(13f, 1f, 0f);
+        }
+
+        // A spell's damaging part kills the monsters it touches and counts them on its scroll.
+        var scrolls = (ScrollsController)_sceneObjects[typeof(ScrollsController)];
+        foreach (var scroll in scrolls.AllScrolls.Skip(1))
+        {
+            var part = Placeholder(scroll is GreatSwordScroll ? "_sword" : "_collider", scroll.transform);
+            part.SetActive(false);
+            Set(part.AddComponent<GreatSwordBladeTrigger>(), "_scroll", scroll);
+            Set(scroll, scroll is GreatSwordScroll ? "_sword" : "_collider", part);
+        }
+        Set(scrolls.AllScrolls.OfType<DragonHeadScroll>().Single(), "_useTime", 3f);
+        var hammer = Prefab<HammerSpellProjectile>("HammerProjectile");
+        hammer.LifeTime = 2f;
+        Set(scrolls.AllScrolls.OfType<HammerSpell>().Single(), "_hammerProjectilePref", hammer);
+        // The scroll interface's button casts the scroll.
+        var scrollButton = Placeholder("ScrollButton", _sceneObjects[typeof(ScrollInterface)].transform);
+        Set(_sceneObjects[typeof(ScrollInterface)], "_scrollButton", scrollButton.AddComponent<Button>());
+        Set(scrollButton.AddComponent<ScrollButton>(), "_button", scrollButton.GetComponent<Button>());
+
+        // Revive: the offer waits hidden for the game over; no heart left opens the buy-hearts window.
+        _sceneObjects[typeof(ReviveOffer)].gameObject.SetActive(false);
+        Set(_sceneObjects[typeof(ReviveOffer)], "_revivePrice", 10);
+        Set(_sceneObjects[typeof(HeartsPanel)], "_buyHeartsConfirmationDialog", _sceneObjects[typeof(BuyHeartsConfirmationWindow)].gameObject);
+        Set(_sceneObjects[typeof(BuyHeartsConfirmationWindow)], "_recoverPrice", 30);
+    }
+}
