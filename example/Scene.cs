@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using Assets.Scripts.UI.Components;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -153,6 +154,15 @@ public partial class Scene
         _generation[prefab.gameObject] = generation + 1;
         if (generation >= 2) _placeholders[type] = prefab;
         return prefab;
+    }
+
+    /// <summary>A button of the game's own whose Button is on its object, so that `click NAME` presses it.</summary>
+    private static T Clickable<T>(string name, Transform parent) where T : ButtonComponent
+    {
+        var go = Placeholder(name, parent);
+        var button = go.AddComponent<T>();
+        Set(button, "_button", go.AddComponent<Button>());
+        return button;
     }
 
     private static bool IsLeaf(Type type)

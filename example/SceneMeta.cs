@@ -124,11 +124,8 @@ public partial class Scene
     /// <summary>A button of the game's own, clicked by its name, that also does what the scene wires to it.</summary>
     private T ButtonOf<T>(string name, Transform parent, UnityEngine.Events.UnityAction wired) where T : ButtonComponent
     {
-        var go = Placeholder(name, parent);
-        var button = go.AddComponent<Button>();
-        if (wired != null) button.onClick.AddListener(wired);
-        var component = go.AddComponent<T>();
-        Set(component, "_button", button);
+        var component = Clickable<T>(name, parent);
+        if (wired != null) component.GetComponent<Button>().onClick.AddListener(wired);
         return component;
     }
 

@@ -33,20 +33,20 @@ public partial class Scene
         Set(_sceneObjects[typeof(ProgressSavingSystemController)], "_syncronizationFailedWindow", OnlineDialog<NotificationWindow>("SyncronizationFailedWindow"));
 
         var gameOver = _sceneObjects[typeof(GameOverScreen)];
-        var nativeLeaderboards = OnlineButton<NativeLeaderboardsButton>("_nativeLeaderboardButton", gameOver.transform);
+        var nativeLeaderboards = Clickable<NativeLeaderboardsButton>("_nativeLeaderboardButton", gameOver.transform);
         Set(gameOver, "_nativeLeaderboardButton", nativeLeaderboards.GetComponent<Button>());
-        Set(gameOver, "_openShareLastMomentsButton", OnlineButton<ButtonComponent>("_openShareLastMomentsButton", gameOver.transform));
+        Set(gameOver, "_openShareLastMomentsButton", Clickable<ButtonComponent>("_openShareLastMomentsButton", gameOver.transform));
         var share = _sceneObjects[typeof(ShareLastMomentsWindow)];
-        Set(share, "_shareButton", OnlineButton<ButtonComponent>("_shareButton", share.transform));
-        Set(share, "_closeButton", OnlineButton<ButtonComponent>("_closeButton", share.transform));
+        Set(share, "_shareButton", Clickable<ButtonComponent>("_shareButton", share.transform));
+        Set(share, "_closeButton", Clickable<ButtonComponent>("_closeButton", share.transform));
         Set(_sceneObjects[typeof(SharingManager)], "_androidAppLink", "https://play.google.com/store/apps/details?id=com.Landeza.WillHero");
         Add<VideoRecordingController>();
 
         var kingsChest = _sceneObjects[typeof(KingsChestWindow)];
         var reminder = Placeholder("_reminderBlock", kingsChest.transform);
         Set(kingsChest, "_reminderBlock", reminder);
-        Set(kingsChest, "_reminderYes", OnlineButton<ButtonComponent>("_reminderYes", reminder.transform));
-        Set(kingsChest, "_reminderNo", OnlineButton<ButtonComponent>("_reminderNo", reminder.transform));
+        Set(kingsChest, "_reminderYes", Clickable<ButtonComponent>("_reminderYes", reminder.transform));
+        Set(kingsChest, "_reminderNo", Clickable<ButtonComponent>("_reminderNo", reminder.transform));
     }
 
     private static T OnlineDialog<T>(string name) where T : Component
@@ -56,12 +56,4 @@ public partial class Scene
         return component;
     }
 
-    /// <summary>A button of the game's own (ButtonComponent) on a Button that a click presses.</summary>
-    private static T OnlineButton<T>(string name, Transform parent) where T : ButtonComponent
-    {
-        var go = Placeholder(name, parent);
-        var component = go.AddComponent<T>();
-        Set(component, "_button", go.AddComponent<Button>());
-        return component;
-    }
 }

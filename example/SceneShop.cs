@@ -97,15 +97,6 @@ public partial class Scene
         return last;
     }
 
-    /// <summary>A button of the game's own whose Button is on its object, so that `click NAME` presses it.</summary>
-    private static T Clickable<T>(string name, Transform parent) where T : ButtonComponent
-    {
-        var go = Placeholder(name, parent);
-        var button = go.AddComponent<T>();
-        Set(button, "_button", go.AddComponent<Button>());
-        return button;
-    }
-
     /// <summary>A pack's view, hidden until the game sets its description and shows it.</summary>
     private static T PackView<T>(string name, string productId, Transform parent) where T : PremiumPack
     {

@@ -77,18 +77,18 @@ public partial class Scene
         Set(adReward, "_firstRewardDroprate", 80);
         Set(adReward, "_helmetsDroprate", 10f);
         Set(adReward, "_helmetRewards", new[] { 2, 3, 4 }.Select(i => HelmetAdReward(Heroes[i, 1], 10)).ToList());
-        Set(adReward, "_closeButton", ClickableButton<ButtonComponent>("_closeButton", adReward.transform));
-        var watchAd = ClickableButton<WatchAdButton>("WatchAdButton", _sceneObjects[typeof(GameOverScreen)].transform);
+        Set(adReward, "_closeButton", Clickable<ButtonComponent>("_closeButton", adReward.transform));
+        var watchAd = Clickable<WatchAdButton>("WatchAdButton", _sceneObjects[typeof(GameOverScreen)].transform);
         Set(watchAd, "_format", "{0:00}:{1:00}:{2:00}");
         Set(_sceneObjects[typeof(GameOverScreen)], "_watchAdButton", watchAd);
-        var freeChest = ClickableButton<WatchAdButton>("FreeChestButton", _sceneObjects[typeof(NotEnoughCrownsScreen)].transform);
+        var freeChest = Clickable<WatchAdButton>("FreeChestButton", _sceneObjects[typeof(NotEnoughCrownsScreen)].transform);
         freeChest.gameObject.SetActive(false);
         Set(freeChest, "_format", "{0:00}:{1:00}:{2:00}");
         Set(_sceneObjects[typeof(NotEnoughCrownsScreen)], "_freeChest", freeChest);
 
         // Settings: the pause button opens them in a run; the music; the windows' labels (keys of WIllLocalTexts) and close buttons.
         Add<MusicScript>();
-        ClickableButton<PauseButton>("PauseButton", null);
+        Clickable<PauseButton>("PauseButton", null);
         var settings = _sceneObjects[typeof(SettingsWindow)].transform;
         foreach (var key in new[] { "Settings", "Sound", "Music", "Blood", "Orientation", "Cloud save", "Language", "Restore purchases", "Credits", "Privacy policy", "Rate us", "Follow us" })
             Localized(settings, key.Replace(" ", "") + "Label", key);
@@ -110,15 +110,6 @@ public partial class Scene
     {
         var button = Placeholder(name, parent).AddComponent<Button>();
         button.onClick.AddListener(onClick);
-        return button;
-    }
-
-    /// <summary>A button of the game's own whose Button is on its object, so that `click NAME` presses it.</summary>
-    private static T ClickableButton<T>(string name, Transform parent) where T : ButtonComponent
-    {
-        var go = Placeholder(name, parent);
-        var button = go.AddComponent<T>();
-        Set(button, "_button", go.AddComponent<Button>());
         return button;
     }
 

@@ -80,6 +80,12 @@ public class InAppManager : MonoBehaviour
 
     public void onSoomlaStoreInitialized()
     {
+        // Coins the newer screens saved since the store was last raised to match are given to it first, so none are lost.
+        var savedCoins = Assets.Scripts.Services.GameData.Resources.Coins.Value;
+        if (savedCoins > StoreInventory.GetItemBalance(StoreAssets.COINS_ITEM_ID))
+        {
+            StoreInventory.GiveItem(StoreAssets.COINS_ITEM_ID, savedCoins - StoreInventory.GetItemBalance(StoreAssets.COINS_ITEM_ID));
+        }
         GameController.Coins = StoreInventory.GetItemBalance(StoreAssets.COINS_ITEM_ID);
         Assets.Scripts.Services.GameData.Resources.Coins.Value = GameController.Coins;
         VirtualGoods = StoreInfo.Goods;

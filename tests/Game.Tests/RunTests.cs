@@ -17,7 +17,7 @@ public class RunTests : IClassFixture<Isolated>
     }
 
     /// <summary>The first session: the tutorial's dash, its end, the intro, then the Go button starts the first real run.</summary>
-    public static void StartFirstRun(Scene scene)
+    internal static void StartFirstRun(Scene scene)
     {
         scene.Run("wait 1");
         scene.Run("tap");
@@ -177,6 +177,49 @@ public class RunTests : IClassFixture<Isolated>
             scene.Run("wait 1");
             Assert.Equal(7, StoreInventory.GetItemBalance("coins"));
             Assert.True(GameData.Highscore > 0);
+        });
+    }
+
+    [Fact]
+    public void CoinsTheNewScreensGiveOutsideARunSurviveARestart()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 4");
+            scene.Run("click GameOverScreen/_restartButtom");
+            scene.Run("call ShopController.ShowShop in");
+            scene.Run("click KingRewardButton");
+            scene.Run("wait 3");
+            Assert.Equal(100, (int)GameData.Resources.Coins.Value);
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            Assert.Equal(100, GameController.Coins);
+            Assert.Equal(100, StoreInventory.GetItemBalance("coins"));
+        });
+    }
+
+    [Fact]
+    public void AfterTheFirstRunTheStartScreenLaunchesATutorialAGatheredTutorialChestFirst()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 4");
+            scene.Run("click GameOverScreen/_restartButtom");
+            scene.Run("wait 1");
+            Assert.Equal(Assets.Scripts.Tutorial.TutorialStage.Quests, GameData.TutorialStage);
+        });
+        _game.Start(scene =>
+        {
+            GameData.TutorialStage = Assets.Scripts.Tutorial.TutorialStage.None;
+            GameData.LockedChests.SetGatheredLockedChestsCountByRarity(Assets.Scripts.UI.LockedChests.LockedChestRarity.Tutorial, 1);
+            scene.Run("wait 1");
+            Assert.Equal(Assets.Scripts.Tutorial.TutorialStage.LockedChestSlots, GameData.TutorialStage);
         });
     }
 

@@ -52,7 +52,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             Assert.Equal("100", ui.TowerUpgradePrice.text);
             scene.Run("call UIController.TowerUpgrade");
             scene.Run("wait 2");
-            Assert.Equal(1, ui.HeroTower.Tower.Count);
+            Assert.Single(ui.HeroTower.Tower);
             Assert.Equal(1, (int)GameData.Tower.CurrentLevel.Value);
             Assert.Equal(150, GameController.Coins);
             Assert.Equal(150, StoreInventory.GetItemBalance("coins"));
@@ -63,7 +63,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            Assert.Equal(1, GameController.Instance.HeroTower.Tower.Count);
+            Assert.Single(GameController.Instance.HeroTower.Tower);
             Assert.Equal("150", GameController.Instance.UIController.TowerUpgradePrice.text);
             Assert.Equal(150, (int)GameData.Resources.Coins.Value);
         });
