@@ -165,6 +165,18 @@ public partial class Scene
         return button;
     }
 
+    /// <summary>A reward's settings: its resource, the amounts it ranges over by step, and how much one flying element carries.</summary>
+    private static Assets.Scripts.Services.RewardInformation Reward(Assets.Scripts.ResourceType type, int min, int max, int step, int elementCapacity)
+    {
+        var reward = new Assets.Scripts.Services.RewardInformation();
+        Set(reward, "_resourceType", type);
+        Set(reward, "_minAmount", min);
+        Set(reward, "_maxAmount", max);
+        Set(reward, "_step", step);
+        Set(reward, "_elementCapacity", elementCapacity);
+        return reward;
+    }
+
     private static bool IsLeaf(Type type)
     {
         for (var t = type; t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)

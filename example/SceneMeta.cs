@@ -26,7 +26,7 @@ public partial class Scene
 
         // The king's chest: its window and the buttons that open it, in the shop and on the game-over screen.
         var kingsChest = (KingsChestWindow)_sceneObjects[typeof(KingsChestWindow)];
-        MetaRewards(kingsChest, "_rewards", MetaReward(ResourceType.Coins, 100, 300, 50, 50));
+        MetaRewards(kingsChest, "_rewards", Reward(ResourceType.Coins, 100, 300, 50, 50));
         Set(kingsChest, "_rewardLabels", new List<ResourceLabel> { MetaLabel(kingsChest.transform, ResourceType.Coins) });
         Set(kingsChest, "_rewardSpawnInterval", 0.2f);
         Set(kingsChest, "_rewardsSpawnDelay", 0.5f);
@@ -94,8 +94,8 @@ public partial class Scene
         Set(view, "_getLocalizationKey", "Get");
         Set(quests, "_buttonPrefab", view);
         var questReward = (DailyQuestRewardWindow)_sceneObjects[typeof(DailyQuestRewardWindow)];
-        MetaRewards(questReward, "_rewards", MetaReward(ResourceType.Coins, 50, 150, 25, 25), MetaReward(ResourceType.Stars, 2, 6, 1, 1));
-        MetaRewards(questReward, "_tutorialRewards", MetaReward(ResourceType.Coins, 100, 100, 1, 25), MetaReward(ResourceType.Stars, 5, 5, 1, 1));
+        MetaRewards(questReward, "_rewards", Reward(ResourceType.Coins, 50, 150, 25, 25), Reward(ResourceType.Stars, 2, 6, 1, 1));
+        MetaRewards(questReward, "_tutorialRewards", Reward(ResourceType.Coins, 100, 100, 1, 25), Reward(ResourceType.Stars, 5, 5, 1, 1));
         Set(questReward, "_rewardLabels", new List<ResourceLabel> { MetaLabel(questReward.transform, ResourceType.Coins), MetaLabel(questReward.transform, ResourceType.Stars) });
         Set(questReward, "_rewardSpawnInterval", 0.2f);
         Set(questReward, "_openButtonsDelay", 0.5f);
@@ -139,17 +139,6 @@ public partial class Scene
             Set(window, field, button);
             return button;
         }).ToArray();
-    }
-
-    private static RewardInformation MetaReward(ResourceType type, int min, int max, int step, int elementCapacity)
-    {
-        var reward = new RewardInformation();
-        Set(reward, "_resourceType", type);
-        Set(reward, "_minAmount", min);
-        Set(reward, "_maxAmount", max);
-        Set(reward, "_step", step);
-        Set(reward, "_elementCapacity", elementCapacity);
-        return reward;
     }
 
     private static void MetaRewards(object window, string field, params RewardInformation[] rewards)

@@ -64,9 +64,9 @@ public partial class Scene
         // The premium packs: three descriptions (times in hours), a pack view for each under the game-over screen, the
         // temporary offer's own in its window and its button on the start screen.
         var manager = _sceneObjects[typeof(PremiumPackManager)];
-        Set(manager, "_tempOffer", Pack("temp_offer", Heroes[31, 1], 48f, 0f, "-75%", Reward(ResourceType.Crowns, 100, 10), Reward(ResourceType.Coins, 5000, 500)));
-        Set(manager, "_starterPack", Pack("starter_pack", "", 0f, 24f, "-50%", Reward(ResourceType.Crowns, 50, 10), Reward(ResourceType.Coins, 2000, 500)));
-        Set(manager, "_warriorPack", Pack("warrior_pack", Heroes[12, 1], 0f, 24f, "-60%", Reward(ResourceType.Stars, 50, 10), Reward(ResourceType.Coins, 3000, 500)));
+        Set(manager, "_tempOffer", Pack("temp_offer", Heroes[31, 1], 48f, 0f, "-75%", Reward(ResourceType.Crowns, 100, 100, 1, 10), Reward(ResourceType.Coins, 5000, 5000, 1, 500)));
+        Set(manager, "_starterPack", Pack("starter_pack", "", 0f, 24f, "-50%", Reward(ResourceType.Crowns, 50, 50, 1, 10), Reward(ResourceType.Coins, 2000, 2000, 1, 500)));
+        Set(manager, "_warriorPack", Pack("warrior_pack", Heroes[12, 1], 0f, 24f, "-60%", Reward(ResourceType.Stars, 50, 50, 1, 10), Reward(ResourceType.Coins, 3000, 3000, 1, 500)));
         var packs = _sceneObjects[typeof(PremiumPacksController)];
         packs.transform.SetParent(gameOver.transform, false);
         Set(packs, "_premiumPacks", new List<PremiumPack>
@@ -124,16 +124,5 @@ public partial class Scene
         Set(pack, "_discountRate", discount);
         Set(pack, "_rewardInformations", rewards.ToList());
         return pack;
-    }
-
-    private static RewardInformation Reward(ResourceType type, int amount, int perElement)
-    {
-        var reward = new RewardInformation();
-        Set(reward, "_resourceType", type);
-        Set(reward, "_minAmount", amount);
-        Set(reward, "_maxAmount", amount);
-        Set(reward, "_step", 1);
-        Set(reward, "_elementCapacity", perElement);
-        return reward;
     }
 }

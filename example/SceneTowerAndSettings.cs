@@ -67,7 +67,7 @@ public partial class Scene
         ui.CloseAdReward = Wired(ui.AdRewardWindow.transform, "CloseAdReward", ui.HideAdReward);
         // The newer one: coins (50-100 mostly, else 200-300), or now and then a helmet not yet owned.
         var adReward = (AdRewardWindow)_sceneObjects[typeof(AdRewardWindow)];
-        Set(adReward, "_rewards", new List<RewardInformation> { AdReward(50, 100, 50), AdReward(200, 300, 50) });
+        Set(adReward, "_rewards", new List<RewardInformation> { Reward(ResourceType.Coins, 50, 100, 50, 50), Reward(ResourceType.Coins, 200, 300, 50, 50) });
         var coinsLabel = Placeholder("CoinsLabel", adReward.transform).AddComponent<TextResourceLabel>();
         Set(coinsLabel, "_resourceType", ResourceType.Coins);
         Set(adReward, "_rewardLabels", new List<ResourceLabel> { coinsLabel });
@@ -119,17 +119,6 @@ public partial class Scene
         var label = Placeholder(name, parent);
         label.AddComponent<TextMeshProUGUI>().text = key;
         label.AddComponent<TextLocalizator>();
-    }
-
-    private static RewardInformation AdReward(int min, int max, int step)
-    {
-        var reward = new RewardInformation();
-        Set(reward, "_resourceType", ResourceType.Coins);
-        Set(reward, "_minAmount", min);
-        Set(reward, "_maxAmount", max);
-        Set(reward, "_step", step);
-        Set(reward, "_elementCapacity", step);
-        return reward;
     }
 
     private static HelmetReward HelmetAdReward(string id, int droprate)
