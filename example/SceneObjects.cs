@@ -209,6 +209,8 @@ public partial class Scene
         coin.LifeTime = 10f;
         coin.Acceleration = 30f;
         var sparks = Prefab<HeroSparksScript>("Sparks");
+        var speech = Prefab<DialogScript>("Speech");
+        speech.Text = speech.gameObject.AddComponent<TextMesh>();
         var heroes = new CharacterController[Heroes.GetLength(0)];
         for (var i = 0; i < heroes.Length; i++)
         {
@@ -229,12 +231,13 @@ public partial class Scene
             hero.BumpSpeed = -5f;
             hero.Coin = coin;
             hero.Sparks = sparks;
+            hero.Dialog = speech;
             hero.WeaponsPrefab = weapons;
             hero.GetComponent<Rigidbody2D>().isKinematic = false;
             hero.GetComponent<Rigidbody2D>().gravityScale = 0f;
             heroes[i] = hero;
         }
-        Monster("Orc", coin);
+        Monster("Orc", coin).Dialog = speech;
         return heroes;
     }
 

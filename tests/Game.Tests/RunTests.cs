@@ -132,6 +132,23 @@ public class RunTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void AMonsterLandingOnTheHeroKillsHimAndMocksHimInTheLanguageShown()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            var hero = GameController.PlayerCharacter;
+            Scene.Find("Orc(Clone)").transform.position = hero.transform.position + new Vector3(0f, 1f, 0f);
+            scene.Run("collide Orc(Clone) Knight(Clone)");
+            Assert.True(hero.IsDead);
+            var line = Object.FindObjectsOfType<DialogScript>().Single().Text.text;
+            Assert.Contains(line, Enumerable.Range(1, 5).Select(i => LocalizationText.GetText("KillerMockery" + i)));
+            Assert.DoesNotContain("KillerMockery", line);
+        });
+    }
+
+    [Fact]
     public void AnUnarmedHeroIsBumpedBackAndTheMonsterLives()
     {
         _game.Start(scene =>
