@@ -54,6 +54,14 @@ public partial class Scene
         return go;
     }
 
+    /// <summary>A body that moves by its velocity but doesn't fall: with no collision detection there is no ground to stand on.</summary>
+    private static void Float(Component body)
+    {
+        var rigidbody = body.GetComponent<Rigidbody2D>();
+        rigidbody.isKinematic = false;
+        rigidbody.gravityScale = 0f;
+    }
+
     /// <summary>A scene object holding T, its references filled.</summary>
     private T Add<T>(string name = null, Transform parent = null) where T : Component
     {

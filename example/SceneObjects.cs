@@ -233,8 +233,7 @@ public partial class Scene
             hero.Sparks = sparks;
             hero.Dialog = speech;
             hero.WeaponsPrefab = weapons;
-            hero.GetComponent<Rigidbody2D>().isKinematic = false;
-            hero.GetComponent<Rigidbody2D>().gravityScale = 0f;
+            Float(hero);
             heroes[i] = hero;
         }
         Monster("Orc", coin).Dialog = speech;
@@ -249,8 +248,7 @@ public partial class Scene
         monster.IsJumping = false;
         monster.Coins = 2;
         monster.Coin = coin;
-        monster.GetComponent<Rigidbody2D>().isKinematic = false;
-        monster.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        Float(monster);
         return monster;
     }
 

@@ -33,8 +33,7 @@ public partial class Scene
         game.GiftChestTemplate.Coin = coin;
         game.GiftChestTemplate.CoinsNum = 20;
         game.GiftChestTemplate.IsJumping = false;
-        game.GiftChestTemplate.GetComponent<Rigidbody2D>().isKinematic = false;
-        game.GiftChestTemplate.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        Float(game.GiftChestTemplate);
         game.GiftSpawnPoint = Placeholder("GiftSpawnPoint", game.transform);
         game.LevelBlock_Tutorial_Pref = Block("TutorialBlock", _prefabs.transform, 1);
         game.TutorialSpawn = Placeholder("TutorialSpawn", game.transform);
@@ -59,8 +58,7 @@ public partial class Scene
         chest.Coin = coin;
         chest.Coins = coins;
         chest.IsJumping = false;
-        chest.GetComponent<Rigidbody2D>().isKinematic = false;
-        chest.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        Float(chest);
         return chest;
     }
 }

@@ -18,8 +18,7 @@ public partial class Scene
         axe.Acceleration = 40f;
         axe.Damage = 1f;
         Set(axe, "_attackDistance", 6f);
-        axe.GetComponent<Rigidbody2D>().isKinematic = false;
-        axe.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        Float(axe);
         var knife = Resources.Load<GameObject>("Knife").GetComponent<ThrowingKnifeShellScript>();
         knife.Speed = 20f;
         knife.LifeTime = 1f;
