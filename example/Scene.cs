@@ -263,14 +263,36 @@ public partial class Scene
         foreach (var handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(new PointerEventData(null));
     }
 
-    /// <summary>What a button wired in the scene does: calls a public method on the scene's component of that type.</summary>
-    public static object Call(string target, string argument)
+    /// <summary>
+    /// What the scene's buttons that the start doesn't make are wired to: `call` reaches these alone. The objects the start
+    /// makes are pressed with `click` and met with `trigger` or `collide`.
+    /// </summary>
+    private static readonly string[] Wiring =
     {
+        // The old UI: the armor window, the game-over banners and share buttons, the king's chest window, the age request, settings.
+        "UIController.ShowArmor", "UIController.CheckArmor", "UIController.BuyArmor", "UIController.HideArmor", "UIController.CloseArmor",
+        "UIController.BuyArmorGo", "UIController.BuyPiggy", "UIController.StartTestDrive", "UIController.HidePurchaseWindow",
+        "UIController.ShowKingsChestWindow", "UIController.OpenKingChest", "UIController.HideKingsChestWindow", "UIController.HideAgeRequest",
+        "UIController.ShowSettings", "GameController.Share", "GameController.ShareMedia",
+        // The newer screens: the shop, the leaderboard, the king's reminder, sharing, revive and hearts, the shortage screen.
+        "ShopController.ShowShop", "ShopController.HideShop", "Leaderboard.Show", "KingsChestWindow.ShowReminderBlock", "SharingManager.TakeAndShareScreenshot",
+        "ReviveOffer.YesButtonOnClick", "ReviveOffer.NoButtonOnClick", "HeartsPanel.Revive", "BuyHeartsConfirmationWindow.Buy",
+        "BuyHeartsConfirmationWindow.Close", "NotEnoughCrownsScreen.Hide"
+    };
+
+    /// <summary>What a button wired in the scene does: calls that public method on the scene's component of that type.</summary>
+    private static void Call(string target, string argument)
+    {
+        if (!Wiring.Contains(target))
+        {
+            Console.WriteLine("No button in the scene is wired to " + target);
+            return;
+        }
         var dot = target.LastIndexOf('.');
         var typeName = target.Substring(0, dot);
         var methodName = target.Substring(dot + 1);
         var component = Resources.FindObjectsOfTypeAll<MonoBehaviour>()
-            .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+            .Where(c => c.GetType().Name == typeName)
             .OrderByDescending(c => c.gameObject.activeInHierarchy)
             .FirstOrDefault(c => c.transform.root.name != "Prefabs");
         if (component == null) throw new ArgumentException("No component " + typeName);
@@ -278,16 +300,10 @@ public partial class Scene
             .OrderBy(m => m.GetParameters().Length)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= (argument == null ? 0 : 1) && m.GetParameters().Skip(argument == null ? 0 : 1).All(p => p.IsOptional));
         if (method == null) throw new ArgumentException("No method " + target);
-        // Optional parameters after the argument keep their defaults (SocialNetworksManager.Authenticate Facebook).
-        var args = (argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) })
+        // Optional parameters after the argument keep their defaults (Leaderboard.Show true).
+        var args = (argument == null ? new object[0] : new[] { System.Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) })
             .Concat(method.GetParameters().Skip(argument == null ? 0 : 1).Select(p => Type.Missing)).ToArray();
-        return method.Invoke(method.IsStatic ? null : component, args);
-    }
-
-    private static object Convert(string text, Type type)
-    {
-        if (type.IsEnum) return Enum.Parse(type, text);
-        return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        method.Invoke(method.IsStatic ? null : component, args);
     }
 
     /// <summary>A contact between two objects, delivered to both, as the physics engine would.</summary>

@@ -39,7 +39,7 @@ public partial class Scene
         var share = _sceneObjects[typeof(ShareLastMomentsWindow)];
         Set(share, "_shareButton", Clickable<ButtonComponent>("_shareButton", share.transform));
         Set(share, "_closeButton", Clickable<ButtonComponent>("_closeButton", share.transform));
-        Set(_sceneObjects[typeof(SharingManager)], "_androidAppLink", "https://play.google.com/store/apps/details?id=com.Landeza.WillHero");
+        Set(_sceneObjects[typeof(SharingManager)], "_androidAppLink", "https://play.google.com/store/apps/details?id=com.example.game");
         Add<VideoRecordingController>();
 
         var kingsChest = _sceneObjects[typeof(KingsChestWindow)];

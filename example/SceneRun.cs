@@ -1,5 +1,5 @@
-// The run's scene values: the score label, the buttons that start a run and restart after a game over, the chests of a run
-// (block chest, tower chests, the king's gold chest) and the princess's block.
+// The run's scene values: the score label, the buttons that start a run and restart after a game over, the tutorial's end, the
+// chests of a run (block chest, tower chests, the king's gold quest and its chest) and the princess's block.
 using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,6 +36,9 @@ public partial class Scene
         Float(game.GiftChestTemplate);
         game.GiftSpawnPoint = Placeholder("GiftSpawnPoint", game.transform);
         game.LevelBlock_Tutorial_Pref = Block("TutorialBlock", _prefabs.transform, 1);
+        // The tutorial ends at its block's end; the king's gold quest starts on the way out of the start block.
+        Placeholder("TutorialEnd", game.LevelBlock_Tutorial_Pref.transform).AddComponent<TutorialEndTrigger>().transform.localPosition = new Vector3(18f, 0f, 0f);
+        Placeholder("KingsGoldQuest", level.LevelBlocksList[0].transform).AddComponent<KingsGoldQuestTrigger>().transform.localPosition = new Vector3(2f, 0f, 0f);
         game.TutorialSpawn = Placeholder("TutorialSpawn", game.transform);
 
         // The princess waits at the end of the third block, a big chest beside her.

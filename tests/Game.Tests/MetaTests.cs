@@ -100,7 +100,7 @@ public class MetaTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 40");
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             scene.Run("wait 0.5");
             scene.Run("trigger Knight(Clone) BlockTrigger");
             scene.Run("collide Knight(Clone) LockedChestTutorial(Clone)");
@@ -147,10 +147,10 @@ public class MetaTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             scene.Run("wait 1");
             scene.Run("trigger Knight(Clone) BlockTrigger");
-            scene.Run("call CharacterController.SkillObt sword");
+            scene.Run("collide Knight(Clone) SkillObj");
             scene.Run("tap");
             scene.Run("collide Knight(Clone) Orc(Clone)");
             Assert.Equal(new[] { 1, 0, 1 }, DailyQuestsManager.DailyQuestsModels.Select(m => m.Counter));
@@ -204,7 +204,7 @@ public class MetaTests : IClassFixture<Isolated>
             Assert.Contains("TowerMigrationNotifier/_coinsCountLabel: 30000", Scene.Show());
             scene.Run("click TowerMigrationNotifier/_closeButton");
             Assert.DoesNotContain("TowerMigrationNotifier", Windows());
-            PastTutorial(3);
+            PastTutorial(2);
         });
         _game.Start(scene =>
         {
@@ -213,7 +213,11 @@ public class MetaTests : IClassFixture<Isolated>
             Assert.Equal(5, (int)GameData.Resources.Crowns);
 
             // The third session's restart asks the age before the start screen.
-            scene.Run("call UIController.GameReset");
+            scene.Run("click GoButton");
+            scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 4");
+            scene.Run("click GameOverScreen/_restartButtom");
             Assert.Contains("UIController/AgeRequestWindow", Windows());
             scene.Run("call UIController.HideAgeRequest");
             scene.Run("wait 1");
@@ -444,7 +448,7 @@ public class MetaTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             scene.Run("wait 1");
             scene.Run("trigger Knight(Clone) BlockTrigger");
             var orcs = UnityEngine.Object.FindObjectsOfType<Monster>();

@@ -151,7 +151,8 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             scene.Run("wait 1");
             Assert.Equal("p1", Social.localUser.id);
             Assert.False(FacebookManager.IsLoggedIn);
-            scene.Run("call SocialNetworksManager.Authenticate Facebook");
+            scene.Run("call Leaderboard.Show true");
+            scene.Run("click _connectButton");
             Assert.True(FacebookManager.IsLoggedIn);
             Assert.Equal("Me", GameSettings.Instance.FacebookPlayerData.Nickname);
         });
@@ -182,12 +183,23 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         {
             Online(port);
             DieInFirstRun(scene);
+            // The game-over screen offers the last moments from the sixth session on.
+            GameSettings.GameSessionsAmount.Value = 5;
+        });
+        _game.Start(scene =>
+        {
+            Online(port);
+            scene.Run("wait 1");
+            scene.Run("click GoButton");
+            scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 4");
             Assert.Single(FramesRecorder.Instance.Frames);
-            scene.Run("call ShareLastMomentsWindow.Show");
+            scene.Run("click _openShareLastMomentsButton");
             scene.Run("click _shareButton");
             var png = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "share.png"));
             Assert.Equal(new byte[] { 0, 0, 2, 208, 0, 0, 5, 0 }, png.Skip(16).Take(8));
-            Assert.Contains("Design ShareButton 1", GameAnalytics.Events);
+            Assert.Contains("Design ShareButton 6", GameAnalytics.Events);
         });
     }
 
@@ -432,9 +444,9 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         {
             Online(port);
             scene.Run("wait 1");
-            scene.Run("call GameController.StopTutorial");
+            scene.Run("trigger Knight(Clone) TutorialEnd");
             scene.Run("wait 2");
-            scene.Run("call GameController.GameOver");
+            GameController.Instance.GameOver();
             scene.Run("call GameController.Share");
             Assert.True(GameController.Instance.UIController.NewHighscoreWindow.gameObject.activeSelf);
             scene.Run("call GameController.ShareMedia");
@@ -452,9 +464,9 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         {
             Online(port);
             scene.Run("wait 6");
-            scene.Run("call UIController.ShowRewardedAd gold");
+            GameController.Instance.UIController.ShowRewardedAd("gold");
             scene.Run("wait 3");
-            scene.Run("call UIController.ShowRewardedAd gold");
+            GameController.Instance.UIController.ShowRewardedAd("gold");
             scene.Run("wait 1");
             Assert.Equal(2, (int)GameSettings.AdsCompleted);
             Assert.Equal(new[] { "Design AdsCompleted_1" }, GameAnalytics.Events.Where(e => e.StartsWith("Design AdsCompleted")));
@@ -468,11 +480,11 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         _game.Start(scene =>
         {
             Online(port);
-            scene.Run("call KingsChestWindow.Show");
+            Resources.FindObjectsOfTypeAll<Assets.Scripts.UI.Windows.RewardWindows.KingsChestWindow>().Single().Show();
             scene.Run("wait 2");
             Assert.Contains("Resource Source Coins " + GameSettings.KingsChestStartCoinsReward + " Gift Coins", GameAnalytics.Events);
             UnityEngine.Purchasing.UnityPurchasing.PaymentsSucceed = true;
-            scene.Run("call Purchaser.BuyProductId lord_armor");
+            Purchaser.Instance.BuyProductId("lord_armor");
             Assert.Contains("Business USD 1 Armor lord_armor cart", GameAnalytics.Events);
         });
     }

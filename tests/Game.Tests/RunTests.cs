@@ -22,7 +22,7 @@ public class RunTests : IClassFixture<Isolated>
         scene.Run("wait 1");
         scene.Run("tap");
         scene.Run("wait 1");
-        scene.Run("call GameController.StopTutorial");
+        scene.Run("trigger Knight(Clone) TutorialEnd");
         scene.Run("wait 2");
         scene.Run("click GoButton");
         scene.Run("wait 3");
@@ -116,7 +116,7 @@ public class RunTests : IClassFixture<Isolated>
         {
             StartFirstRun(scene);
             scene.Run("trigger Knight(Clone) BlockTrigger");
-            scene.Run("call CharacterController.SkillObt sword");
+            scene.Run("collide Knight(Clone) SkillObj");
             var monsters = MonstersAlive();
             var kills = 0;
             Monster.Died += (monster, source, death) => kills++;
@@ -283,7 +283,10 @@ public class RunTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             StartFirstRun(scene);
-            scene.Run("call GameController.StartKigsGoldQuest");
+            scene.Run("trigger Knight(Clone) KingsGoldQuest");
+            // The quest schedules the next gift: passing again starts none.
+            scene.Run("trigger Knight(Clone) KingsGoldQuest");
+            Assert.Single(Object.FindObjectsOfType<GiftChest>());
             scene.Run("collide Knight(Clone) GiftChest(Clone)");
             scene.Run("wait 8");
             Assert.Equal(20, GameController.Coins);

@@ -35,6 +35,12 @@ public class ShopTests : IClassFixture<Isolated>
         scene.Run("wait 4");
     }
 
+    /// <summary>The game-over screen's skin offer, which the game sets to a helmet.</summary>
+    private static Assets.Scripts.UI.Components.BuySkinButton SkinButton()
+    {
+        return Resources.FindObjectsOfTypeAll<Assets.Scripts.UI.Components.BuySkinButton>().Single(b => b.name == "BuySkinButton");
+    }
+
     private static string Windows()
     {
         return Scene.Show().Split('\n')[0];
@@ -87,7 +93,7 @@ public class ShopTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             FinishFirstRun(scene);
-            scene.Run("call UIController.ShowTestDriveLine");
+            GameController.Instance.UIController.ShowTestDriveLine();
             Assert.Contains("UIController/TestDriveWindow", Windows());
             scene.Run("call UIController.StartTestDrive 1");
             scene.Run("wait 1");
@@ -99,9 +105,11 @@ public class ShopTests : IClassFixture<Isolated>
             for (var run = 0; run < 3; run++)
             {
                 Assert.Equal(helmet, GameData.Characters.TestDriveCharacterId);
-                scene.Run("call GameController.Go");
+                scene.Run("click GoButton");
                 Die(scene);
                 scene.Run("click GameOverScreen/_restartButtom");
+                // The third session's restart asks the age first.
+                if (run == 1) scene.Run("call UIController.HideAgeRequest");
                 scene.Run("wait 1");
             }
             Assert.Equal(0, GameData.Characters.TestDriveCharacterId);
@@ -150,7 +158,10 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.Null(PremiumPackManager.Instance.CurrentPremiumPack.Value);
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare, 1);
             scene.Run("wait 0.1");
-            scene.Run("call UIController.ShowStartMenu");
+            scene.Run("click GoButton");
+            Die(scene);
+            scene.Run("click GameOverScreen/_restartButtom");
+            scene.Run("wait 1");
             Assert.Contains("StartMenuScreen/TempOfferButton/Timer: 47:59:", Scene.Show());
 
             scene.Run("click TempOfferButton");
@@ -172,6 +183,21 @@ public class ShopTests : IClassFixture<Isolated>
         });
     }
 
+    [Fact]
+    public void TypedInputReachesNoHandlerThatRunsAfterAPurchase()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("call UIController.ShowPiggyPurchaseWindow");
+            scene.Run("call UIController.ShowPurchaseWindow 3");
+            Assert.False(GameController.Instance.AvailableArmors[1]);
+            Assert.False(GameController.Instance.AvailableArmors[3]);
+            Assert.Equal(0, GameController.Coins);
+            Assert.DoesNotContain("PurchaseWindow", Windows());
+        });
+    }
+
     // Helmets: stars, the piggy bank, gifts
 
     [Fact]
@@ -182,7 +208,8 @@ public class ShopTests : IClassFixture<Isolated>
             scene.Run("wait 1");
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(LockedChestRarity.Epic, 2);
             GameData.Resources.Stars.Value = 299;
-            scene.Run("call BuySkinButton.SetData 31");
+            SkinButton().SetData(31);
+            scene.Run("wait 0.1");
             Assert.Contains("BuySkinButton/_skinPriceLabel: 300", Scene.Show());
             Assert.Equal(PremiumPackManager.TempOffer, PremiumPackManager.Instance.CurrentPremiumPack.Value);
             scene.Run("click BuySkinButton");
@@ -208,7 +235,7 @@ public class ShopTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call BuySkinButton.SetData 1");
+            SkinButton().SetData(1);
             scene.Run("click BuySkinButton");
             Assert.False(GameController.Instance.AvailableArmors[1]);
             Assert.Equal(0, GameController.Coins);
@@ -260,7 +287,7 @@ public class ShopTests : IClassFixture<Isolated>
             scene.Run("call UIController.ShowArmor");
             scene.Run("call UIController.CheckArmor 5");
             scene.Run("call UIController.BuyArmor");
-            scene.Run("call UIController.ShowTestDriveLine");
+            GameController.Instance.UIController.ShowTestDriveLine();
             scene.Run("call UIController.StartTestDrive 2");
             Assert.NotEqual(5, GameController.Instance.CurCharIndex);
         });
@@ -282,19 +309,19 @@ public class ShopTests : IClassFixture<Isolated>
         {
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(LockedChestRarity.Common, 2);
             scene.Run("wait 1");
-            scene.Run("call TempOfferWindow.Show");
+            GameController.Instance.UIController.TempOfferWindow.Show();
             scene.Run("click TryButton");
             Assert.Equal(31, GameData.Characters.TestDriveCharacterId);
             Assert.True(GameData.PremiumPacks.NextTempOfferTestDriveTime > Now().AddHours(5.9));
             scene.Run("click TempOfferWindow/CloseButton");
             scene.Run("wait 2");
-            scene.Run("call GameController.StopTestDrive");
-            scene.Run("call TempOfferWindow.Show");
+            GameController.Instance.StopTestDrive();
+            GameController.Instance.UIController.TempOfferWindow.Show();
             Assert.Throws<ArgumentException>(() => Scene.Find("TryButton"));
             scene.Run("click TempOfferWindow/CloseButton");
             scene.Run("wait 2");
             GameData.PremiumPacks.NextTempOfferTestDriveTime = Now().AddSeconds(-1);
-            scene.Run("call TempOfferWindow.Show");
+            GameController.Instance.UIController.TempOfferWindow.Show();
             scene.Run("click TryButton");
             Assert.Equal(31, GameData.Characters.TestDriveCharacterId);
         });
@@ -363,7 +390,7 @@ public class ShopTests : IClassFixture<Isolated>
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(LockedChestRarity.Common, 2);
             scene.Run("wait 0.1");
             UnityPurchasing.PaymentsSucceed = true;
-            scene.Run("call TempOfferWindow.Show");
+            GameController.Instance.UIController.TempOfferWindow.Show();
             scene.Run("click TempOfferPack");
             scene.Run("wait 2");
             Assert.False(GameData.PremiumPacks.IsAvailable("starter_pack"));

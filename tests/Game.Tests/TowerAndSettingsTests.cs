@@ -27,7 +27,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         scene.Run("wait 1");
         StoreInventory.GiveItem("coins", coins);
         GameData.Resources.Stars.Value = stars;
-        scene.Run("call GameController.StopTutorial");
+        scene.Run("trigger Knight(Clone) TutorialEnd");
         scene.Run("wait 2");
         scene.Run("click GoButton");
         scene.Run("wait 3");
@@ -44,20 +44,25 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
     [Fact]
     public void TheHeroTowerGrowsAFloorForCoinsAndUnlocksItsIntroBlock()
     {
-        _game.Start(scene => FirstSession(scene, 250, 0));
+        _game.Start(scene =>
+        {
+            FirstSession(scene, 250, 0);
+            // The tower's button shows from the fifth session on.
+            GameSettings.GameSessionsAmount.Value = 5;
+        });
         _game.Start(scene =>
         {
             scene.Run("wait 1");
             var ui = GameController.Instance.UIController;
             Assert.Equal("100", ui.TowerUpgradePrice.text);
-            scene.Run("call UIController.TowerUpgrade");
+            scene.Run("click UpgradeTowerButton");
             scene.Run("wait 2");
             Assert.Single(ui.HeroTower.Tower);
             Assert.Equal(1, (int)GameData.Tower.CurrentLevel.Value);
             Assert.Equal(150, GameController.Coins);
             Assert.Equal(150, StoreInventory.GetItemBalance("coins"));
             Assert.Equal("150", ui.TowerUpgradePrice.text);
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             Assert.Equal("UnlockableBlock1(Clone)", GameController.Instance.LevelController.IntroBlock.name);
         });
         _game.Start(scene =>
@@ -215,12 +220,13 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
+            // The start screen's tower button shows only when the coins cover the price: the game's own calls.
             var ui = GameController.Instance.UIController;
-            scene.Run("call UIController.TowerUpgrade");
+            ui.TowerUpgrade();
             scene.Run("wait 2");
             Assert.Equal(20, GameController.Coins);
             Assert.Equal("150", ui.TowerUpgradePrice.text);
-            scene.Run("call UIController.TowerUpgrade");
+            ui.TowerUpgrade();
             Assert.True(ui.NeedGoldText.gameObject.activeSelf);
             Assert.Equal(20, GameController.Coins);
             Assert.Equal(1, (int)GameData.Tower.CurrentLevel.Value);
@@ -244,7 +250,8 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             Assert.Single(GameController.Instance.HeroTower.Tower);
             Assert.DoesNotContain("TowerUpgradeWindow", Scene.Show().Split('\n')[0]);
 
-            scene.Run("call TowerUpgradeWindow.Show");
+            // The built level leaves the intro screen on: the window opens again from the game's own call.
+            UnityEngine.Object.FindObjectsOfType<TowerUpgradeWindow>().Single().Show();
             scene.Run("click Level2/_priceObject");
             Assert.Contains("NotEnoughCrownsScreen", Scene.Show().Split('\n')[0]);
             Assert.Equal(15, (int)GameData.Resources.Stars.Value);
@@ -268,7 +275,9 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             var ui = GameController.Instance.UIController;
             scene.Run("click ChestButton");
             Assert.Equal("50/100", ui.SetPriseBarText.text);
-            scene.Run("call RouletteHouseScript.SetPrises");
+            // Short of the price the house shows no spin button; spinning all the same buys nothing.
+            Assert.False(ui.SetPriseseButton.gameObject.activeSelf);
+            GameController.Instance.RouletteHouse.SetPrises();
             Assert.True(ui.NeedGoldText.gameObject.activeSelf);
             Assert.False(ui.RollArrowButton.gameObject.activeSelf);
             Assert.Equal(50, GameController.Coins);
@@ -323,11 +332,13 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call UIController.ShowCreditsWindow");
+            scene.Run("call UIController.ShowSettings");
+            scene.Run("click _creditsButton");
             Assert.Equal("Credits", Label("CreditsWindow/Title"));
             scene.Run("click CreditsWindow/CloseButton");
-            scene.Run("call UIController.SetLanguage Russian");
-            scene.Run("call UIController.ShowCreditsWindow");
+            scene.Run("click _languageButton");
+            scene.Run("click RussianButton");
+            scene.Run("click _creditsButton");
             Assert.Equal("Авторы", Label("CreditsWindow/Title"));
         });
     }

@@ -37,7 +37,7 @@ public class WeaponsTests : IClassFixture<Isolated>
     /// <summary>The first session up to its first run: the tutorial's end, the intro, then Go.</summary>
     private static void StartRun(Scene scene)
     {
-        foreach (var line in new[] { "wait 1", "call GameController.StopTutorial", "wait 3", "call GameController.Go", "wait 2", "call GameController.Go", "wait 1" })
+        foreach (var line in new[] { "wait 1", "trigger Knight(Clone) TutorialEnd", "wait 3", "click GoButton", "wait 2", "click GoButton", "wait 1" })
             scene.Run(line);
     }
 
@@ -122,7 +122,7 @@ public class WeaponsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             scene.Run("wait 1");
             Die(scene);
             scene.Run("wait 3");
@@ -371,7 +371,7 @@ public class WeaponsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             scene.Run("wait 1");
             Die(scene);
             scene.Run("wait 3");
@@ -387,7 +387,7 @@ public class WeaponsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call GameController.Go");
+            scene.Run("click GoButton");
             scene.Run("wait 1");
             GameData.Resources.Crowns.Value = 9;
             for (var i = 0; i < 2; i++)
