@@ -259,7 +259,7 @@ public partial class Scene
     {
         var go = Find(name);
         var button = go.GetComponent<Button>();
-        if (button != null && button.interactable) button.onClick.Invoke();
+        if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
         foreach (var handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(new PointerEventData(null));
     }
 
