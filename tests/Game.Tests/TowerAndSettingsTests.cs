@@ -220,7 +220,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            // The start screen's tower button shows only when the coins cover the price: the game's own calls.
+            // The tower button shows from the fifth session on, and only when the coins cover the price: the game's own calls here.
             var ui = GameController.Instance.UIController;
             ui.TowerUpgrade();
             scene.Run("wait 2");
