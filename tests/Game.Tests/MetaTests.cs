@@ -7,6 +7,7 @@ using Assets.Scripts.PushNotificationsSystem;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Components;
 using Assets.Scripts.UI.LockedChests;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = UnityEngine.PlayerPrefs;
@@ -211,6 +212,7 @@ public class MetaTests : IClassFixture<Isolated>
             scene.Run("wait 1");
             Assert.DoesNotContain("TowerMigrationNotifier", Windows());
             Assert.Equal(5, (int)GameData.Resources.Crowns);
+            Assert.Equal(30000, StoreInventory.GetItemBalance("coins"));
 
             // The third session's restart asks the age before the start screen.
             scene.Run("click GoButton");

@@ -186,32 +186,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         });
     }
 
-    // Towers: prices, the once-only migration, the spell tower's stars and scrolls
-
-    [Fact]
-    public void AnOldCoinTowerIsRefundedOnlyOnceAndTheRefundIsKept()
-    {
-        _game.Start(scene =>
-        {
-            FirstSession(scene, 0, 0);
-            UnityEngine.PlayerPrefs.SetInt("TowerLevel", 7);
-        });
-        _game.Start(scene =>
-        {
-            scene.Run("wait 1");
-            Assert.Equal(30000, GameController.Coins);
-            Assert.Equal("30000", Label("TowerMigrationNotifier/_coinsCountLabel"));
-            scene.Run("click TowerMigrationNotifier/_closeButton");
-            Assert.DoesNotContain("TowerMigrationNotifier", Scene.Show().Split('\n')[0]);
-        });
-        _game.Start(scene =>
-        {
-            scene.Run("wait 1");
-            Assert.Equal(30000, GameController.Coins);
-            Assert.Equal(30000, StoreInventory.GetItemBalance("coins"));
-            Assert.DoesNotContain("TowerMigrationNotifier", Scene.Show().Split('\n')[0]);
-        });
-    }
+    // Towers: prices, the spell tower's stars and scrolls
 
     [Fact]
     public void TheCoinTowerCostsMoreEachFloorAndTooFewCoinsBuyNothing()
