@@ -189,8 +189,9 @@ public partial class Scene
         BuildTowerAndSettings();
         BuildOnline();
         FillAll();
-        // The game-over screen's parts wait hidden until the game shows them.
-        for (var i = 0; i < gameOver.transform.childCount; i++) gameOver.transform.GetChild(i).gameObject.SetActive(false);
+        // The game-over screen's and the hearts panel's parts wait hidden until the game shows them.
+        foreach (var panel in new[] { gameOver.transform, _sceneObjects[typeof(HeartsPanel)].transform })
+            for (var i = 0; i < panel.childCount; i++) panel.GetChild(i).gameObject.SetActive(false);
     }
 
     // Each job group's scene values, in its own file.

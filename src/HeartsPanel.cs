@@ -39,21 +39,47 @@ public class HeartsPanel : MonoBehaviour
     [SerializeField]
     private GameObject _plusHearts;
 
+    [SerializeField]
+    private ReviveOffer _reviveOffer;
+
     private void Awake()
     {
         Instance = this;
     }
 
+    /// <summary>
+    /// While shown, the label follows the hearts left and, while one is missing, the timer counts
+    /// down to the next heart.
+    /// </summary>
     private void Update()
     {
+        if (!_isShown) return;
+        _count.text = RequestHearts().ToString();
+        _timer.gameObject.SetActive(CurHearts < _maxHeart);
+        _plusHearts.SetActive(CurHearts < _maxHeart);
+        if (CurHearts >= _maxHeart) return;
+        TimeSpan toAll = Assets.Scripts.Services.PlayerPrefs.GetDateTime("HeartRecovery", default(DateTime)) - UnbiasedTime.Instance.Now();
+        TimeSpan toNext = TimeSpan.FromSeconds(toAll.TotalSeconds - (this._maxHeart - CurHearts - 1) * this._recoveryTime);
+        _timer.text = string.Format(_format, (int)toNext.TotalMinutes, toNext.Seconds);
     }
 
     public void Show()
     {
+        _isShown = true;
+        _back.SetActive(true);
+        _heart.SetActive(true);
+        _count.gameObject.SetActive(true);
+        Update();
     }
 
     public void Hide()
     {
+        _isShown = false;
+        _back.SetActive(false);
+        _heart.SetActive(false);
+        _count.gameObject.SetActive(false);
+        _timer.gameObject.SetActive(false);
+        _plusHearts.SetActive(false);
     }
 
     /// <summary>
@@ -114,6 +140,7 @@ public class HeartsPanel : MonoBehaviour
         GameController.Instance.OnRevive();
         GameController.PlayerCharacter.Revive();
         this.Hide();
+        _reviveOffer.gameObject.SetActive(false);
     }
 
     public void BuyHearts()

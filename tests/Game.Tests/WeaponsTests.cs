@@ -327,13 +327,29 @@ public class WeaponsTests : IClassFixture<Isolated>
     [Fact]
     public void EachHeartRevivalTakesAHeartThatComesBackWithTime()
     {
+        PlayFirstSession(7);
         _game.Start(scene =>
         {
             scene.Run("wait 1");
+            scene.Run("click GoButton");
+            scene.Run("wait 1");
             Assert.Equal(5, HeartsPanel.Instance.RequestHearts());
-            scene.Run("call HeartsPanel.Revive");
-            scene.Run("call HeartsPanel.Revive");
-            Assert.Equal(3, HeartsPanel.Instance.RequestHearts());
+            // A heart revival closes the offer: the next death offers again, and the game over shows the hearts left.
+            for (var hearts = 4; hearts >= 3; hearts--)
+            {
+                Die(scene);
+                scene.Run("wait 3");
+                Assert.True(ReviveOffered);
+                scene.Run("call HeartsPanel.Revive");
+                Assert.False(Hero.IsDead || ReviveOffered);
+                Assert.Equal(hearts, HeartsPanel.Instance.RequestHearts());
+            }
+            Die(scene);
+            scene.Run("wait 3");
+            scene.Run("call ReviveOffer.NoButtonOnClick");
+            scene.Run("wait 3");
+            Assert.Contains("HeartsPanel/_count: 3", Scene.Show());
+            Assert.Matches("HeartsPanel/_timer: 29:[0-9]{2}", Scene.Show());
             Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", DateTime.Now.AddSeconds(1000));
             Assert.Equal(4, HeartsPanel.Instance.RequestHearts());
             Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", DateTime.Now.AddSeconds(-1));
