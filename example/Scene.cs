@@ -219,17 +219,14 @@ public partial class Scene
                 Engine.Advance(float.Parse(parts[1], CultureInfo.InvariantCulture));
                 break;
             case "click":
-                Click(parts[1]);
-                Engine.Step(Engine.FrameTime);
+                Engine.Step(Engine.FrameTime, () => Click(parts[1]));
                 break;
             case "call":
-                Call(parts[1], parts.Length > 2 ? string.Join(" ", parts.Skip(2)) : null);
-                Engine.Step(Engine.FrameTime);
+                Engine.Step(Engine.FrameTime, () => Call(parts[1], parts.Length > 2 ? string.Join(" ", parts.Skip(2)) : null));
                 break;
             case "collide":
             case "trigger":
-                Contact(Find(parts[1]), Find(parts[2]), parts[0] == "trigger");
-                Engine.Step(Engine.FrameTime);
+                Engine.Step(Engine.FrameTime, () => Contact(Find(parts[1]), Find(parts[2]), parts[0] == "trigger"));
                 break;
             case "show":
                 Console.Write(Show());

@@ -564,6 +564,12 @@ public class UIController : MonoBehaviour
                 BuyArmorButton.gameObject.SetActive(true);
                 ArmorWindowPlayButton.gameObject.SetActive(false);
 
+                // The Red Dragon is sold for 300 stars, outside the store, as on BuySkinButton.
+                if (GameController.CharacterList[Number].Id == "red_dragon_armor") {
+                    ArmorPrice.text = "300";
+                    return;
+                }
+
                 // This cast assumes the armor is sold through the market; any other purchase type
                 // fails here.
                 PurchasableVirtualItem i =

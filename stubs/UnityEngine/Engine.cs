@@ -53,16 +53,16 @@ namespace UnityEngine
             for (var i = 0; i < frames; i++) Step(FrameTime);
         }
 
-        /// <summary>One frame: Start, FixedUpdate and physics, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy.</summary>
-        public static void Step(float dt)
+        /// <summary>One frame: Start, the player's input and Start of what it made, FixedUpdate and physics, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy.</summary>
+        public static void Step(float dt, Action input = null)
         {
             FrameCount++;
             Time.Advance(dt);
-            foreach (var mb in Starting.Where(b => !b.Destroyed && b.isActiveAndEnabled).ToArray())
+            RunStarts();
+            if (input != null)
             {
-                Starting.Remove(mb);
-                mb.Started = true;
-                if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
+                input();
+                RunStarts();
             }
 
             _fixedAccumulator += dt * Time.timeScale;
@@ -92,6 +92,19 @@ namespace UnityEngine
                 Destroys.Remove(d);
                 DestroyNow(d.target);
             }
+        }
+
+        /// <summary>Start on every script that waits for it, also on those that a Start makes, as Unity does before their first update.</summary>
+        private static void RunStarts()
+        {
+            MonoBehaviour[] starting;
+            while ((starting = Starting.Where(b => !b.Destroyed && b.isActiveAndEnabled).ToArray()).Length > 0)
+                foreach (var mb in starting)
+                {
+                    Starting.Remove(mb);
+                    mb.Started = true;
+                    if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
+                }
         }
 
         /// <summary>Destroys every object and clears the loop, for a fresh scene.</summary>

@@ -102,6 +102,9 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.InRange(helmet, 2, game.CharacterList.Length - 2);
             Assert.Equal(game.CharacterList[helmet].name + "(Clone)", GameController.PlayerCharacter.name);
             Assert.True(GameSettings.NextTestDriveTime > Now().AddHours(1.9));
+            // The armor window rebuilds the hero: Go on the next frame finds his weapons started.
+            scene.Run("call UIController.ShowArmor");
+            scene.Run("call UIController.CloseArmor");
             for (var run = 0; run < 3; run++)
             {
                 Assert.Equal(helmet, GameData.Characters.TestDriveCharacterId);
@@ -313,6 +316,10 @@ public class ShopTests : IClassFixture<Isolated>
             scene.Run("click TryButton");
             Assert.Equal(31, GameData.Characters.TestDriveCharacterId);
             Assert.True(GameData.PremiumPacks.NextTempOfferTestDriveTime > Now().AddHours(5.9));
+            // The armor window shows the driven Red Dragon at its price in stars, which the store doesn't sell.
+            scene.Run("call UIController.ShowArmor");
+            Assert.Equal("300", GameController.Instance.UIController.ArmorPrice.text);
+            scene.Run("call UIController.CloseArmor");
             scene.Run("click TempOfferWindow/CloseButton");
             scene.Run("wait 2");
             GameController.Instance.StopTestDrive();
