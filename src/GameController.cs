@@ -383,6 +383,12 @@ public class GameController : MonoSingleton<GameController> {
 		}
 		GameData.Resources.Coins.Value = Coins;
 
+		// The round's best is saved before RoundFinished, whose progress sync carries it; BestScore,
+		// the best on screen, follows at the game-over screen (ScoreApply).
+		if (Points > GameData.Highscore) {
+			GameData.Highscore = Points;
+			Leaderboards.RepScore(Points);
+		}
 		if (RoundFinished != null) RoundFinished();
 
 		// The screenshot coroutine is what sets isGameOver, which starts the timer in Update.

@@ -129,6 +129,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             DieInFirstRun(scene);
         });
         Assert.Equal(1, CloudInt("p1", 6));
+        Assert.True(CloudInt("p1", 2) > 0);
         Directory.Delete(_game.DataPath, true);
         _game.Start(scene =>
         {
@@ -138,6 +139,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             scene.Run("click CloudConfirmationDialog/_yesButton");
             Assert.Equal(1, (int)GameSettings.GameSessionsAmount);
             Assert.Equal("p1", GameData.ProgressSynchronization.GameProgressSyncAccountId);
+            Assert.Equal(GameData.Highscore.ToString(), GameController.Instance.UIController.BestScore.text);
         });
     }
 
@@ -359,7 +361,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
     // Sign-in
 
     [Fact]
-    public void NativeLeaderboardGetsTheRunsNewBestScore()
+    public void BothLeaderboardsGetTheRunsNewBestScore()
     {
         var port = _port;
         _game.Start(scene =>
@@ -368,6 +370,8 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             DieInFirstRun(scene);
             Assert.Equal(GameData.Highscore, (int)Social.ReportedScores.Single().Value);
             Assert.True(GameData.Highscore > 0);
+            scene.Run("call Leaderboard.Show true");
+            Assert.EndsWith(" " + GameData.Highscore, Rows().Single());
         });
     }
 

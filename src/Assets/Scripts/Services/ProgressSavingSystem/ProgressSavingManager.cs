@@ -254,6 +254,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 			});
 
 			GameData.Highscore = progress.Highscore;
+			MonoSingleton<GameController>.Instance.BestScore = progress.Highscore;
+			MonoSingleton<GameController>.Instance.UIController.BestScore.text = progress.Highscore.ToString();
 			GameData.Characters.Collected = progress.AvailableHelmetsIds;
 			GameData.Tower.CurrentLevel.Value = progress.CastleLevel;
 			MonoSingleton<GameController>.Instance.HeroTower.BuildTower();

@@ -342,8 +342,8 @@ namespace Assets.Scripts.UI.Leaderboards
                         _records[i].IsUserRecord = _records[i - 1].IsUserRecord;
                     }
                     _currentPlayerPosition = index;
-                    SetLeaderboardRecord(_currentPlayerPosition, _playerProfile, playerHighscore, true);
                 }
+                SetLeaderboardRecord(_currentPlayerPosition, _playerProfile, playerHighscore, true);
             }
         }
     }
