@@ -46,6 +46,7 @@ public class RouletteHouseScript : MonoBehaviour {
 		}
 		StoreInventory.TakeItem("coins", RoulettePlayPrice);
 		GameController.Coins -= RoulettePlayPrice;
+		Assets.Scripts.Services.GameData.Resources.Coins.Value = GameController.Coins;
 		GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Coins", RoulettePlayPrice, "Roulette", "Coins");
 
 		// Armors 0 and 1 (the first hero and the piggy bank) are never on the wheel; owned ones

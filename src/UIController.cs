@@ -893,7 +893,7 @@ public class UIController : MonoBehaviour
                 // Only hours and minutes are printed; days are dropped.
                 TimeToKingsRewardLineTimer.text = _ts.Hours.ToString() + "h. " + _ts.Minutes.ToString() + "m.";
                 //We aren’t offering an ad reward if it isn’t ready
-                if (GameController.PlayerSessionNum > 10 && GameController.NextAdTime < UnbiasedTime.Instance.Now()
+                if (GameController.PlayerSessionNum > 10 && GameSettings.NextAdTime.Value < UnbiasedTime.Instance.Now()
                     && ADManager.IsRewardReady){
                     AdLine.gameObject.SetActive(true);
                     _animAdLine.Play("Appear");
@@ -1267,8 +1267,7 @@ public class UIController : MonoBehaviour
             else if (GameController.LevelController.IsInRouletteHouse) {
                 HideRouletteHouseUi();
             }
-            GameController.NextAdTime = UnbiasedTime.Instance.Now().AddSeconds(180);
-            GameSettings.NextAdTime.Value = GameController.NextAdTime;
+            GameSettings.NextAdTime.Value = UnbiasedTime.Instance.Now().AddSeconds(180);
         }
         else if (adTag == "reroll") {
             GameController.RouletteHouse.Reroll();
@@ -1845,7 +1844,7 @@ public class UIController : MonoBehaviour
             SetPriseBarText.text = GameController.Coins
                 + "/" + GameController.RouletteHouse.RoulettePlayPrice.ToString();
             SetPriseBar.value = Mathf.Floor(40 * GameController.Coins / GameController.RouletteHouse.RoulettePlayPrice);
-            if (GameController.NextAdTime < UnbiasedTime.Instance.Now()){
+            if (GameSettings.NextAdTime.Value < UnbiasedTime.Instance.Now()){
                 // Offers the coins-for-ad button only once a rewarded ad is loaded; otherwise it
                 // starts a load so the button can show on a later visit.
                 if (ADManager.IsRewardReady){
@@ -1856,10 +1855,10 @@ public class UIController : MonoBehaviour
                     // nothing until a rewarded ad is ready.
                     ADManager.RequestRew();
                 }
-            }else if(GameController.NextAdTime > UnbiasedTime.Instance.Now() 
+            }else if(GameSettings.NextAdTime.Value > UnbiasedTime.Instance.Now() 
                 && ADManager.IsRewardReady){
                 System.TimeSpan _ts = new System.TimeSpan();
-                _ts = GameController.NextAdTime - UnbiasedTime.Instance.Now();
+                _ts = GameSettings.NextAdTime.Value - UnbiasedTime.Instance.Now();
                 if(_ts.TotalSeconds < 180)
                 {
                     GetCoinsRoulettBar.gameObject.SetActive(true);

@@ -85,6 +85,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             scene.Run("click SetPriseseButton");
             Assert.Equal(0, GameController.Coins);
             Assert.Equal(0, StoreInventory.GetItemBalance("coins"));
+            Assert.Equal(0, (int)GameData.Resources.Coins.Value);
             scene.Run("click RollArrowButton");
             scene.Run("wait 6");
             scene.Run("click GetPriseButton");
@@ -130,6 +131,11 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             var button = Resources.FindObjectsOfTypeAll<WatchAdButton>().Single(b => b.name == "WatchAdButton");
             Assert.False(button.gameObject.activeSelf);
             Assert.False(button.IsFull);
+            // The roulette house shares the cooldown: no coin ad of its own.
+            scene.Run("click AdRewardWindow/_closeButton");
+            scene.Run("click GameOverScreen/_restartButtom");
+            scene.Run("click ChestButton");
+            Assert.False(GameController.Instance.UIController.GetCoinRoulettButton.gameObject.activeSelf);
         });
     }
 
@@ -248,6 +254,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             Assert.Equal(15, (int)GameData.Resources.Stars.Value);
             Assert.Equal(1, (int)GameData.Tower.CurrentLevel.Value);
             Assert.Single(GameController.Instance.HeroTower.Tower);
+            Assert.Equal("150", GameController.Instance.UIController.TowerUpgradePrice.text);
             Assert.DoesNotContain("TowerUpgradeWindow", Scene.Show().Split('\n')[0]);
 
             // The built level leaves the intro screen on: the window opens again from the game's own call.
@@ -288,7 +295,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             scene.Run("click CloseAdReward");
             Assert.True(ui.SetPriseseButton.gameObject.activeSelf);
             Assert.False(ui.GetCoinRoulettButton.gameObject.activeSelf);
-            Assert.True(GameController.Instance.NextAdTime > UnbiasedTime.Instance.Now().AddSeconds(170));
+            Assert.True(GameSettings.NextAdTime.Value > UnbiasedTime.Instance.Now().AddSeconds(170));
             Assert.All(Resources.FindObjectsOfTypeAll<WatchAdButton>(), button => Assert.False(button.IsFull, button.name));
         });
         _game.Start(scene =>

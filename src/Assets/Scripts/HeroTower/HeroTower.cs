@@ -94,6 +94,7 @@ namespace Assets.Scripts.HeroTower
             Tower[Tower.Count - 1].transform.parent = transform;
             Tower[Tower.Count - 1].GetComponent<Animator>().Play("Rise");
             ShowUnlockable(Tower.Count);
+            GameController.UIController.TowerUpgradePriceSet();
             // The intro screen and exclamation marker are updated one second later, after the rise
             // has started.
             MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds( 1 , () =>
