@@ -236,11 +236,23 @@ public partial class Scene
             Float(hero);
             heroes[i] = hero;
         }
-        Monster("Orc", coin).Dialog = speech;
+        Monster("Orc", coin, speech);
+        // The orcs the fights tell apart: one behind a raised shield, one with an axe, and a boss.
+        var shielded = Monster("ShieldOrc", coin, speech);
+        shielded.Shield = Placeholder("Shield", shielded.transform);
+        shielded.Shield.tag = "Shield";
+        shielded.ShieldOn = true;
+        var armed = Monster("ArmedOrc", coin, speech);
+        armed.IsAxeWeapon = true;
+        armed.AxeWeapon = Placeholder("AxeWeapon", armed.transform);
+        var boss = Monster("Boss", coin, speech);
+        boss.IsBoss = true;
+        boss.HitPoints = 3f;
+        boss.Coins = 10;
         return heroes;
     }
 
-    private Monster Monster(string name, CoinScript coin)
+    private Monster Monster(string name, CoinScript coin, DialogScript speech)
     {
         var monster = Prefab<Monster>(name);
         monster.gameObject.tag = "Monster";
@@ -248,6 +260,7 @@ public partial class Scene
         monster.IsJumping = false;
         monster.Coins = 2;
         monster.Coin = coin;
+        monster.Dialog = speech;
         Float(monster);
         return monster;
     }

@@ -1,5 +1,7 @@
-// The run's scene values: the score label, the buttons that start a run and restart after a game over, the tutorial's end, the
-// chests of a run (block chest, tower chests, the king's gold quest and its chest) and the princess's block.
+// The run's scene values: the score label, the buttons that start a run and restart after a game over, the game over's
+// labels, the fights (the orcs in the blocks, the blood pool, the combo), the coin pool, the tutorial's end, the chests of a
+// run (block chest, tower chests, the king's gold quest and its chest) and the princess's block.
+using System.Linq;
 using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +23,31 @@ public partial class Scene
         restart.onClick.AddListener(game.GameReset);
         restart.onClick.AddListener(ui.GameReset);
         Set(_sceneObjects[typeof(GameOverScreen)], "_restartButtom", restart);
+
+        // The new highscore's figure and the gold-to-chest count sit in their windows, which wait hidden for the game over.
+        Inside(ui, ui.gameObject, "NewHighscoreWindow").SetActive(false);
+        Inside(ui, ui.NewHighscoreWindow.gameObject, "NewHSWinScore");
+        Inside(ui, ui.gameObject, "GoldToChestLine").SetActive(false);
+        Inside(ui, ui.GoldToChestLine, "GoldToChestNum");
+
+        // The fights: the orcs the code tells apart wait in the first phase's blocks, a shielded orc in the first, an armed
+        // orc and a boss in the second; kills shoot drops from the blood pool; the newer combo shows as long as the older.
+        level.LevelBlocksListPrefs[1].SpawnPointList[1].Monster = Resources.Load<GameObject>("ShieldOrc");
+        level.LevelBlocksListPrefs[2].SpawnPointList[1].Monster = Resources.Load<GameObject>("ArmedOrc");
+        level.LevelBlocksListPrefs[2].SpawnPointList[2].Monster = Resources.Load<GameObject>("Boss");
+        var blood = (BloodManagerScript)_sceneObjects[typeof(BloodManagerScript)];
+        blood.Bloods = Enumerable.Range(0, 40).Select(i =>
+        {
+            var drop = Placeholder("Blood", blood.transform).AddComponent<BloodScript>();
+            drop.VertForce = 100f;
+            drop.MaxLifeTime = 1f;
+            drop.GetComponent<Rigidbody2D>().isKinematic = false;
+            drop.gameObject.SetActive(false);
+            return drop;
+        }).ToList();
+        Set(_sceneObjects[typeof(Combo)], "_localizationKey", "COMBO:");
+        Set(_sceneObjects[typeof(Combo)], "_displayTime", 2f);
+        Set(_sceneObjects[typeof(CoinPullScript)], "_coin", coin);
 
         ((SpawnController)_sceneObjects[typeof(SpawnController)]).Chest = Chest("Chest", coin, 5);
         game.TowerChestPref = Chest("TowerChest", coin, 10);

@@ -24,9 +24,20 @@ public partial class Scene
             var helmet = Placeholder(Heroes[i, 0], armorWindow.transform);
             Placeholder("Lock", helmet.transform);
             Placeholder("ToPlay", helmet.transform);
+            helmet.AddComponent<Button>().onClick.AddListener(() => ui.CheckArmor(i));
             return helmet.GetComponent<Image>();
         }).ToList();
-        Inside(ui, armorWindow, "CurArmorName", "ArmorPrice");
+        Inside(ui, armorWindow, "CurArmorName", "ArmorPrice", "BuyArmorButton", "ArmorWindowPlayButton");
+        ui.BuyArmorButton.onClick.AddListener(ui.BuyArmor);
+        ui.ArmorWindowPlayButton.onClick.AddListener(((GameController)_sceneObjects[typeof(GameController)]).Go);
+        // The start screen's helmets button zooms to the hero, where the armor window opens; the helmets tutorial goes through them.
+        ui.ArmorButton = Wired(ui.transform, "ArmorButton", ui.HideStartMenu);
+        ui.ArmorButton.onClick.AddListener(((LevelController)_sceneObjects[typeof(LevelController)]).ZoomToHero);
+        var tutorial = _sceneObjects[typeof(Assets.Scripts.Tutorial.TutorialController)];
+        Set(tutorial, "_helmetsButton", ui.ArmorButton);
+        Set(tutorial, "_helmetsScreenAnimator", armorWindow.GetComponent<Animator>());
+        Set(tutorial, "_buyHelmetButton", ui.BuyArmorButton);
+        Set(tutorial, "_useHelmetButton", ui.ArmorWindowPlayButton);
         // The offer lines at a game over wait hidden, with their labels.
         foreach (var line in new[] { "BuySkinLine", "BuyPiggyBankLine" }) Inside(ui, ui.gameObject, line).SetActive(false);
         Inside(ui, ui.BuySkinLine, "BuyItemName", "BuyItemPrice");
@@ -45,6 +56,11 @@ public partial class Scene
         var shopScreen = Inside(shop, shop.gameObject, "_shopScreen");
         shopScreen.SetActive(false);
         Inside(shop, shopScreen, "_grid");
+        // The start screen's shop button and the shop's close button, which the king's shop tutorial goes through.
+        var shopButton = Wired(_sceneObjects[typeof(StartMenuScreen)].transform, "ShopButton", () => ((ShopController)shop).ShowShop("in"));
+        Set(shop, "_shopButton", shopButton);
+        Set(tutorial, "_shopButton", shopButton);
+        Set(tutorial, "_shopCloseButton", Wired(shopScreen.transform, "CloseButton", ((ShopController)shop).HideShop));
         Set(shop, "_shopItemPrefab", Clickable<Assets.Scripts.UI.Shop.ShopItem>("ShopItem", _prefabs.transform));
         var confirmation = _sceneObjects[typeof(Assets.Scripts.UI.Shop.BuyItemConfirmationDialog)];
         Set(confirmation, "_shopItem", Clickable<Assets.Scripts.UI.Shop.ShopItem>("ShopItem", confirmation.transform));

@@ -3,6 +3,7 @@
 using System.Linq;
 using Assets.Scripts.Player.Weapons.Axes;
 using Assets.Scripts.Player.Weapons.Bombs;
+using Assets.Scripts.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +12,7 @@ public partial class Scene
     partial void BuildWeapons()
     {
         // Monsters are on layer 21, where the axes, the hammer and the spells look for them.
-        Resources.Load<GameObject>("Orc").layer = 21;
+        foreach (var monster in new[] { "Orc", "ShieldOrc", "ArmedOrc", "Boss" }) Resources.Load<GameObject>(monster).layer = 21;
 
         var axe = Resources.Load<GameObject>("AxeProjectile").GetComponent<AxeProjectile>();
         axe.VertForce = 800f;
@@ -22,10 +23,13 @@ public partial class Scene
         var knife = Resources.Load<GameObject>("Knife").GetComponent<ThrowingKnifeShellScript>();
         knife.Speed = 20f;
         knife.LifeTime = 1f;
-        foreach (var bomb in new BombProjectile[] { Resources.Load<GameObject>("ThrowableBomb").GetComponent<ThrowableBomb>(), Resources.Load<GameObject>("DroppableBomb").GetComponent<DroppableBomb>() })
+        var throwable = Resources.Load<GameObject>("ThrowableBomb").GetComponent<ThrowableBomb>();
+        foreach (var bomb in new BombProjectile[] { throwable, Resources.Load<GameObject>("DroppableBomb").GetComponent<DroppableBomb>() })
             Set(bomb, "_transform", bomb.transform);
+        Set(throwable, "_applicableForce", new Vector2(200f, 0f));
+        Float(throwable);
 
-        // Each regular level block holds a skill object, a weapon pickup and a scroll.
+        // Each regular level block holds a skill object, a weapon pickup, a scroll and a stone block of two hits.
         var level = (LevelController)_sceneObjects[typeof(LevelController)];
         foreach (var block in level.LevelBlocksListPrefs.Skip(1))
         {
@@ -36,6 +40,16 @@ public partial class Scene
             weapon.transform.localPosition = new Vector3(8f, 1f, 0f);
             Set(weapon, "_weaponSprites", new[] { Resources.Load<Sprite>("WeaponItemAxe"), Resources.Load<Sprite>("WeaponItemBomb") });
             Placeholder("ScrollItem", block.transform).AddComponent<ScrollItem>().transform.localPosition = new Vector3(13f, 1f, 0f);
+            var boulder = Placeholder("Boulder", block.transform).AddComponent<BoulderScript>();
+            boulder.transform.localPosition = new Vector3(17f, 0f, 0f);
+            Set(boulder, "_hitPoints", 2);
+            Set(boulder, "_boulderParts", Enumerable.Range(0, 4).Select(i =>
+            {
+                var part = Placeholder("BoulderPart", boulder.transform).AddComponent<BoulderPartScript>();
+                part.VertForce = 200f;
+                part.MaxLifeTime = 1f;
+                return part;
+            }).ToArray());
         }
 
         // A spell's damaging part kills the monsters it touches and counts them on its scroll.
@@ -61,5 +75,15 @@ public partial class Scene
         Set(_sceneObjects[typeof(ReviveOffer)], "_revivePrice", 10);
         Set(_sceneObjects[typeof(HeartsPanel)], "_buyHeartsConfirmationDialog", _sceneObjects[typeof(BuyHeartsConfirmationWindow)].gameObject);
         Set(_sceneObjects[typeof(BuyHeartsConfirmationWindow)], "_recoverPrice", 30);
+        // The hearts panel's heart revives for a heart and its plus opens the buy-hearts window: the revive tutorial's buttons.
+        var tutorial = _sceneObjects[typeof(TutorialController)];
+        var hearts = (HeartsPanel)_sceneObjects[typeof(HeartsPanel)];
+        var buyHearts = _sceneObjects[typeof(BuyHeartsConfirmationWindow)].gameObject;
+        var heart = Wired(hearts.transform, "_heart", hearts.Revive);
+        var plusHearts = Wired(hearts.transform, "_plusHearts", () => buyHearts.SetActive(true));
+        Set(hearts, "_heart", heart.gameObject);
+        Set(hearts, "_plusHearts", plusHearts.gameObject);
+        Set(tutorial, "_useHeartButton", heart);
+        Set(tutorial, "_openHeartsPanelButton", plusHearts);
     }
 }

@@ -495,4 +495,32 @@ public class MetaTests : IClassFixture<Isolated>
             Assert.Equal(0, fresh.Counter);
         });
     }
+
+    [Fact]
+    public void ABossCountsAsABossABombKillForTheBombsQuestAndAStoneBlockBreaksAtItsLastHit()
+    {
+        _game.Start(scene =>
+        {
+            RunTests.StartFirstRun(scene);
+            // A boss, ten orcs with bombs, ten stone blocks.
+            var quests = new[] { 3, 7, 9 };
+            for (var i = 0; i < quests.Length; i++) GameData.DailyQuests.SetQuestId(i, quests[i]);
+            GameController.Instance.LevelController.Phases[GameController.Instance.Phase] = new[] { 2 };
+            scene.Run("trigger Knight(Clone) BlockTrigger");
+            scene.Run("collide Knight(Clone) SkillObj");
+            foreach (var line in new[] { "tap", "collide Knight(Clone) Boss(Clone)", "wait 0.3", "tap", "collide Knight(Clone) Boss(Clone)", "wait 0.3", "tap",
+                         "collide Knight(Clone) Boss(Clone)", "tap", "collide Knight(Clone) Boulder", "wait 0.3" }) scene.Run(line);
+            Assert.Equal(new[] { 1, 0, 0 }, DailyQuestsManager.DailyQuestsModels.Select(m => m.Counter));
+            scene.Run("tap");
+            scene.Run("collide Knight(Clone) Boulder");
+            var hero = GameController.PlayerCharacter;
+            // A chest's weapon is random: the bomb is handed over as a chest does, and an orc set in its flight.
+            hero.SkillObt("bomb");
+            Scene.Find("Orc(Clone)").transform.position = hero.transform.position + new Vector3(4f, 0f, 0f);
+            scene.Run("tap");
+            scene.Run("collide Knight(Clone) Orc(Clone)");
+            scene.Run("wait 1.5");
+            Assert.Equal(new[] { 1, 1, 1 }, DailyQuestsManager.DailyQuestsModels.Select(m => m.Counter));
+        });
+    }
 }
