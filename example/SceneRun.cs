@@ -24,9 +24,11 @@ public partial class Scene
         restart.onClick.AddListener(ui.GameReset);
         Set(_sceneObjects[typeof(GameOverScreen)], "_restartButtom", restart);
 
-        // The new highscore's figure and the gold-to-chest count sit in their windows, which wait hidden for the game over.
+        // The new highscore's figure and the gold-to-chest count sit in their windows, which wait hidden for the game over; the
+        // new highscore's window closes by its button.
         Inside(ui, ui.gameObject, "NewHighscoreWindow").SetActive(false);
         Inside(ui, ui.NewHighscoreWindow.gameObject, "NewHSWinScore");
+        Wired(ui.NewHighscoreWindow.transform, "CloseButton", ui.HighScoreHide);
         Inside(ui, ui.gameObject, "GoldToChestLine").SetActive(false);
         Inside(ui, ui.GoldToChestLine, "GoldToChestNum");
 
