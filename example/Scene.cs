@@ -330,7 +330,7 @@ public partial class Scene
     /// <summary>Windows, screens and dialogs: what the scene keeps inactive until the code shows it.</summary>
     private static bool IsWindow(string name)
     {
-        return new[] { "window", "screen", "dialog", "notifier" }.Any(name.ToLowerInvariant().EndsWith);
+        return new[] { "window", "screen", "dialog", "notifier", "offer" }.Any(name.ToLowerInvariant().EndsWith);
     }
 
     private static bool Shown(GameObject go)

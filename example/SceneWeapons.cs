@@ -75,12 +75,11 @@ public partial class Scene
         Set(_sceneObjects[typeof(ReviveOffer)], "_revivePrice", 10);
         Set(_sceneObjects[typeof(HeartsPanel)], "_buyHeartsConfirmationDialog", _sceneObjects[typeof(BuyHeartsConfirmationWindow)].gameObject);
         Set(_sceneObjects[typeof(BuyHeartsConfirmationWindow)], "_recoverPrice", 30);
-        // The hearts panel's heart revives for a heart and its plus opens the buy-hearts window: the revive tutorial's buttons.
+        // The hearts panel's heart revives for a heart and its plus opens the buy-hearts window when none is left: the revive tutorial's buttons.
         var tutorial = _sceneObjects[typeof(TutorialController)];
         var hearts = (HeartsPanel)_sceneObjects[typeof(HeartsPanel)];
-        var buyHearts = _sceneObjects[typeof(BuyHeartsConfirmationWindow)].gameObject;
         var heart = Wired(hearts.transform, "_heart", hearts.Revive);
-        var plusHearts = Wired(hearts.transform, "_plusHearts", () => buyHearts.SetActive(true));
+        var plusHearts = Wired(hearts.transform, "_plusHearts", hearts.BuyHearts);
         Set(hearts, "_heart", heart.gameObject);
         Set(hearts, "_plusHearts", plusHearts.gameObject);
         Set(tutorial, "_useHeartButton", heart);
