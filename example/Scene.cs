@@ -266,13 +266,13 @@ public partial class Scene
     /// </summary>
     private static readonly string[] Wiring =
     {
-        // The old UI: the armor window, the game-over banners and share buttons, the king's chest window, the age request, settings.
-        "UIController.ShowArmor", "UIController.CheckArmor", "UIController.BuyArmor", "UIController.HideArmor", "UIController.CloseArmor",
+        // The old UI: the armor window's close, the game-over banners and share buttons, the king's chest window, the age request, settings.
+        "UIController.CloseArmor",
         "UIController.BuyArmorGo", "UIController.BuyPiggy", "UIController.StartTestDrive", "UIController.HidePurchaseWindow",
         "UIController.ShowKingsChestWindow", "UIController.OpenKingChest", "UIController.HideKingsChestWindow", "UIController.HideAgeRequest",
         "UIController.ShowSettings", "GameController.Share", "GameController.ShareMedia",
         // The newer screens: the shop, the leaderboard, the king's reminder, sharing, revive and hearts, the shortage screen.
-        "ShopController.ShowShop", "ShopController.HideShop", "Leaderboard.Show", "KingsChestWindow.ShowReminderBlock", "SharingManager.TakeAndShareScreenshot",
+        "ShopController.ShowShop", "Leaderboard.Show", "KingsChestWindow.ShowReminderBlock", "SharingManager.TakeAndShareScreenshot",
         "ReviveOffer.YesButtonOnClick", "ReviveOffer.NoButtonOnClick", "HeartsPanel.Revive", "BuyHeartsConfirmationWindow.Buy",
         "BuyHeartsConfirmationWindow.Close", "NotEnoughCrownsScreen.Hide"
     };

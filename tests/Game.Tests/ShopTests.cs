@@ -59,11 +59,12 @@ public class ShopTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call UIController.ShowArmor");
-            scene.Run("call UIController.CheckArmor 5");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
+            scene.Run("click ArmorWindow/Romantik");
             Assert.Contains("ArmorWindow/CurArmorName: Romantic", Scene.Show());
             Assert.Contains("ArmorWindow/ArmorPrice: $0.99", Scene.Show());
-            scene.Run("call UIController.BuyArmor");
+            scene.Run("click BuyArmorButton");
             Assert.False(GameController.Instance.AvailableArmors[5]);
             Assert.Equal(0, StoreInventory.GetItemBalance("romantik_armor"));
             Assert.Equal("Romantik(Clone)", GameController.PlayerCharacter.name);
@@ -71,9 +72,10 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.Equal("Knight(Clone)", GameController.PlayerCharacter.name);
 
             SoomlaStore.PaymentsSucceed = true;
-            scene.Run("call UIController.ShowArmor");
-            scene.Run("call UIController.CheckArmor 5");
-            scene.Run("call UIController.BuyArmor");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
+            scene.Run("click ArmorWindow/Romantik");
+            scene.Run("click BuyArmorButton");
             Assert.True(GameController.Instance.AvailableArmors[5]);
             Assert.Contains("UIController/PurchaseWindow", Windows());
             Assert.Contains("UIController/FindName: Romantic", Scene.Show());
@@ -95,16 +97,13 @@ public class ShopTests : IClassFixture<Isolated>
             FinishFirstRun(scene);
             GameController.Instance.UIController.ShowTestDriveLine();
             Assert.Contains("UIController/TestDriveWindow", Windows());
+            // The test drive rebuilds the hero: Go on the next frame finds his weapons started.
             scene.Run("call UIController.StartTestDrive 1");
-            scene.Run("wait 1");
             var game = GameController.Instance;
             var helmet = GameData.Characters.TestDriveCharacterId;
             Assert.InRange(helmet, 2, game.CharacterList.Length - 2);
             Assert.Equal(game.CharacterList[helmet].name + "(Clone)", GameController.PlayerCharacter.name);
             Assert.True(GameSettings.NextTestDriveTime > Now().AddHours(1.9));
-            // The armor window rebuilds the hero: Go on the next frame finds his weapons started.
-            scene.Run("call UIController.ShowArmor");
-            scene.Run("call UIController.CloseArmor");
             for (var run = 0; run < 3; run++)
             {
                 Assert.Equal(helmet, GameData.Characters.TestDriveCharacterId);
@@ -258,16 +257,17 @@ public class ShopTests : IClassFixture<Isolated>
     {
         _game.Start(scene =>
         {
-            scene.Run("wait 1");
+            FinishFirstRun(scene);
             var game = GameController.Instance;
             game.ItemsManager.GiveArmor(7, false, "LockedChest");
-            scene.Run("call UIController.ShowArmor");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
             var helmet = game.UIController.ArmorImages[7].transform;
             Assert.False(helmet.GetChild(0).gameObject.activeSelf);
             Assert.True(helmet.GetChild(1).gameObject.activeSelf);
             Assert.True(game.UIController.ArmorImages[8].transform.GetChild(0).gameObject.activeSelf);
-            scene.Run("call UIController.CheckArmor 7");
-            scene.Run("call UIController.HideArmor");
+            scene.Run("click ArmorWindow/Lord");
+            scene.Run("click ArmorWindowPlayButton");
             Assert.Equal(7, game.CurCharIndex);
             Assert.False(game.CharactersToPlay[7]);
 
@@ -287,9 +287,10 @@ public class ShopTests : IClassFixture<Isolated>
         {
             scene.Run("wait 1");
             SoomlaStore.PaymentsSucceed = true;
-            scene.Run("call UIController.ShowArmor");
-            scene.Run("call UIController.CheckArmor 5");
-            scene.Run("call UIController.BuyArmor");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
+            scene.Run("click ArmorWindow/Romantik");
+            scene.Run("click BuyArmorButton");
             GameController.Instance.UIController.ShowTestDriveLine();
             scene.Run("call UIController.StartTestDrive 2");
             Assert.NotEqual(5, GameController.Instance.CurCharIndex);
@@ -317,7 +318,8 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.Equal(31, GameData.Characters.TestDriveCharacterId);
             Assert.True(GameData.PremiumPacks.NextTempOfferTestDriveTime > Now().AddHours(5.9));
             // The armor window shows the driven Red Dragon at its price in stars, which the store doesn't sell.
-            scene.Run("call UIController.ShowArmor");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
             Assert.Equal("300", GameController.Instance.UIController.ArmorPrice.text);
             scene.Run("call UIController.CloseArmor");
             scene.Run("click TempOfferWindow/CloseButton");
