@@ -385,10 +385,7 @@ public class GameController : MonoSingleton<GameController> {
 
 		// The round's best is saved before RoundFinished, whose progress sync carries it; BestScore,
 		// the best on screen, follows at the game-over screen (ScoreApply).
-		if (Points > GameData.Highscore) {
-			GameData.Highscore = Points;
-			Leaderboards.RepScore(Points);
-		}
+		SaveBestScore();
 		if (RoundFinished != null) RoundFinished();
 
 		// The screenshot coroutine is what sets isGameOver, which starts the timer in Update.
@@ -421,15 +418,23 @@ public class GameController : MonoSingleton<GameController> {
     }
 
     /// <summary>
-    /// A better score becomes the saved best score and is reported to the leaderboard.
+    /// The saved best score, which BestScore then shows.
     /// </summary>
     public void ScoreApply()
+    {
+        SaveBestScore();
+        BestScore = GameData.Highscore;
+    }
+
+    /// <summary>
+    /// A better score becomes the saved best score and is reported to the leaderboard.
+    /// </summary>
+    private void SaveBestScore()
     {
         if (Points > GameData.Highscore) {
             GameData.Highscore = Points;
             Leaderboards.RepScore(Points);
         }
-        BestScore = GameData.Highscore;
     }
 
     public void PrincessSaving()
