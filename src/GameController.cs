@@ -67,6 +67,8 @@ public class GameController : MonoSingleton<GameController> {
     private int _curPointsToChest = 10;
 
     public 	int BestScore;
+    // The saved best before the round that just ended: the game-over screen tells a new best by it.
+    public int HighscoreBeforeRound;
     public Assets.Scripts.HeroTower.HeroTower HeroTower;
 	
     public bool TowerJump;
@@ -385,6 +387,7 @@ public class GameController : MonoSingleton<GameController> {
 
 		// The round's best is saved before RoundFinished, whose progress sync carries it; BestScore,
 		// the best on screen, follows at the game-over screen (ScoreApply).
+		HighscoreBeforeRound = GameData.Highscore;
 		SaveBestScore();
 		if (RoundFinished != null) RoundFinished();
 

@@ -139,6 +139,7 @@ public class HeartsPanel : MonoBehaviour
         }
         GameController.Instance.OnRevive();
         GameController.PlayerCharacter.Revive();
+        GameController.Instance.UIController.GameOverScreen.Hide(true);
         this.Hide();
         _reviveOffer.gameObject.SetActive(false);
     }

@@ -504,6 +504,7 @@ public class UIController : MonoBehaviour
             // Equipping through the store keeps the chosen armor across sessions; GameReset
             // rebuilds the hero with it.
             StoreInventory.EquipVirtualGood(GameController.CharacterList[ActiveArmorButton].Id);
+            GameData.Characters.Use(GameController.CharacterList[ActiveArmorButton].Id);
             GameController.CurCharIndex = ActiveArmorButton;
             GameController.GameReset();
         }
@@ -592,6 +593,7 @@ public class UIController : MonoBehaviour
                 if (GameData.Characters.IsTestDriveActive) GameController.StopTestDrive();
 
                 StoreInventory.EquipVirtualGood(GameController.CharacterList[ActiveArmorButton].Id);
+                GameData.Characters.Use(GameController.CharacterList[ActiveArmorButton].Id);
                 GameController.CurCharIndex = ActiveArmorButton;
 
                 if (GameController.CharactersToPlay[ActiveArmorButton]) {
@@ -1321,6 +1323,7 @@ public class UIController : MonoBehaviour
     #region InApps
     public void BuyArmor()
     {
+        if (Assets.Scripts.UI.Components.BuySkinButton.BuyForStars(ActiveArmorButton)) return;
         InAppManager.BuyArmor(GameController.CharacterList[ActiveArmorButton].Id, "Armor_Window");
     }
 

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json.Nodes;
 using Assets.Plugins.ELAN.Scripts;
@@ -99,6 +100,18 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         scene.Run("wait 4");
     }
 
+    /// <summary>A first start whose run ends in a death, then the saved session count is set.</summary>
+    private void DieInFirstRunThenSkipTo(int sessions, [CallerMemberName] string test = null)
+    {
+        var port = _port;
+        _game.Start(scene =>
+        {
+            Online(port);
+            DieInFirstRun(scene);
+            GameSettings.GameSessionsAmount.Value = sessions;
+        }, test);
+    }
+
     // One test a job
 
     [Fact]
@@ -180,14 +193,9 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
     [Fact]
     public void RoundEndScreenshotIsSharedFromTheLastMomentsWindow()
     {
+        // The game-over screen offers the last moments from the sixth session on.
+        DieInFirstRunThenSkipTo(5);
         var port = _port;
-        _game.Start(scene =>
-        {
-            Online(port);
-            DieInFirstRun(scene);
-            // The game-over screen offers the last moments from the sixth session on.
-            GameSettings.GameSessionsAmount.Value = 5;
-        });
         _game.Start(scene =>
         {
             Online(port);
@@ -202,6 +210,30 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             var png = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "share.png"));
             Assert.Equal(new byte[] { 0, 0, 2, 208, 0, 0, 5, 0 }, png.Skip(16).Take(8));
             Assert.Contains("Design ShareButton 6", GameAnalytics.Events);
+        });
+    }
+
+    [Fact]
+    public void ANewBestAfterTheTenthSessionOpensTheLastMomentsThenTheLeaderboard()
+    {
+        DieInFirstRunThenSkipTo(11);
+        var port = _port;
+        _game.Start(scene =>
+        {
+            Online(port);
+            var best = GameData.Highscore;
+            foreach (var line in new[] { "wait 1", "click GoButton", "wait 1", "tap", "wait 1", "tap", "wait 1", "trigger Knight(Clone) FallTrigger", "wait 4" })
+                scene.Run(line);
+            Assert.True(GameController.Instance.Points > best);
+            scene.Run("click NewHighscoreWindow/CloseButton");
+            scene.Run("wait 3");
+            scene.Run("call ReviveOffer.NoButtonOnClick");
+            scene.Run("wait 1");
+            Assert.Contains("windows: ShareLastMomentsWindow", Scene.Show());
+            Assert.True(UIController.IsGoodRateButtonMoment);
+            scene.Run("click ShareLastMomentsWindow/_closeButton");
+            scene.Run("wait 1");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Leaderboard>());
         });
     }
 
@@ -340,6 +372,30 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             Assert.Equal(40, GameData.Highscore);
             Assert.Equal("p2", GameData.ProgressSynchronization.GameProgressSyncAccountId);
         });
+    }
+
+    [Fact]
+    public void UnlinkingKeepsThisDevicesProgressUnderTheSignedInPlayer()
+    {
+        var port = _port;
+        _game.Start(scene =>
+        {
+            Online(port);
+            DieInFirstRun(scene);
+        });
+        var best = CloudInt("p1", 2);
+        Assert.True(best > 0);
+        Setting("PLAYER_ID", "p2");
+        _game.Start(scene =>
+        {
+            Online(port);
+            scene.Run("wait 1");
+            scene.Run("click _unlinkProgressButton");
+            scene.Run("click _useDeviceDataButton");
+            scene.Run("wait 1");
+            Assert.Equal("p2", GameData.ProgressSynchronization.GameProgressSyncAccountId);
+        });
+        Assert.Equal(best, CloudInt("p2", 2));
     }
 
     [Fact]

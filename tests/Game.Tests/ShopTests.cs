@@ -219,9 +219,14 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.Equal(299, (int)GameData.Resources.Stars.Value);
             Assert.False(GameController.Instance.AvailableArmors[31]);
 
+            // The armor window's buy button, while the Red Dragon is tried, pays the same way.
             scene.Run("call NotEnoughCrownsScreen.Hide");
             GameData.Resources.Stars.Value = 300;
-            scene.Run("click BuySkinButton");
+            GameController.Instance.UIController.TempOfferWindow.Show();
+            scene.Run("click TryButton");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
+            scene.Run("click BuyArmorButton");
             Assert.Equal(0, (int)GameData.Resources.Stars.Value);
             Assert.Contains("red_dragon_armor", GameData.Characters.Collected);
             Assert.Contains("UIController/FindName: Red Dragon", Scene.Show());
@@ -275,6 +280,12 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.Contains("UIController/YouFoundText: You found", Scene.Show());
             game.ItemsManager.GiveArmor(9, true, "AdReward");
             Assert.Contains("UIController/YouFoundText: Already in the collection", Scene.Show());
+        });
+        // The helmet worn through the window is worn again at the next start.
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            Assert.Equal("Lord(Clone)", GameController.PlayerCharacter.name);
         });
     }
 

@@ -350,6 +350,13 @@ public class WeaponsTests : IClassFixture<Isolated>
             scene.Run("wait 3");
             Assert.Contains("HeartsPanel/_count: 3", Scene.Show());
             Assert.Matches("HeartsPanel/_timer: 29:[0-9]{2}", Scene.Show());
+            // A heart taken on the game-over screen leaves it, so the next game over shows the hearts again.
+            scene.Run("click HeartsPanel/_heart");
+            Die(scene);
+            scene.Run("wait 3");
+            scene.Run("call ReviveOffer.NoButtonOnClick");
+            scene.Run("wait 3");
+            Assert.Contains("HeartsPanel/_count: 2", Scene.Show());
             Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", DateTime.Now.AddSeconds(1000));
             Assert.Equal(4, HeartsPanel.Instance.RequestHearts());
             Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", DateTime.Now.AddSeconds(-1));

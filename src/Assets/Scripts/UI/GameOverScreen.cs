@@ -214,19 +214,20 @@ namespace Assets.Scripts.UI
             // A new highscore after session 10 opens the share window instead of the buttons.
             // Closing it calls TryToActivate again, and the flag then sends that call to the
             // leaderboard branch.
-            if (GameController.Instance.Points > Services.GameData.Highscore
+            if (GameController.Instance.Points > GameController.Instance.HighscoreBeforeRound
                 && Services.GameSettings.GameSessionsAmount > 10)
             {
                 _isNewHighscore = true;
                 var newLeaderboardRankIndex = _leaderboards.GetLeaderboardRankIndex(GameController.Instance.Points);
-                var oldLeaderboardRankIndex = _leaderboards.GetLeaderboardRankIndex(Services.GameData.Highscore);
+                var oldLeaderboardRankIndex = _leaderboards.GetLeaderboardRankIndex(GameController.Instance.HighscoreBeforeRound);
                 // The second argument is true only when the old rank index was above 3 and the new
                 // one is lower.
                 _shareLastMomentsWindow.Show(true, oldLeaderboardRankIndex > 3 && oldLeaderboardRankIndex > newLeaderboardRankIndex);
                 _centralButtonsContainer.SetActive(false);
                 UIController.IsGoodRateButtonMoment = true;
-                // Applied after the rank lookups, which compare the new points against the
-                // highscore before it is updated.
+                // The new best counts once: the call that follows the share window goes on to the
+                // leaderboard.
+                GameController.Instance.HighscoreBeforeRound = GameController.Instance.Points;
                 GameController.Instance.ScoreApply();
                 return;
             }
@@ -412,7 +413,7 @@ namespace Assets.Scripts.UI
 
         private void ShareLastMomentsWindowOnClosed(Components.Window window)
         {
-            if (GameController.Instance.isGameOver)
+            if (GameController.Instance.LevelController._isGameOver)
             {
                 TryToActivate();
             }

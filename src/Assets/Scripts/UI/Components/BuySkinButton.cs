@@ -44,15 +44,32 @@ namespace Assets.Scripts.UI.Components
 
         private void OnClick(ButtonComponent buttonComponent)
         {
+            if (BuyForStars(_characterIndex)) return;
+
+            if (GameData.Characters.IsTestDriveActive)
+            {
+                MonoSingleton<GameController>.Instance.StopTestDrive();
+            }
+
+            MonoSingleton<Purchaser>.Instance.BuyProductId(
+                MonoSingleton<GameController>.Instance.CharacterList[_characterIndex].Id, "Banner");
+        }
+
+        /// <summary>
+        /// True when the helmet is the star-priced one, whether it was bought or the stars fell
+        /// short; the armor window's buy button takes this path too.
+        /// </summary>
+        public static bool BuyForStars(int characterIndex)
+        {
             // The "red_dragon_armor" entry is bought with 300 stars only while not yet owned; once
             // owned it falls through to the store purchase path.
-            if (MonoSingleton<GameController>.Instance.CharacterList[_characterIndex].Id == "red_dragon_armor" &&
-                !MonoSingleton<GameController>.Instance.AvailableArmors[_characterIndex])
+            if (MonoSingleton<GameController>.Instance.CharacterList[characterIndex].Id == "red_dragon_armor" &&
+                !MonoSingleton<GameController>.Instance.AvailableArmors[characterIndex])
             {
                 if (GameData.Resources.Stars.Value < 300)
                 {
                     NotEnoughCrownsScreen.Instance.Appear(ResourceType.Stars);
-                    return;
+                    return true;
                 }
 
                 // An active test drive is stopped before the armor is granted or bought.
@@ -62,17 +79,11 @@ namespace Assets.Scripts.UI.Components
                 }
 
                 GameData.Resources.Stars.Value -= 300;
-                ItemsManager.Instance.GiveArmor(_characterIndex, true, "Shop");
-                return;
+                ItemsManager.Instance.GiveArmor(characterIndex, true, "Shop");
+                return true;
             }
 
-            if (GameData.Characters.IsTestDriveActive)
-            {
-                MonoSingleton<GameController>.Instance.StopTestDrive();
-            }
-
-            MonoSingleton<Purchaser>.Instance.BuyProductId(
-                MonoSingleton<GameController>.Instance.CharacterList[_characterIndex].Id, "Banner");
+            return false;
         }
 
         public void SetData(int characterIndex)

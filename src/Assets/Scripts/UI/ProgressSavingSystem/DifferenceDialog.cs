@@ -92,7 +92,7 @@ namespace Assets.Scripts.UI.ProgressSavingSystem
 
             if (_isUnlink)
             {
-                _callback.SafeInvoke(_deviceGameProgressView.GameProgress, false);
+                _callback.SafeInvoke(_deviceGameProgressView.GameProgress, true);
             }
             else
             {
