@@ -12,6 +12,8 @@ public static class Program
         while ((line = Console.ReadLine()) != null && scene.Run(line))
         {
         }
+        // The program's exit unloads the scene (OnDisable, OnDestroy), then the data is written.
+        Engine.Reset();
         PlayerPrefs.Save();
     }
 }

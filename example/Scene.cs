@@ -212,7 +212,8 @@ public partial class Scene
         switch (parts[0])
         {
             case "tap":
-                Input.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f));
+                // tap NAME lands on that UI object, which the raycaster reports as its hit.
+                Input.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f), parts.Length > 1 ? Find(parts[1]) : null);
                 Engine.Step(Engine.FrameTime);
                 break;
             case "wait":
@@ -246,10 +247,16 @@ public partial class Scene
         var hash = name.LastIndexOf('#');
         var nth = hash > 0 ? int.Parse(name.Substring(hash + 1)) : 1;
         if (hash > 0) name = name.Substring(0, hash);
-        var found = Resources.FindObjectsOfTypeAll<GameObject>()
-            .Where(go => go.activeInHierarchy && (go.name == name || name.Contains('/') && ("/" + PathOf(go.transform)).EndsWith("/" + name))).Skip(nth - 1).FirstOrDefault();
+        var found = Resources.FindObjectsOfTypeAll<GameObject>().Where(go => go.activeInHierarchy && Named(go, name)).Skip(nth - 1).FirstOrDefault();
         if (found == null) throw new ArgumentException("No active object named " + name);
         return found;
+    }
+
+    /// <summary>The object's name or the end of its path; a space may be typed as _ (Red_Dragon(Clone)).</summary>
+    private static bool Named(GameObject go, string name)
+    {
+        name = name.Replace(' ', '_');
+        return go.name.Replace(' ', '_') == name || name.Contains('/') && ("/" + PathOf(go.transform)).Replace(' ', '_').EndsWith("/" + name);
     }
 
     public static void Click(string name)
@@ -261,28 +268,37 @@ public partial class Scene
     }
 
     /// <summary>
-    /// What the scene's buttons that the start doesn't make are wired to: `call` reaches these alone. The objects the start
-    /// makes are pressed with `click` and met with `trigger` or `collide`.
+    /// What the scene's buttons that the start doesn't make are wired to, and the banner, window or screen each button sits on:
+    /// `call` reaches these alone, while that object is shown. The objects the start makes are pressed with `click` and met
+    /// with `trigger` or `collide`.
     /// </summary>
-    private static readonly string[] Wiring =
+    private static readonly Dictionary<string, string> Wiring = new Dictionary<string, string>
     {
-        // The old UI: the armor window's close, the game-over banners and share buttons, the king's chest window, the age request, settings.
-        "UIController.CloseArmor",
-        "UIController.BuyArmorGo", "UIController.BuyPiggy", "UIController.StartTestDrive", "UIController.HidePurchaseWindow",
-        "UIController.ShowKingsChestWindow", "UIController.OpenKingChest", "UIController.HideKingsChestWindow", "UIController.HideAgeRequest",
-        "UIController.ShowSettings", "GameController.Share", "GameController.ShareMedia",
-        // The newer screens: the shop, the leaderboard, the king's reminder, sharing, revive and hearts, the shortage screen.
-        "ShopController.ShowShop", "Leaderboard.Show", "KingsChestWindow.ShowReminderBlock", "SharingManager.TakeAndShareScreenshot",
-        "ReviveOffer.YesButtonOnClick", "ReviveOffer.NoButtonOnClick", "HeartsPanel.Revive", "BuyHeartsConfirmationWindow.Buy",
-        "BuyHeartsConfirmationWindow.Close", "NotEnoughCrownsScreen.Hide"
+        // The old UI: the armor window's close, the game-over banners and menu, the king's chest window, the age request.
+        { "UIController.CloseArmor", "ArmorWindow" }, { "UIController.BuyArmorGo", "BuySkinLine" }, { "UIController.BuyPiggy", "BuyPiggyBankLine" },
+        { "UIController.StartTestDrive", "TestDriveWindow" }, { "UIController.HidePurchaseWindow", "PurchaseWindow" },
+        { "UIController.ShowKingsChestWindow", "KingsRewardLine" }, { "UIController.OpenKingChest", "KingsChestWindow" },
+        { "UIController.HideKingsChestWindow", "KingsChestWindow" }, { "UIController.HideAgeRequest", "AgeRequestWindow" },
+        { "UIController.ShowSettings", "SettingsButton" }, { "Leaderboard.Show", "LeaderboardsButton" }, { "GameController.Share", "ShareBotButton" },
+        { "GameController.ShareMedia", "NewHighscoreWindow" },
+        // The newer screens: the game over's central buttons, the shop's king's reminder, revive and hearts, the shortage screen.
+        { "ShopController.ShowShop", "_centralButtonsContainer" }, { "SharingManager.TakeAndShareScreenshot", "_centralButtonsContainer" },
+        { "KingsChestWindow.ShowReminderBlock", "shopScreen" }, { "ReviveOffer.YesButtonOnClick", "ReviveOffer" },
+        { "ReviveOffer.NoButtonOnClick", "ReviveOffer" }, { "HeartsPanel.Revive", "ReviveOffer" }, { "BuyHeartsConfirmationWindow.Buy", "BuyHeartsConfirmationWindow" },
+        { "BuyHeartsConfirmationWindow.Close", "BuyHeartsConfirmationWindow" }, { "NotEnoughCrownsScreen.Hide", "NotEnoughCrownsScreen/_screen" }
     };
 
     /// <summary>What a button wired in the scene does: calls that public method on the scene's component of that type.</summary>
     private static void Call(string target, string argument)
     {
-        if (!Wiring.Contains(target))
+        if (!Wiring.TryGetValue(target, out var owner))
         {
             Console.WriteLine("No button in the scene is wired to " + target);
+            return;
+        }
+        if (!Resources.FindObjectsOfTypeAll<GameObject>().Any(go => Shown(go) && Named(go, owner)))
+        {
+            Console.WriteLine("The button wired to " + target + " is not on screen: " + owner + " is hidden");
             return;
         }
         var dot = target.LastIndexOf('.');
@@ -327,10 +343,10 @@ public partial class Scene
 
     private static readonly string[] HidingStates = { "Hide", "Disappear", "GoUp", "Rolldown" };
 
-    /// <summary>Windows, screens and dialogs: what the scene keeps inactive until the code shows it.</summary>
+    /// <summary>Windows, screens, dialogs and the tutorials' blockers: what the scene keeps inactive until the code shows it.</summary>
     private static bool IsWindow(string name)
     {
-        return new[] { "window", "screen", "dialog", "notifier", "offer" }.Any(name.ToLowerInvariant().EndsWith);
+        return new[] { "window", "screen", "dialog", "notifier", "offer", "blocker" }.Any(name.ToLowerInvariant().EndsWith);
     }
 
     private static bool Shown(GameObject go)

@@ -189,9 +189,10 @@ public partial class Scene
         BuildTowerAndSettings();
         BuildOnline();
         FillAll();
-        // The game-over screen's and the hearts panel's parts wait hidden until the game shows them.
+        // The game-over screen's and the hearts panel's parts and the old UI's game-over menu wait hidden until the game shows them.
         foreach (var panel in new[] { gameOver.transform, _sceneObjects[typeof(HeartsPanel)].transform })
             for (var i = 0; i < panel.childCount; i++) panel.GetChild(i).gameObject.SetActive(false);
+        foreach (var button in new[] { ui.SettingsButton, ui.RestartButtom, ui.LeaderboardsButton, ui.ShareBotButton }) button.gameObject.SetActive(false);
     }
 
     // Each job group's scene values, in its own file.

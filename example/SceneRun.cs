@@ -1,6 +1,6 @@
 // The run's scene values: the score label, the buttons that start a run and restart after a game over, the game over's
-// labels, the fights (the orcs in the blocks, the blood pool, the combo), the coin pool, the tutorial's end, the chests of a
-// run (block chest, tower chests, the king's gold quest and its chest) and the princess's block.
+// labels, the fights (the orcs in the blocks, the blood pool, the combo), the coin pool, the unlockable blocks' sleeping orcs,
+// the tutorial's end, the chests of a run (block chest, tower chests, the king's gold quest and its chest) and the princess's block.
 using System.Linq;
 using Assets.Scripts.UI;
 using UnityEngine;
@@ -50,6 +50,17 @@ public partial class Scene
         Set(_sceneObjects[typeof(Combo)], "_localizationKey", "COMBO:");
         Set(_sceneObjects[typeof(Combo)], "_displayTime", 2f);
         Set(_sceneObjects[typeof(CoinPullScript)], "_coin", coin);
+        // Once the tower has a level, a run meets an unlockable block every 40 points; each holds a sleeping orc, whose coins,
+        // once the hero has woken it and it has fallen, come from the coin pool.
+        game.PointsToUnlockable = 40;
+        foreach (var unlockable in level.UnlockableBlocks)
+        {
+            var sleeper = Placeholder("SleepingIntroOrk", unlockable.transform).AddComponent<SleepingIntroOrk>();
+            sleeper.transform.localPosition = new Vector3(8f, 0f, 0f);
+            sleeper.Coins = 5;
+            sleeper.WhideEyes = Placeholder("WhideEyes", sleeper.transform);
+            sleeper.WhideEyes.SetActive(false);
+        }
 
         ((SpawnController)_sceneObjects[typeof(SpawnController)]).Chest = Chest("Chest", coin, 5);
         game.TowerChestPref = Chest("TowerChest", coin, 10);

@@ -39,7 +39,7 @@ public partial class Scene
         Set(tutorial, "_buyHelmetButton", ui.BuyArmorButton);
         Set(tutorial, "_useHelmetButton", ui.ArmorWindowPlayButton);
         // The offer lines at a game over wait hidden, with their labels.
-        foreach (var line in new[] { "BuySkinLine", "BuyPiggyBankLine" }) Inside(ui, ui.gameObject, line).SetActive(false);
+        foreach (var line in new[] { "BuySkinLine", "BuyPiggyBankLine", "KingsRewardLine", "WinPrizeLine" }) Inside(ui, ui.gameObject, line).SetActive(false);
         Inside(ui, ui.BuySkinLine, "BuyItemName", "BuyItemPrice");
         Inside(ui, ui.BuyPiggyBankLine, "BuyPyggyPrice");
 

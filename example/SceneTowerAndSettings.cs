@@ -22,7 +22,8 @@ public partial class Scene
         var ui = (UIController)_sceneObjects[typeof(UIController)];
         var tutorial = _sceneObjects[typeof(TutorialController)];
 
-        // The spell tower's screen: a level a scroll (AllScrolls[1..8]), each built for stars, then its scroll selected.
+        // The spell tower's screen: a level a scroll (AllScrolls[1..8]), each built for stars, then its scroll selected. The
+        // tower tutorial builds the first level, shows its "tap to start", then takes the first level's scroll for free.
         var towerWindow = (TowerUpgradeWindow)_sceneObjects[typeof(TowerUpgradeWindow)];
         var window = Placeholder("_window", towerWindow.transform);
         window.SetActive(false);
@@ -32,20 +33,29 @@ public partial class Scene
             var block = Placeholder("Level" + i, window.transform).AddComponent<TowerUpgradeWindowBlock>();
             Set(block, "_scrollInd", i);
             Set(block, "_towerUpgradeWindow", towerWindow);
-            Set(block, "_priceObject", Wired(block.transform, "_priceObject", towerWindow.BuildNewLevel).gameObject);
-            Set(block, "_selectButton", Wired(block.transform, "_selectButton", block.SelectButtonOnclick).gameObject);
+            var build = Wired(block.transform, "_priceObject", towerWindow.BuildNewLevel);
+            var select = Wired(block.transform, "_selectButton", block.SelectButtonOnclick);
+            Set(block, "_priceObject", build.gameObject);
+            Set(block, "_selectButton", select.gameObject);
             Set(block, "_selectedButton", Wired(block.transform, "_selectedButton", block.SelectedButtonOnclick).gameObject);
+            if (i > 1) return block;
+            Set(tutorial, "_buildTowerLevelButton", build);
+            Set(tutorial, "_getFreeSpellContainer", block.gameObject);
+            Set(tutorial, "_getFreeSpellButton", select);
             return block;
         }).ToArray());
+        Set(tutorial, "_tapToStart", Localized(window.transform, "TapToStart", "Tap to start"));
         var startMenu = _sceneObjects[typeof(StartMenuScreen)].transform;
         Set(tutorial, "_openTowerScreenButton", Wired(startMenu, "TowerButton", towerWindow.Show));
         Set(tutorial, "_closeTowerScreenButton", Wired(window.transform, "CloseButton", towerWindow.Hide));
 
-        // The old UI's coin tower button (shown from the fifth session) and the roulette house's buttons, in its window.
+        // The old UI's coin tower button (shown from the fifth session), the ways to the roulette house (its button and the
+        // game over's win-prize banner) and the house's buttons, in its window.
         var roulette = (RouletteHouseScript)_sceneObjects[typeof(RouletteHouseScript)];
         ui.UpgradeTowerButton = Wired(ui.transform, "UpgradeTowerButton", ui.TowerUpgrade);
         ui.UpgradeTowerButton.gameObject.SetActive(false);
         ui.ChestButtonDinamic = Wired(ui.transform, "ChestButton", roulette.GoToHouse);
+        ui.WinPrizeLine.AddComponent<Button>().onClick.AddListener(roulette.GoToHouse);
         ui.RouletteHouseWindow = Placeholder("RouletteHouseWindow", ui.transform).GetComponent<Image>();
         ui.RouletteHouseWindow.gameObject.SetActive(false);
         var house = ui.RouletteHouseWindow.transform;
@@ -114,11 +124,13 @@ public partial class Scene
     }
 
     /// <summary>A label whose text is a localization key.</summary>
-    private static void Localized(Transform parent, string name, string key)
+    private static TextMeshProUGUI Localized(Transform parent, string name, string key)
     {
         var label = Placeholder(name, parent);
-        label.AddComponent<TextMeshProUGUI>().text = key;
+        var text = label.AddComponent<TextMeshProUGUI>();
+        text.text = key;
         label.AddComponent<TextLocalizator>();
+        return text;
     }
 
     private static HelmetReward HelmetAdReward(string id, int droprate)

@@ -56,10 +56,14 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
 
+        /// <summary>The UI object the host's touch lands on, if any: what GraphicRaycaster reports.</summary>
+        internal static GameObject Target { get; private set; }
+
         /// <summary>The host's touch: the pointer goes down on the next frame only.</summary>
-        public static void Tap(Vector3 position)
+        public static void Tap(Vector3 position, GameObject target = null)
         {
             mousePosition = position;
+            Target = target;
             _tapFrame = Engine.FrameCount + 1;
         }
 

@@ -54,8 +54,8 @@ public sealed class Isolated : IDisposable
         }
         finally
         {
-            PlayerPrefs.Save();
             Engine.Reset();
+            PlayerPrefs.Save();
         }
     }
 

@@ -69,7 +69,7 @@ public class MetaTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 6");
-            scene.Run("call ShopController.ShowShop in");
+            scene.Run("click ShopButton");
             scene.Run("click KingRewardButton");
             scene.Run("wait 3");
             Assert.Contains("KingsChestWindow/CoinsLabel/_label: 100", Scene.Show());
@@ -284,7 +284,7 @@ public class MetaTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 6");
-            scene.Run("call ShopController.ShowShop in");
+            scene.Run("click ShopButton");
             var button = Scene.Find("KingRewardButton").GetComponent<KingRewardButton>();
             Assert.False(button.IsFull);
             GameData.NextGiftTime.Value = Now().AddSeconds(-1);

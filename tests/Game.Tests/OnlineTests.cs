@@ -111,7 +111,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         _game.Start(scene =>
         {
             Online(port);
-            scene.Run("wait 1");
+            DieInFirstRun(scene);
             scene.Run("call Leaderboard.Show true");
             scene.Run("click _connectButton");
             Assert.Equal(new[] { "1 Ann 50", "2 Me 30", "3 Bob 5" }, Rows());
@@ -153,6 +153,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             scene.Run("wait 1");
             Assert.Equal("p1", Social.localUser.id);
             Assert.False(FacebookManager.IsLoggedIn);
+            DieInFirstRun(scene);
             scene.Run("call Leaderboard.Show true");
             scene.Run("click _connectButton");
             Assert.True(FacebookManager.IsLoggedIn);
@@ -170,6 +171,8 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             Online(port);
             scene.Run("wait 1");
             Assert.Contains(ELANManager.Scheduled, n => n.Id == 100004 && n.Delay == 86400 && n.RepeatPeriod == 86400);
+            DieInFirstRun(scene);
+            scene.Run("call ShopController.ShowShop over");
             scene.Run("call KingsChestWindow.ShowReminderBlock");
             scene.Run("click _reminderYes");
             Assert.Equal(new long[] { 0, 3600, 86400 }, new[] { 100000, 100001, 100002 }.Select(id => ELANManager.Scheduled.Single(n => n.Id == id).Delay));
@@ -229,12 +232,13 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         _game.Start(scene =>
         {
             Online(port);
+            DieInFirstRun(scene);
             scene.Run("call Leaderboard.Show true");
             scene.Run("click _connectButton");
             var rows = Rows();
             Assert.Equal(11, rows.Length);
             Assert.Equal("10 F10 90", rows[9]);
-            Assert.Equal("12 Me 0", rows[10]);
+            Assert.Equal("12 Me " + GameData.Highscore, rows[10]);
         });
     }
 
@@ -246,6 +250,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         _game.Start(scene =>
         {
             Online(port);
+            DieInFirstRun(scene);
             GameData.Highscore = 12;
             scene.Run("call Leaderboard.Show true");
             scene.Run("click _connectButton");
@@ -264,7 +269,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         {
             Online(port);
             scene.Run("wait 1");
-            scene.Run("call UIController.ShowSettings");
+            scene.Run("click PauseButton");
             scene.Run("click _saveProgressToggle");
             scene.Run("click _saveProgressToggle");
             Assert.False(GameData.ProgressSynchronization.GameProgressIsSyncActivated);
@@ -407,8 +412,18 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         var port = _port;
         _game.Start(scene =>
         {
+            // A player past the fourth session and today's intro: the fifth game over shows the king's banner.
+            GameSettings.GameSessionsAmount.Value = 4;
+            UnityEngine.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
+        });
+        _game.Start(scene =>
+        {
             Online(port);
+            scene.Run("wait 6");
+            scene.Run("click GoButton");
             scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 4");
             scene.Run("call UIController.ShowKingsChestWindow");
             scene.Run("call UIController.OpenKingChest");
             scene.Run("wait 3");
@@ -431,6 +446,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         _game.Start(scene =>
         {
             Online(port);
+            DieInFirstRun(scene);
             scene.Run("call SharingManager.TakeAndShareScreenshot");
             scene.Run("call SharingManager.TakeAndShareScreenshot");
             Assert.Single(FramesRecorder.Instance.Frames);
@@ -451,6 +467,7 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             scene.Run("trigger Knight(Clone) TutorialEnd");
             scene.Run("wait 2");
             GameController.Instance.GameOver();
+            scene.Run("wait 2");
             scene.Run("call GameController.Share");
             Assert.True(GameController.Instance.UIController.NewHighscoreWindow.gameObject.activeSelf);
             scene.Run("call GameController.ShareMedia");

@@ -206,7 +206,7 @@ public class RunTests : IClassFixture<Isolated>
             scene.Run("trigger Knight(Clone) FallTrigger");
             scene.Run("wait 4");
             scene.Run("click GameOverScreen/_restartButtom");
-            scene.Run("call ShopController.ShowShop in");
+            scene.Run("click ShopButton");
             scene.Run("click KingRewardButton");
             scene.Run("wait 3");
             Assert.Equal(100, (int)GameData.Resources.Coins.Value);

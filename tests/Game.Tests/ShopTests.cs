@@ -126,9 +126,9 @@ public class ShopTests : IClassFixture<Isolated>
     {
         _game.Start(scene =>
         {
-            scene.Run("wait 1");
+            FinishFirstRun(scene);
             var crowns = (int)GameData.Resources.Crowns.Value;
-            scene.Run("call ShopController.ShowShop in");
+            scene.Run("click ShopButton");
             Assert.Contains("ShopController/shopScreen", Windows());
             scene.Run("click ShopItem(Clone)");
             scene.Run("wait 2");
@@ -343,7 +343,8 @@ public class ShopTests : IClassFixture<Isolated>
     {
         _game.Start(scene =>
         {
-            scene.Run("wait 1");
+            RunTests.StartFirstRun(scene);
+            Die(scene);
             GameData.Resources.Crowns.Value = 35;
             scene.Run("call ShopController.ShowShop over");
             scene.Run("click ShopItem(Clone)#6");

@@ -163,7 +163,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             Assert.True(GameData.Settings.IsSoundsTurnedOff);
             Assert.False(MusicScript.Instance.enabled);
             Assert.True(GameController.IsNoBlood);
-            scene.Run("call UIController.ShowSettings");
+            scene.Run("click PauseButton");
             Assert.False(Scene.Find("SettingsWindow/_soundToggle").GetComponent<ToggleComponent>().State.Value);
             Assert.False(Scene.Find("SettingsWindow/_bloodToggle").GetComponent<ToggleComponent>().State.Value);
             scene.Run("click _creditsButton");
@@ -177,7 +177,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             FirstSession(scene, 0, 0);
-            scene.Run("call UIController.ShowSettings");
+            scene.Run("click PauseButton");
             Assert.Equal("Sound", Label("SettingsWindow/SoundLabel"));
             scene.Run("click _languageButton");
             scene.Run("click RussianButton");
@@ -314,7 +314,7 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
         _game.Start(scene =>
         {
             scene.Run("wait 1");
-            scene.Run("call UIController.ShowSettings");
+            scene.Run("click PauseButton");
             scene.Run("click _creditsButton");
             Assert.Equal("Credits", Label("CreditsWindow/Title"));
             scene.Run("click CreditsWindow/CloseButton");

@@ -360,12 +360,16 @@ public class WeaponsTests : IClassFixture<Isolated>
     [Fact]
     public void WithoutAHeartTheBuyWindowOpensAndRestoresThemForItsPriceInCrowns()
     {
+        PlayFirstSession(7);
         _game.Start(scene =>
         {
-            StartRun(scene);
-            for (var i = 0; i < 5; i++) scene.Run("call HeartsPanel.Revive");
+            scene.Run("wait 1");
+            scene.Run("click GoButton");
+            scene.Run("wait 1");
+            Assets.Scripts.Services.PlayerPrefs.SetDateTime("HeartRecovery", DateTime.Now.AddSeconds(5 * 1800));
             Assert.Equal(0, HeartsPanel.Instance.RequestHearts());
             Die(scene);
+            scene.Run("wait 3");
             scene.Run("call HeartsPanel.Revive");
             Assert.True(Hero.IsDead);
             Assert.Single(Object.FindObjectsOfType<BuyHeartsConfirmationWindow>());

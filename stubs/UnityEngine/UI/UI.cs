@@ -86,9 +86,10 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : UIBehaviour
     {
-        /// <summary>Nothing is drawn, so no graphic is hit.</summary>
+        /// <summary>Nothing is drawn: the hit is the UI object the host's touch lands on, while that touch lasts.</summary>
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
+            if (Input.touchCount > 0 && Input.Target) resultAppendList.Add(new RaycastResult { gameObject = Input.Target });
         }
     }
 }
