@@ -23,7 +23,8 @@ public partial class Scene
         var tutorial = _sceneObjects[typeof(TutorialController)];
 
         // The spell tower's screen: a level a scroll (AllScrolls[1..8]), each built for stars, then its scroll selected. The
-        // tower tutorial builds the first level, shows its "tap to start", then takes the first level's scroll for free.
+        // tower tutorial builds the first level, raises the hidden new-spell window's "tap to start", then takes the first
+        // level's scroll for free.
         var towerWindow = (TowerUpgradeWindow)_sceneObjects[typeof(TowerUpgradeWindow)];
         var window = Placeholder("_window", towerWindow.transform);
         window.SetActive(false);
@@ -44,7 +45,10 @@ public partial class Scene
             Set(tutorial, "_getFreeSpellButton", select);
             return block;
         }).ToArray());
-        Set(tutorial, "_tapToStart", Localized(window.transform, "TapToStart", "Tap to start"));
+        var newSpell = Placeholder("_tempSpellWindow", towerWindow.transform);
+        newSpell.SetActive(false);
+        Set(towerWindow, "_tempSpellWindow", newSpell);
+        Set(tutorial, "_tapToStart", Localized(newSpell.transform, "TapToStart", "Tap to start"));
         var startMenu = _sceneObjects[typeof(StartMenuScreen)].transform;
         Set(tutorial, "_openTowerScreenButton", Wired(startMenu, "TowerButton", towerWindow.Show));
         Set(tutorial, "_closeTowerScreenButton", Wired(window.transform, "CloseButton", towerWindow.Hide));

@@ -2,6 +2,7 @@ using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Services;
+using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Components;
 using Assets.Scripts.UI.Windows;
@@ -242,6 +243,37 @@ public class TowerAndSettingsTests : IClassFixture<Isolated>
             Assert.Same(scrolls.AllScrolls[1], scrolls.CurScroll);
             scene.Run("click Level1/_selectedButton");
             Assert.Same(scrolls.AllScrolls[0], scrolls.CurScroll);
+        });
+    }
+
+    [Fact]
+    public void TheTowerTutorialBuildsTheFirstLevelOutlivesAnExitAtItsTapAndEndsWithTheFreeScroll()
+    {
+        _game.Start(scene =>
+        {
+            FirstSession(scene, 0, 10);
+            GameSettings.GameSessionsAmount.Value = 5;
+            GameData.IsQuestsTutorialComplete = true;
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("click TowerButton");
+            scene.Run("click _content/_priceObject");
+            Assert.Equal(1, (int)GameData.Tower.CurrentLevel.Value);
+            scene.Run("wait 3");
+            // Only a tap whose one hit is the blocker ends the step: a tap on nothing leaves it waiting.
+            scene.Run("tap");
+            Assert.Equal(TutorialStage.TowerWatchNewSpell, GameData.TutorialStage);
+        });
+        _game.Start(scene =>
+        {
+            Assert.Equal(TutorialStage.TowerGetFreeSpell, GameData.TutorialStage);
+            scene.Run("wait 1");
+            scene.Run("click TowerButton");
+            scene.Run("click Level1/_selectButton");
+            Assert.Same(ScrollsController.ScrollsInst.AllScrolls[1], ScrollsController.ScrollsInst.CurScroll);
+            Assert.Equal(TutorialStage.None, GameData.TutorialStage);
         });
     }
 
