@@ -213,21 +213,29 @@ public partial class Scene
         {
             case "tap":
                 // tap NAME lands on that UI object, which the raycaster reports as its hit.
-                Input.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f), parts.Length > 1 ? Find(parts[1]) : null);
+                var target = parts.Length > 1 ? Present(parts[1]) : null;
+                if (parts.Length > 1 && target == null) break;
+                Input.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f), target);
                 Engine.Step(Engine.FrameTime);
                 break;
             case "wait":
                 Engine.Advance(float.Parse(parts[1], CultureInfo.InvariantCulture));
                 break;
             case "click":
-                Engine.Step(Engine.FrameTime, () => Click(parts[1]));
+                Engine.Step(Engine.FrameTime, () =>
+                {
+                    if (Present(parts[1]) is GameObject clicked) Click(clicked);
+                });
                 break;
             case "call":
                 Engine.Step(Engine.FrameTime, () => Call(parts[1], parts.Length > 2 ? string.Join(" ", parts.Skip(2)) : null));
                 break;
             case "collide":
             case "trigger":
-                Engine.Step(Engine.FrameTime, () => Contact(Find(parts[1]), Find(parts[2]), parts[0] == "trigger"));
+                Engine.Step(Engine.FrameTime, () =>
+                {
+                    if (Present(parts[1]) is GameObject a && Present(parts[2]) is GameObject b) Contact(a, b, parts[0] == "trigger");
+                });
                 break;
             case "show":
                 Console.Write(Show());
@@ -244,12 +252,23 @@ public partial class Scene
     /// <summary>The active object of that name; NAME#N is the N-th of several (the copies of one prefab share a name).</summary>
     public static GameObject Find(string name)
     {
+        return Lookup(name) ?? throw new ArgumentException("No active object named " + name);
+    }
+
+    /// <summary>The active object of that name, or null after saying that none is (a mistyped name), as `call` says a refusal.</summary>
+    private static GameObject Present(string name)
+    {
+        var found = Lookup(name);
+        if (found == null) Console.WriteLine("No active object named " + name);
+        return found;
+    }
+
+    private static GameObject Lookup(string name)
+    {
         var hash = name.LastIndexOf('#');
         var nth = hash > 0 ? int.Parse(name.Substring(hash + 1)) : 1;
         if (hash > 0) name = name.Substring(0, hash);
-        var found = Resources.FindObjectsOfTypeAll<GameObject>().Where(go => go.activeInHierarchy && Named(go, name)).Skip(nth - 1).FirstOrDefault();
-        if (found == null) throw new ArgumentException("No active object named " + name);
-        return found;
+        return Resources.FindObjectsOfTypeAll<GameObject>().Where(go => go.activeInHierarchy && Named(go, name)).Skip(nth - 1).FirstOrDefault();
     }
 
     /// <summary>The object's name or the end of its path; a space may be typed as _ (Red_Dragon(Clone)).</summary>
@@ -259,9 +278,8 @@ public partial class Scene
         return go.name.Replace(' ', '_') == name || name.Contains('/') && ("/" + PathOf(go.transform)).Replace(' ', '_').EndsWith("/" + name);
     }
 
-    public static void Click(string name)
+    public static void Click(GameObject go)
     {
-        var go = Find(name);
         var button = go.GetComponent<Button>();
         if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
         foreach (var handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(new PointerEventData(null));
@@ -277,15 +295,15 @@ public partial class Scene
         // The old UI: the armor window's close, the game-over banners and menu, the king's chest window, the age request.
         { "UIController.CloseArmor", "ArmorWindow" }, { "UIController.BuyArmorGo", "BuySkinLine" }, { "UIController.BuyPiggy", "BuyPiggyBankLine" },
         { "UIController.StartTestDrive", "TestDriveWindow" }, { "UIController.HidePurchaseWindow", "PurchaseWindow" },
-        { "UIController.ShowKingsChestWindow", "KingsRewardLine" }, { "UIController.OpenKingChest", "KingsChestWindow" },
-        { "UIController.HideKingsChestWindow", "KingsChestWindow" }, { "UIController.HideAgeRequest", "AgeRequestWindow" },
+        { "UIController.ShowKingsChestWindow", "KingsRewardLine" }, { "UIController.OpenKingChest", "UIController/KingsChestWindow" },
+        { "UIController.HideKingsChestWindow", "UIController/KingsChestWindow" }, { "UIController.HideAgeRequest", "AgeRequestWindow" },
         { "UIController.ShowSettings", "SettingsButton" }, { "Leaderboard.Show", "LeaderboardsButton" }, { "GameController.Share", "ShareBotButton" },
         { "GameController.ShareMedia", "NewHighscoreWindow" },
         // The newer screens: the game over's central buttons, the shop's king's reminder, revive and hearts, the shortage screen.
         { "ShopController.ShowShop", "_centralButtonsContainer" }, { "SharingManager.TakeAndShareScreenshot", "_centralButtonsContainer" },
         { "KingsChestWindow.ShowReminderBlock", "shopScreen" }, { "ReviveOffer.YesButtonOnClick", "ReviveOffer" },
         { "ReviveOffer.NoButtonOnClick", "ReviveOffer" }, { "HeartsPanel.Revive", "ReviveOffer" }, { "BuyHeartsConfirmationWindow.Buy", "BuyHeartsConfirmationWindow" },
-        { "BuyHeartsConfirmationWindow.Close", "BuyHeartsConfirmationWindow" }, { "NotEnoughCrownsScreen.Hide", "NotEnoughCrownsScreen/_screen" }
+        { "BuyHeartsConfirmationWindow.Close", "BuyHeartsConfirmationWindow" }, { "NotEnoughCrownsScreen.Hide", "NotEnoughCrownsScreen/screen" }
     };
 
     /// <summary>What a button wired in the scene does: calls that public method on the scene's component of that type.</summary>
@@ -370,7 +388,7 @@ public partial class Scene
     {
         var text = new StringBuilder();
         var shown = Resources.FindObjectsOfTypeAll<GameObject>().Where(Shown).ToList();
-        // A window whose visible part is a child window (NotEnoughCrownsScreen/_screen) shows as that child.
+        // A window whose visible part is a child window (NotEnoughCrownsScreen/screen) shows as that child.
         // A window whose parts are all hidden (GameOverScreen between runs) is not on screen.
         var windows = shown.Where(go => IsWindow(go.name)
                                         && !Enumerable.Range(0, go.transform.childCount).Any(i => IsWindow(go.transform.GetChild(i).name))

@@ -42,6 +42,12 @@ public partial class Scene
         foreach (var line in new[] { "BuySkinLine", "BuyPiggyBankLine", "KingsRewardLine", "WinPrizeLine" }) Inside(ui, ui.gameObject, line).SetActive(false);
         Inside(ui, ui.BuySkinLine, "BuyItemName", "BuyItemPrice");
         Inside(ui, ui.BuyPiggyBankLine, "BuyPyggyPrice");
+        // The king's banner's chest window: its own object (not the shop's king's chest window), hidden until the banner shows it.
+        var kingsChestWindow = Inside(ui, ui.gameObject, "KingsChestWindow");
+        kingsChestWindow.SetActive(false);
+        Inside(ui, kingsChestWindow, "KingsChestParticle", "KingsChestWindowChest", "KingsChestWindowOpenButton", "KingsChestYesButton", "KingsChestNoButton",
+            "KingsChestPlayButton", "KingsChestRemindText", "KingsChestTimeToRewardText", "KingsChestWinTimeText", "KingsChestWinTotalGoldText",
+            "KingsChestWinTakeRewardText");
 
         // The game-over screen's offers: a skin, the piggy bank, three test drives, the premium packs.
         var gameOver = _sceneObjects[typeof(GameOverScreen)];
