@@ -17,8 +17,7 @@ public class BirdScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         _curPos = transform.position;
-        // Computed in Start while _direction is still 0; the random direction chosen on trigger
-        // never reaches this vector.
+        // Straight up until a trigger picks the random direction and renews this vector.
         _directionVector = new Vector3(_direction, 10, 0);
 
 	}
@@ -33,6 +32,7 @@ public class BirdScript : MonoBehaviour {
                 isTriggered = false;
                 _flightTime = 0;
             }
+            transform.position = _curPos;
         }
 	}
 
@@ -40,6 +40,7 @@ public class BirdScript : MonoBehaviour {
         if (Coll.gameObject.tag == "Player"){
             isTriggered = true;
             _direction = Random.Range(-10, 10);
+            _directionVector = new Vector3(_direction, 10, 0);
         }
     }
 }
