@@ -49,7 +49,7 @@ public class ChampionsCartScript : MonoBehaviour {
 			// Outside the DistDelta dead zone the speed grows with the gap; inside it the cart
 			// moves at the constant Speed.
 			if (Player.CharacterControllerTransform.position.x - _transform.position.x > DistDelta) {
-				CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x + DistDelta);
+				CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x - DistDelta);
 			}
 			else if (_transform.position.x - Player.CharacterControllerTransform.position.x > DistDelta) {
 				CurSpeed = -FollowSpeed * (_transform.position.x - Player.CharacterControllerTransform.position.x - DistDelta);
@@ -61,8 +61,8 @@ public class ChampionsCartScript : MonoBehaviour {
 			
 			// Vertical target is the player's height plus 1.4; the speed is proportional to the
 			// offset once it exceeds HightDelta.
-			if (base.transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f > HightDelta) {
-				CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f);
+			if (base.transform.position.y - Player.CharacterControllerTransform.position.y - 1.4f > HightDelta) {
+				CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y - 1.4f);
 			}
 			else if (Player.CharacterControllerTransform.position.y + 1.4f - base.transform.position.y > HightDelta) {
 				CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y + 1.4f - _transform.position.y);

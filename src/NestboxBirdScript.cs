@@ -76,8 +76,8 @@ public class NestboxBirdScript : MonoBehaviour {
 			
 			// Vertical speed is proportional to the offset from 1.4 units above the player once it
 			// exceeds HightDelta.
-			if (base.transform.position.y - Player.CharacterControllerTransform.position.y +1.4f > HightDelta) {
-				CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y  +1.4f);
+			if (base.transform.position.y - Player.CharacterControllerTransform.position.y -1.4f > HightDelta) {
+				CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y  -1.4f);
 			}
 			else if (Player.CharacterControllerTransform.position.y +1.4f - base.transform.position.y > HightDelta) {
 				CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y +1.4f- _transform.position.y);

@@ -45,8 +45,10 @@ public class RomantikHeartScript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        if (!Player)
+        if (!Player) {
             Destroy(gameObject);
+            return;
+        }
 
 		_curPoints = Player.LevelController.GameController.Points;
 
@@ -78,7 +80,7 @@ public class RomantikHeartScript : MonoBehaviour {
 
         if (Player && Player.CharacterControllerTransform){
             if (Player.CharacterControllerTransform.position.x - _transform.position.x > DistDelta){
-                CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x + DistDelta);
+                CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x - DistDelta);
             } else if (_transform.position.x - Player.CharacterControllerTransform.position.x > DistDelta){
                 CurSpeed = - FollowSpeed * (_transform.position.x - Player.CharacterControllerTransform.position.x - DistDelta);
             } else {
@@ -88,8 +90,8 @@ public class RomantikHeartScript : MonoBehaviour {
 			
 			// Vertical speed is proportional to the offset from the hover point, but only outside
 			// the HightDelta dead zone.
-			if (transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f > HightDelta){
-				CurVertSpeed = - VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f);
+			if (transform.position.y - Player.CharacterControllerTransform.position.y - 1.4f > HightDelta){
+				CurVertSpeed = - VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y - 1.4f);
 			} else if (Player.CharacterControllerTransform.position.y + 1.4f - transform.position.y > HightDelta){
 				CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y + 1.4f - _transform.position.y);
 			} else {
