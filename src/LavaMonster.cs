@@ -57,7 +57,7 @@ public class LavaMonster : MonoBehaviour
                 Pause();
             }
         }
-        else if (_isPause)
+        else if (_isPause && _leftDelay <= 0f)
         {
             if (_pauseTimer < _pauseTime)
             {
