@@ -30,8 +30,9 @@ public class SawController : MonoBehaviour
 
     private void GoUp()
     {
+        if (!this) return;
         anim.Play("Up");
-        // The delayed calls run on the shared holder and keep going even if this object is
+        // The delayed calls run on the shared holder; the loop ends once this object is
         // destroyed.
         CoroutinesHolder.Instance.AfterSeconds(_pauseTop, ()=>
         {
@@ -42,6 +43,7 @@ public class SawController : MonoBehaviour
 
     private void GoDown()
     {
+        if (!this) return;
         anim.Play("Down");
         CoroutinesHolder.Instance.AfterSeconds(_pauseBot, () =>
         {
