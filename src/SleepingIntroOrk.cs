@@ -210,8 +210,7 @@ public class SleepingIntroOrk : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Coins spawn only while a player character exists, but the coin display line below reads it
-	/// without that check.
+	/// Coins spawn and the coin display shows only while a player character exists.
 	/// </summary>
 	public void FallDeath()
 	{
@@ -220,8 +219,8 @@ public class SleepingIntroOrk : MonoBehaviour
 			if (GameController.PlayerCharacter)
 			{
 				CoinPullScript.CoinSpawn(Coins, _transform.position);
+				GameController.PlayerCharacter.LevelController.GameController.UIController.ShowCoins();
 			}
-			GameController.PlayerCharacter.LevelController.GameController.UIController.ShowCoins();
 			IsDead = true;
 			
 			WhiteBloodParticles.Play();
