@@ -98,7 +98,7 @@ public class ChestScript : MonoBehaviour
 
 				// After 0.3 s, once falling, G drops to a tenth for HoverTimeout seconds and is
 				// then multiplied back by 10.
-				if (!Drop && CurVertSpeed < 0 && JumpTime > 0.3f)
+				if (!Drop && !Hover && CurVertSpeed < 0 && JumpTime > 0.3f)
 				{
 					Drop = true;
 					Hover = true;
@@ -146,6 +146,7 @@ public class ChestScript : MonoBehaviour
 		Drop = false;
 		_jumping = true;
 		isGrounded = false;
+		CurVertSpeed = VertSpeed;
 		_rigidbody.AddForce(new Vector2(0f, VertForce));
 	}
 

@@ -97,7 +97,7 @@ public class GiftChest : MonoBehaviour {
 				// At the apex (falling and at least 0.3 s into the jump) gravity drops to a tenth
 				// for a hover; HoverTimeout later it is multiplied back by 10, so G returns to its
 				// value before the hover.
-				if (!Drop && CurVertSpeed<0 && JumpTime>0.3f){
+				if (!Drop && !Hover && CurVertSpeed<0 && JumpTime>0.3f){
 					Drop =true;
 					Hover = true;
 					G*=0.1f;
@@ -142,6 +142,7 @@ public class GiftChest : MonoBehaviour {
 		Drop = false;
 		_jumping = true;
 		isGrounded = false;
+		CurVertSpeed = VertSpeed;
 		// Only upward force is added; horizontal speed comes from the physics body.
 		_rigidbody.AddForce(new Vector2(0,VertForce));
 		GetComponent<AudioSource>().PlayOneShot(JumpSound);
