@@ -69,23 +69,23 @@ public class EffectController : MonoBehaviour {
 	}
 
 	void OnDestroy () {
-		// The else-if chain destroys only the first live effect in this order.
+		// Each live effect goes with the controller.
 		if (_newCrowm) {
 			Destroy (_newCrowm.gameObject);
 		}
-		else if (_newBless) {
+		if (_newBless) {
 			Destroy (_newBless.gameObject);
 		}
-		else if (_newHeart) {
+		if (_newHeart) {
 			Destroy (_newHeart.gameObject);
 		}
-		else if (_newTowerGuard) {
+		if (_newTowerGuard) {
 			Destroy (_newTowerGuard.gameObject);
 		}
-		else if (_newCart) {
+		if (_newCart) {
 			Destroy (_newCart.gameObject);
 		}
-		else if (_newPiggyCoin) {
+		if (_newPiggyCoin) {
 			Destroy (_newPiggyCoin.gameObject);
 		}
 	}
