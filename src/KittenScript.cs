@@ -202,7 +202,7 @@ public class KittenScript : MonoBehaviour {
 		}
 		else {
 			_curJumpHorizForce = 0;
-			_curJumpVertForce = JumpVertForce * 0.5f;
+			_curJumpVertForce *= 0.5f;
 		}
 
 		if (Player && Player.CharacterControllerTransform) {
