@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI;
@@ -32,6 +33,19 @@ public class RunTests : IClassFixture<Isolated>
     private static int MonstersAlive()
     {
         return SpawnController.AllMonsters.Count(m => m && !m.IsDead);
+    }
+
+    /// <summary>An object of the level that the start's scene doesn't make: the script and the engine part it asks for.</summary>
+    private static T Made<T>(System.Type kit) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.AddComponent(kit);
+        return go.AddComponent<T>();
+    }
+
+    private static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
     [Fact]
@@ -300,6 +314,92 @@ public class RunTests : IClassFixture<Isolated>
             scene.Run("collide Knight(Clone) TowerChest(Clone)");
             scene.Run("wait 8");
             Assert.Equal(4, GameController.Coins);
+        });
+    }
+
+    // The level's birds, saws and lava monsters and the helmets' companions are objects the start's scene doesn't make.
+
+    [Fact]
+    public void ATouchedBirdFliesOffAndIsBackOnItsPerchTenSecondsLater()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            var perch = new GameObject("Perch");
+            var bird = new GameObject("Bird").AddComponent<BirdScript>();
+            bird.Parent = perch;
+            scene.Run("wait 0.1");
+            scene.Run("trigger Knight(Clone) Bird");
+            scene.Run("wait 1");
+            Assert.True(bird.transform.position.y > 5f);
+            scene.Run("wait 10");
+            Assert.Equal(perch.transform.position, bird.transform.position);
+        });
+    }
+
+    [Fact]
+    public void TheHelmetsCompanionsSettleAtTheirHoverPointAboveTheHero()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            var hero = GameController.PlayerCharacter;
+            var above = hero.transform.position + new Vector3(0f, 2.4f, 0f);
+            var heart = Made<RomantikHeartScript>(typeof(Animator));
+            var cart = Made<ChampionsCartScript>(typeof(Animator));
+            var bird = Made<NestboxBirdScript>(typeof(Rigidbody2D));
+            heart.Player = cart.Player = bird.Player = hero;
+            heart.DistDelta = cart.DistDelta = bird.DistDelta = 100f;
+            heart.HightDelta = cart.HightDelta = bird.HightDelta = 0.05f;
+            heart.VertSpeed = cart.VertSpeed = bird.VertSpeed = 5f;
+            heart.transform.position = cart.transform.position = above;
+            scene.Run("wait 0.1");
+            bird.transform.position = above;
+            scene.Run("wait 2");
+            foreach (var companion in new Component[] { heart, cart, bird })
+                Assert.InRange(companion.transform.position.y - hero.transform.position.y, 1.3f, 1.5f);
+        });
+    }
+
+    [Fact]
+    public void AReEnabledLavaMonsterRestsUntilItsStartDelayEnds()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            var go = new GameObject("LavaMonster");
+            go.AddComponent<Rigidbody2D>();
+            go.SetActive(false);
+            var lava = go.AddComponent<LavaMonster>();
+            SetField(lava, "_jumpForce", new Vector2(0f, 1000f));
+            SetField(lava, "_pauseTime", 0.5f);
+            SetField(lava, "_startDelay", 2f);
+            go.SetActive(true);
+            scene.Run("wait 3");
+            Assert.True(go.transform.localPosition.y > 0f);
+            go.SetActive(false);
+            go.SetActive(true);
+            scene.Run("wait 1");
+            Assert.Equal(0f, go.transform.localPosition.y);
+            scene.Run("wait 1.5");
+            Assert.True(go.transform.localPosition.y > 0f);
+        });
+    }
+
+    [Fact]
+    public void ADestroyedSawPlaysNoMore()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            var anim = Made<SawController>(typeof(Animator)).GetComponent<Animator>();
+            scene.Run("wait 0.5");
+            Assert.NotNull(anim.State);
+            Object.Destroy(anim.gameObject);
+            scene.Run("wait 0.1");
+            anim.State = null;
+            scene.Run("wait 0.5");
+            Assert.Null(anim.State);
         });
     }
 }
