@@ -156,6 +156,21 @@ public class WeaponsTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void ASwordLevelledUpWhilePutAwayGrowsAsInHand()
+    {
+        _game.Start(scene =>
+        {
+            StartRun(scene);
+            Hero.SkillObt("sword");
+            var collider = Weapons.Single(w => w.Type == WeaponType.Sword).GetComponent<CircleCollider2D>();
+            var radius = collider.radius;
+            Hero.SkillObt("bomb");
+            Hero.SkillObt("sword");
+            Assert.Equal(radius * 1.12f, collider.radius, 4);
+        });
+    }
+
+    [Fact]
     public void ARaisedShieldStopsAKnifeButNotABombBlast()
     {
         _game.Start(scene =>

@@ -100,7 +100,11 @@ namespace Assets.Scripts.Player.Weapons
                 // the current level's full damage.
                 Owner.Damage += _levelParameters[nextLevel - 1].Damage -
                                 _levelParameters[currentLevel - 1].Damage;
+            }
 
+            // The size grows also while backpacked; the first level, obtained from 0, is the base size.
+            if (currentLevel > 0)
+            {
                 // Grows 12% per level gained, e.g. going from 1 to 3 gives 1 + 2 * 0.12 = 1.24;
                 // scaling compounds over repeated upgrades.
                 float multiplier = 1f + (nextLevel - currentLevel) * 0.12f;
