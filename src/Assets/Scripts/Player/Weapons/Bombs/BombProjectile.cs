@@ -17,6 +17,8 @@ namespace Assets.Scripts.Player.Weapons.Bombs
         {
             CoroutinesHolder.Instance.AfterSeconds(timeout, () =>
             {
+                // A bomb stuck to a monster is destroyed with it, and then neither hides nor explodes.
+                if (_transform == null) return;
                 GetComponent<SpriteRenderer>().enabled = false;
                 GetComponent<BoxCollider2D>().enabled = false;
             });
@@ -29,6 +31,7 @@ namespace Assets.Scripts.Player.Weapons.Bombs
                 {
                     // Uses the bomb's position when it goes off, so a bomb stuck to a monster
                     // explodes where that monster is.
+                    if (_transform == null) return;
                     var explosion = Instantiate(_explosionPrefab, _transform.position + _detonationOffset,
                         Quaternion.identity);
                     if (explosion != null)
