@@ -24,9 +24,13 @@ namespace Assets.Scripts.UI.Weapons
         {
             base.OnDestroy();
 
-            foreach (var weaponSlot in Instance._weaponSlots)
+            // No slots yet when Initialize was never called.
+            if (Instance._weaponSlots != null)
             {
-                weaponSlot.Selected -= SlotOnSelected;
+                foreach (var weaponSlot in Instance._weaponSlots)
+                {
+                    weaponSlot.Selected -= SlotOnSelected;
+                }
             }
 
             GameController.RoundFinished -= Hide;
