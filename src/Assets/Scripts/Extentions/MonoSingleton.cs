@@ -60,8 +60,9 @@ namespace Assets.Scripts.Extentions
 
         protected virtual void OnDestroy() 
         {
-            // Static per T, so once any instance is destroyed the flag stays true.
-            IsDisposed = true;
+            // Static per T, so once the singleton instance is destroyed the flag stays true; a
+            // destroyed duplicate leaves it.
+            if (_instance == this) IsDisposed = true;
         }
     }
 }
