@@ -165,7 +165,9 @@ namespace Assets.Scripts.UI.Windows
                     
                     _saveProgressToggle.State.Changed -= SaveProgressToggleStateOnChanged;
                     _saveProgressToggle.State.Value = result;
-                    _saveProgressToggle.State.Changed += SaveProgressToggleStateOnChanged;
+                    // A window closed meanwhile subscribes again when it opens.
+                    if (isActiveAndEnabled)
+                        _saveProgressToggle.State.Changed += SaveProgressToggleStateOnChanged;
                 });
             }
             else
