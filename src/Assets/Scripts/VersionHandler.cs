@@ -7,9 +7,10 @@ namespace Assets.Scripts
     {
         private void Awake()
         {
-            // Ordinal comparison is character by character, so "2.9" counts as newer than "2.86".
-            // A null stored version sorts first and gets the bonus.
-            if (string.CompareOrdinal(GameData.GameVersion, "2.86") < 0)
+            // Versions compare by their numbers, so "2.100" and "10.0" count as newer than "2.86".
+            // A stored version that is not one (none saved yet) gets the bonus.
+            System.Version version;
+            if (!System.Version.TryParse(GameData.GameVersion, out version) || version < new System.Version(2, 86))
             {
                 GameData.Resources.Crowns.Value += 5;
             }
