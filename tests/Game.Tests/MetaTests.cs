@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts.DailyQuests;
 using Assets.Scripts.Game;
 using Assets.Scripts.Player.Weapons;
@@ -7,6 +9,7 @@ using Assets.Scripts.PushNotificationsSystem;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Components;
 using Assets.Scripts.UI.LockedChests;
+using Assets.Scripts.UI.Windows.RewardWindows;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
@@ -193,6 +196,8 @@ public class MetaTests : IClassFixture<Isolated>
             scene.Run("wait 1");
             Assert.Equal(5, (int)GameData.Resources.Crowns);
             PlayerPrefs.SetInt("TowerLevel", 7);
+            // A version with a number of three digits is newer than 2.86: no bonus again.
+            PlayerPrefs.SetString("GameVersion", "2.100");
         });
         _game.Start(scene =>
         {
@@ -294,6 +299,11 @@ public class MetaTests : IClassFixture<Isolated>
             scene.Run("wait 3");
             var coins = (int)GameData.Resources.Coins;
             Assert.Contains(coins, new[] { 100, 150, 200, 250, 300 });
+            // Each amount in steps of 50 can be drawn, the top one too.
+            var reward = ((List<RewardInformation>)typeof(RewardWindow).GetField("_rewards", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(Scene.Find("KingsChestWindow").GetComponent<KingsChestWindow>())).Single();
+            var amounts = Enumerable.Range(0, 50).Select(i => { reward.RecalculateResourceAmount(); return reward.ResourceAmount; }).ToList();
+            Assert.Equal(new[] { 100, 150, 200, 250, 300 }, amounts.Distinct().OrderBy(a => a));
             Assert.Equal(3, GameSettings.KingChestsAmount.Value);
             Assert.InRange((GameData.NextGiftTime.Value - Now()).TotalSeconds, GameController.Instance.GiftInterval - 10, GameController.Instance.GiftInterval);
             Assert.False(button.IsFull);

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Services
 
 		public void RecalculateResourceAmount()
 		{
-			ResourceAmount = _minAmount + UnityEngine.Random.Range(0, (_maxAmount - _minAmount + 1) / _step) * _step;
+			ResourceAmount = _minAmount + UnityEngine.Random.Range(0, (_maxAmount - _minAmount) / _step + 1) * _step;
 		}
 	}
 }
