@@ -310,6 +310,31 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
         });
     }
 
+    /// <summary>The progress saving's timeout: 0 stands for a server whose answer comes after it.</summary>
+    private static void SyncTimeout(float seconds)
+    {
+        typeof(Assets.Scripts.Services.ProgressSavingSystem.ProgressSavingManager).GetField("_timeout", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(Assets.Scripts.Services.SocialNetworking.SocialNetworksManager.Instance.ProgressSavingManager, seconds);
+    }
+
+    [Fact]
+    public void ASyncTimedOutStaysFailedWhenTheAnswerComesLate()
+    {
+        var port = _port;
+        _game.Start(scene =>
+        {
+            Online(port);
+            scene.Run("wait 1");
+            scene.Run("click PauseButton");
+            scene.Run("click _saveProgressToggle");
+            SyncTimeout(0f);
+            scene.Run("click _saveProgressToggle");
+            scene.Run("wait 1");
+            Assert.False(GameData.ProgressSynchronization.GameProgressIsSyncActivated);
+            Assert.False(Scene.Find("_saveProgressToggle").GetComponent<Assets.Scripts.UI.Components.ToggleComponent>().State.Value);
+        });
+    }
+
     // Progress saving: the conflict and mismatch dialogs
 
     /// <summary>A cloud save as an install of the game writes it (revision 3: highscore at 2, sessions at 6, tower at 10).</summary>
@@ -336,6 +361,23 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             Assert.Equal(0, GameData.Highscore);
         });
         Assert.Equal(0, CloudInt("p1", 2));
+    }
+
+    [Fact]
+    public void ConflictKeptOnTheDeviceWhoseSaveTimesOutHidesTheWaitingScreen()
+    {
+        Cloud("p1", 3, 40, 0);
+        var port = _port;
+        _game.Start(scene =>
+        {
+            Online(port);
+            scene.Run("wait 1");
+            SyncTimeout(0f);
+            scene.Run("click _useDeviceDataButton");
+            scene.Run("click DeviceConfirmationDialog/_yesButton");
+            scene.Run("wait 1");
+            Assert.False(Assets.Scripts.UI.ProgressSavingSystem.ProgressSavingSystemController.WaitingScreen.activeSelf);
+        });
     }
 
     [Fact]
@@ -433,6 +475,19 @@ public class OnlineTests : IClassFixture<Isolated>, IDisposable
             Assert.True(GameData.Highscore > 0);
             scene.Run("call Leaderboard.Show true");
             Assert.EndsWith(" " + GameData.Highscore, Rows().Single());
+        });
+    }
+
+    [Fact]
+    public void ACallbackRoutedToTheUnityThreadByARoutedCallbackRunsToo()
+    {
+        _game.Start(scene =>
+        {
+            new GameObject("ThreadRouter").AddComponent<Assets.Scripts.Extentions.ThreadRouter>();
+            var ran = false;
+            Assets.Scripts.Extentions.ThreadRouter.RouteCallbackToUnityThread(() => Assets.Scripts.Extentions.ThreadRouter.RouteCallbackToUnityThread(() => ran = true));
+            scene.Run("wait 1");
+            Assert.True(ran);
         });
     }
 

@@ -16,19 +16,27 @@ namespace Assets.Scripts.Extentions
 
         private void Update()
         {
-            foreach (var unityThreadReadyCallback in _unityThreadReadyCallbacks)
+            Action[] unityThreadReadyCallbacks;
+            // The list is taken and cleared under the lock before the loop, so every callback runs
+            // once; one queued meanwhile, by another thread or by a callback, runs on the next Update.
+            lock (_unityThreadReadyCallbacks)
+            {
+                unityThreadReadyCallbacks = _unityThreadReadyCallbacks.ToArray();
+                _unityThreadReadyCallbacks.Clear();
+            }
+
+            foreach (var unityThreadReadyCallback in unityThreadReadyCallbacks)
             {
                 unityThreadReadyCallback.SafeInvoke();
             }
-
-            // The list is cleared after the loop, so every callback queued before this point runs
-            // once.
-            _unityThreadReadyCallbacks.Clear();
         }
 
         public static void RouteCallbackToUnityThread(Action callback)
         {
-            _unityThreadReadyCallbacks.Add(callback);
+            lock (_unityThreadReadyCallbacks)
+            {
+                _unityThreadReadyCallbacks.Add(callback);
+            }
         }
     }
 }

@@ -244,6 +244,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 				Debug.Log(string.Format("Aborting (timeout: {0})", _timeout));
 				_abortPointer = null;
 				_progressSavingSystem.Abort();
+				ProgressSavingSystemController.WaitingScreen.SetActive(false);
+				callback.SafeInvoke(false);
 			});
 
 			_progressSavingSystem.Save(progress, saveResult =>

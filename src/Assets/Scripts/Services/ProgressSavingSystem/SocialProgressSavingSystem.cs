@@ -11,6 +11,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 	{
 		private Action<SetGameProgressResponseModel> _saveGameProgressCallback;
 		private Action<GetGameProgressResponseModel> _loadGameProgressCallback;
+		private int _abortsCount;
 
 		public string UserId
 		{
@@ -24,6 +25,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
 		public void Save(GameProgress cloudGameProgress, Action<bool> callback)
 		{
+			var abortsCount = _abortsCount;
 			CheckAuthentication(result =>
 			{
 				if (result)
@@ -35,6 +37,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
 					_saveGameProgressCallback = response =>
 					{
+						// The client still holds this callback after Abort, so a late response is dropped here.
+						if (abortsCount != _abortsCount) return;
 						_saveGameProgressCallback = null;
 						callback.SafeInvoke(response != null && response.IsSucceeded);
 					};
@@ -50,6 +54,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
 		public void Load(Action<bool, GameProgress> callback)
 		{
+			var abortsCount = _abortsCount;
 			CheckAuthentication(result =>
 			{
 				if (result)
@@ -61,6 +66,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
 					_loadGameProgressCallback = response =>
 					{
+						if (abortsCount != _abortsCount) return;
 						_loadGameProgressCallback = null;
 
 						if (response == null)
@@ -90,6 +96,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 		{
 			_saveGameProgressCallback = null;
 			_loadGameProgressCallback = null;
+			_abortsCount++;
 		}
 	}
 }
