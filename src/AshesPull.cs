@@ -19,6 +19,7 @@ public class AshesPull : MonoBehaviour
     void Start()
     {
 
+        ObjectList.Clear();
         for (int i = 0; i < _pullSize; i++)
         {
             ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));

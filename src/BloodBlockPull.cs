@@ -11,6 +11,7 @@ public class BloodBlockPull : MonoBehaviour
     private static int _curBloodNum;
     void Start()
     {
+        BloodsCubeList.Clear();
         for (int i = 0; i < 50; i++)
         {
             BloodsCubeList.Add(Instantiate(BloodCube, BloodCube.transform.position, Quaternion.identity));

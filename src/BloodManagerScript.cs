@@ -16,6 +16,7 @@ public class BloodManagerScript : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
+		BloodsStatic.Clear();
 		for (int i = 0; i < Bloods.Count; i++)
 		{
 			BloodsStatic.Add(Bloods[i]);

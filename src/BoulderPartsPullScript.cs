@@ -11,6 +11,7 @@ public class BoulderPartsPullScript : MonoBehaviour
     private static int _curBloodNum;
     void Start()
     {
+        BoulderPartList.Clear();
         for (int i = 0; i < 50; i++)
         {
             BoulderPartList.Add(Instantiate(BoulderPart, BoulderPart.transform.position, Quaternion.identity));

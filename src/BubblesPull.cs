@@ -18,6 +18,7 @@ public class BubblesPull : MonoBehaviour
 
     void Start ()
     {	
+        ObjectList.Clear();
         for (int i = 0; i < _pullSize; i++)
         {
             var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as BloodScript;

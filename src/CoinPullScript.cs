@@ -15,6 +15,7 @@ public class CoinPullScript : MonoBehaviour
     {
 
         // CoinSpawn indexes this list directly, so it fails until the pool has been filled.
+        CoinsStatic.Clear();
         for (int i = 0; i < 200; i++)
         {
             CoinsStatic.Add(Instantiate(_coin, _coin.transform.position, Quaternion.identity));

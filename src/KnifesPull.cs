@@ -19,13 +19,14 @@ public class KnifesPull : MonoBehaviour
     private System.Collections.Generic.List<ThrowingKnifeShellScript> Knifes = new System.Collections.Generic.List<ThrowingKnifeShellScript>();
 
     /// <summary>
-    /// The list is static, so each Start of another instance appends 50 more knives to the same
-    /// ring.
+    /// The list is static, so each Start of another instance renews the shared ring with its own
+    /// 50 knives.
     /// </summary>
     private static System.Collections.Generic.List<ThrowingKnifeShellScript> KnifesStatic = new System.Collections.Generic.List<ThrowingKnifeShellScript>();
 
     private void Start()
     {
+        KnifesStatic.Clear();
         for (int i = 0; i < 50; i++)
         {
             KnifesStatic.Add(Instantiate(_knife, _knife.transform.position, _knife.transform.rotation));

@@ -12,6 +12,7 @@ public class RabbitPullScript : MonoBehaviour
 
     void Start ()
     {	
+        ObjectList.Clear();
         for (int i = 0; i < 50; i++)
         {
             var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as SheepScript;

@@ -15,6 +15,7 @@ public class YellowCubePull : MonoBehaviour
 
     void Start ()
     {	
+        ObjectList.Clear();
         for (int i = 0; i < 100; i++)
         {
             var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as BloodScript;
