@@ -22,13 +22,13 @@ public class ScrollInterface : MonoBehaviour
     void Start()
     {
         _flashAnimator = _flashImage.gameObject.GetComponent<Animator>();
-        // Hides the scroll UI at each round end. No unsubscription is made, so the static event
-        // keeps this object referenced after destruction.
+        // Hides the scroll UI at each round end, until this object is destroyed.
         GameController.RoundFinished += Hide;
     }
 
     void OnDestroy()
     {
+        GameController.RoundFinished -= Hide;
     }
 
     public void SetScroll(Sprite spr)
