@@ -28,9 +28,13 @@ public class BloodScript : MonoBehaviour
 
     public void Shot() 
     {
-        // A shot on a live particle resets it first, so velocities don't add up.
+        // A shot on a live particle resets its timer and velocity first, so velocities don't add up;
+        // it stays active where it was put.
         if(LifeTimer!=0)
-            ReturnToStar();
+        {
+            LifeTimer = 0;
+            GetComponent<Rigidbody2D>().velocity *= 0;
+        }
         LifeTime = Random.Range(0.1f, MaxLifeTime);
         float HorForce = Random.Range(-VertForce, VertForce);		
         // With VertForce 100, up force is 100–200 and sideways force is -100 to 100.

@@ -49,8 +49,8 @@ public class KnifesPull : MonoBehaviour
         KnifesStatic[_curKnifeNum].transform.position = pos;
         KnifesStatic[_curKnifeNum].gameObject.SetActive(true);
         _curKnifeNum++;
-        // The index wraps at Count - 1, so the last knife in the list is never handed out.
-        if(_curKnifeNum >= KnifesStatic.Count - 1)
+        // The index wraps past the last knife, so every knife in the list is handed out in turn.
+        if(_curKnifeNum >= KnifesStatic.Count)
         {
             _curKnifeNum = 0;
         }

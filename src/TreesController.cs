@@ -14,7 +14,9 @@ public class TreesController : MonoBehaviour {
     public static List<TreeHolder> TreeHoldersStatic = new List<TreeHolder>();
 
 	void Awake(){
-        // The static lists are never cleared, so every Awake adds the entries again.
+        // Each Awake renews the static lists with this controller's entries.
+        TreesStatic.Clear();
+        TreeHoldersStatic.Clear();
         foreach (Sprite _t in Trees){
             TreesStatic.Add(_t);
         }

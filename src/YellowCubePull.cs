@@ -26,8 +26,8 @@ public class YellowCubePull : MonoBehaviour
 
     public static void Spawn(int count, Vector3 pos)
     {
-        // Spawns count + 1 objects; as in the other pools, slot 0 is skipped until a wrap.
-        for (int i = 0; i <= count; i++)
+        // Spawns count objects; as in the other pools, slot 0 is skipped until a wrap.
+        for (int i = 0; i < count; i++)
         {
             _curObjNum++;
             ObjectList[_curObjNum].gameObject.SetActive(true);
