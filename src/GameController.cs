@@ -529,11 +529,15 @@ public class GameController : MonoSingleton<GameController> {
     }
 
 	public void SetHero() {
-        // Session zero is the tutorial. It spawns at TutorialSpawn and keeps any existing
+        // Session zero is the tutorial. It spawns at TutorialSpawn in place of any existing
         // character.
         if (PlayerPrefs.GetInt("PlayerSessionNum") == 0) {
             if (LevelBlock_Tutorial == null) {
                 LevelBlock_Tutorial = Instantiate(LevelBlock_Tutorial_Pref, LevelBlock_Tutorial_Pref.transform.position, Quaternion.identity) as LevelBlock;
+            }
+
+            if (PlayerCharacter) {
+                PlayerCharacter.Destr();
             }
 
             PlayerCharacter = Instantiate(CharacterList[CurCharIndex], TutorialSpawn.transform.position, Quaternion.identity) as CharacterController;

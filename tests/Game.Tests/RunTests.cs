@@ -51,6 +51,21 @@ public class RunTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void AHeroThatFallsInTheTutorialIsReplacedByOneHero()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("tap");
+            scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 2");
+            Assert.True(GameController.Instance.IsTutorial);
+            Assert.Single(Object.FindObjectsOfType<CharacterController>());
+        });
+    }
+
+    [Fact]
     public void LaterStartShowsTheStartScreenAndTheSavedBestScore()
     {
         _game.Start(scene =>
