@@ -366,6 +366,7 @@ public class UIController : MonoBehaviour
 
         _animPurchaseWindow = PurchaseWindow.GetComponent<Animator>();
         _animPurchasedArmor = PurchasedArmor.GetComponent<Animator>();
+        _armorAnim = Armor.GetComponent<Animator>();
 
         _animPurchasePiggyWindow = PurchasePiggyWindow.GetComponent<Animator>();
         _animPurchasedPiggy = PurchasedPiggy.GetComponent<Animator>();
@@ -551,8 +552,8 @@ public class UIController : MonoBehaviour
 
     public void CheckArmor(int Number) {
         // Clicking the armor that is already selected does nothing, which skips another fitting
-        // and store lookup.
-        if (ActiveArmorButton != Number) {
+        // and store lookup, unless its buy button no longer matches whether it is owned.
+        if (ActiveArmorButton != Number || BuyArmorButton.gameObject.activeSelf == GameController.AvailableArmors[Number]) {
             ActiveArmorButton = Number;
             CurArmorName.text = LocalizationText.GetText(GameController.CharacterList[Number].Name);
             GameController.CharacterFitting(Number);

@@ -80,6 +80,12 @@ public class ShopTests : IClassFixture<Isolated>
             Assert.Contains("UIController/PurchaseWindow", Windows());
             Assert.Contains("UIController/FindName: Romantic", Scene.Show());
             Assert.Equal(5, GameController.Instance.CurCharIndex);
+            // Reopened, the window offers the bought helmet to play, not to buy.
+            scene.Run("call UIController.HidePurchaseWindow");
+            scene.Run("click ArmorButton");
+            scene.Run("wait 3");
+            Assert.True(GameController.Instance.UIController.ArmorWindowPlayButton.gameObject.activeSelf);
+            Assert.False(GameController.Instance.UIController.BuyArmorButton.gameObject.activeSelf);
         });
         _game.Start(scene =>
         {
