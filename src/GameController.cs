@@ -900,7 +900,7 @@ public class GameController : MonoSingleton<GameController> {
 
         int width = Screen.width;
         int height = Screen.height;
-        tex = new Texture2D(width, height, TextureFormat.RGB24, false);
+        Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
 
         //render ScreenShot into 2D Texture
         tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
@@ -949,8 +949,8 @@ public class GameController : MonoSingleton<GameController> {
         int _randNum = 0;
 
         // Draws from index 2 upward until an unowned skin comes up. If every skin from 2 on is
-        // owned, this never ends.
-        while (_randNum == 0 || AvailableArmors[_randNum]) {
+        // owned, the first draw is given though it is owned.
+        while (_randNum == 0 || (AvailableArmors[_randNum] && Array.IndexOf(AvailableArmors, false, 2) != -1)) {
             _randNum = UnityEngine.Random.Range(2, CharacterList.Length);
         }
 

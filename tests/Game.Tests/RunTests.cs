@@ -317,4 +317,18 @@ public class RunTests : IClassFixture<Isolated>
             Assert.Equal(4, GameController.Coins);
         });
     }
+
+    [Fact]
+    public void TheTowersGiftToAPlayerOwningEveryHelmetShowsOneOfThem()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            var game = GameController.Instance;
+            for (var i = 2; i < game.CharacterList.Length; i++) game.ItemsManager.GiveArmor(i, false, "Shop");
+            var gift = System.Threading.Tasks.Task.Run(() => scene.Run("collide Knight(Clone) GiftTowerChest(Clone)"));
+            Assert.True(gift.Wait(10000));
+            Assert.True(game.UIController.PurchaseWindow.gameObject.activeSelf);
+        });
+    }
 }
