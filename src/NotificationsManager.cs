@@ -34,7 +34,7 @@ public class NotificationsManager : MonoBehaviour
         ScheduleLocalNotification();
     }
     
-    void ScheduleLocalNotification()
+    void ScheduleLocalNotification(bool isRetry = false)
     {
         var notification = new Dictionary<string, object>();
         notification["contents"] = new Dictionary<string, string>()
@@ -51,7 +51,7 @@ public class NotificationsManager : MonoBehaviour
             (responseFailure) =>
             {
                 oneSignalDebugMessage = "Notification failed to post:\n" + Json.Serialize(responseFailure);
-                ScheduleLocalNotification();
+                if (!isRetry) ScheduleLocalNotification(true);
             });
     }
 
