@@ -25,6 +25,7 @@ public class DragonHeadScroll : Scroll
     private float _useTime;
 
     private IEnumerator _hideCoroutinePointer;
+    private IEnumerator _useCoroutinePointer;
 
     protected override void Start()
     {
@@ -54,9 +55,8 @@ public class DragonHeadScroll : Scroll
         DecreaseEnergy();
         IsReady = false;
         _animator.Play("DragonHeadFire");
-        // This timer is not stored, so an early Interrupt does not cancel it and Interrupt runs a
-        // second time later.
-        CoroutinesHolder.Instance.AfterSeconds(_useTime, () =>
+        // An early Interrupt cancels this timer, so it cannot stop a later use.
+        CoroutinesHolder.AfterSeconds(ref _useCoroutinePointer, _useTime, () =>
         {
             Interrupt();
         });
@@ -69,6 +69,7 @@ public class DragonHeadScroll : Scroll
 
     public override void Interrupt()
     {
+        CoroutinesHolder.Stop(ref _useCoroutinePointer);
         _collider.gameObject.SetActive(false);
         _animator.SetBool("Break", true);
 

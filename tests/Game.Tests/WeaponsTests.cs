@@ -302,6 +302,31 @@ public class WeaponsTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void ADragonsFireCutShortByADivesLandingBurnsItsFullTimeWhenUsedAgain()
+    {
+        _game.Start(scene =>
+        {
+            StartRun(scene);
+            Hero.PickUpScroll(2);
+            scene.Run("click ScrollButton");
+            scene.Run("wait 1.1");
+            // Still diving, the hero picks up the dragon's head and breathes fire; the landing ends the fire early.
+            Hero.PickUpScroll(3);
+            scene.Run("click ScrollButton");
+            scene.Run("wait 1.1");
+            var fire = Scene.Find("DragonHeadScroll/_collider");
+            var ground = new GameObject("Ground");
+            ground.transform.position = Hero.transform.position - new Vector3(0f, 1f, 0f);
+            Scene.Contact(Hero.gameObject, ground, false);
+            scene.Run("wait 0.1");
+            Assert.False(fire.activeSelf);
+            scene.Run("click ScrollButton");
+            scene.Run("wait 3");
+            Assert.True(fire.activeSelf);
+        });
+    }
+
+    [Fact]
     public void ThreeKillsOfOneSpellSlowTimeDownForAMoment()
     {
         _game.Start(scene =>
