@@ -23,6 +23,7 @@ public class BreakthroughScroll : Scroll
     private float _dashSpeed;
 
     private IEnumerator _hideCoroutinePointer;
+    private IEnumerator _breakCoroutinePointer;
 
     protected override void Start()
     {
@@ -31,12 +32,13 @@ public class BreakthroughScroll : Scroll
     }
 
     /// <summary>
-    /// Cancels a pending hide from an earlier Interrupt so the lion head stays visible for the new
-    /// cast.
+    /// Cancels a pending hide and break from an earlier Interrupt so the lion head stays visible for
+    /// the new cast.
     /// </summary>
     public override void Cast()
     {
         CoroutinesHolder.Stop(ref _hideCoroutinePointer);
+        CoroutinesHolder.Stop(ref _breakCoroutinePointer);
         _lionHead.gameObject.SetActive(true);
         _animator.Play("BreakthroughCast");
         _animator.SetBool("Break", false);
@@ -65,7 +67,7 @@ public class BreakthroughScroll : Scroll
     {
         // The damage collider stays active 0.2 seconds past the interrupt, so the charge can still
         // score kills briefly.
-        CoroutinesHolder.Instance.AfterSeconds(0.2f, () =>
+        CoroutinesHolder.AfterSeconds(ref _breakCoroutinePointer, 0.2f, () =>
         {
 
             _collider.gameObject.SetActive(false);

@@ -82,8 +82,9 @@ public class HasherScroll : Scroll {
     }
     private void OnDestroy()
     {
-        // The auto-stop is cancelled so it cannot call Interrupt on a destroyed object.
+        // The auto-stop and the hide are cancelled so they cannot touch a destroyed object.
         CoroutinesHolder.Stop(ref _interruptPointer);
+        CoroutinesHolder.Stop(ref _interruptPointer2);
     }
 
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using Assets.Scripts.Services;
 using UnityEngine;
 
@@ -17,12 +18,16 @@ public class MagicShield : Scroll {
 
     [SerializeField] private ParticleSystem _particles;
 
+    private IEnumerator _useCoroutinePointer;
+    private IEnumerator _hideCoroutinePointer;
+
     protected override void Start () {
         _animator = GetComponent<Animator>();
         _audioSource = GetComponent<AudioSource>();
     }
 
     public override void Cast () {
+        CoroutinesHolder.Stop(ref _hideCoroutinePointer);
         _shield.gameObject.SetActive(true);
         _animator.Play("MagicShieldCast");
         _animator.SetBool("Break", false);
@@ -35,9 +40,9 @@ public class MagicShield : Scroll {
     public override void Use () {
         _animator.Play("MagicShieldUse");
 
-        // Not stored in a handle, so each Use queues its own Interrupt five seconds later that
-        // cannot be cancelled.
-        CoroutinesHolder.Instance.AfterSeconds(5f, () => {
+        // Through the handle, a repeated Use restarts the five seconds and an Interrupt cancels
+        // them.
+        CoroutinesHolder.AfterSeconds(ref _useCoroutinePointer, 5f, () => {
             Interrupt();
         });
 
@@ -48,11 +53,11 @@ public class MagicShield : Scroll {
 
     public override void Interrupt () 
     {
+        CoroutinesHolder.Stop(ref _useCoroutinePointer);
         _collider.gameObject.SetActive(false);
         _animator.SetBool("Break", true);
-        // This hide cannot be cancelled either; a Cast within one second of an Interrupt can have
-        // its shield switched off by it.
-        CoroutinesHolder.Instance.AfterSeconds(1f, () => {
+        // A Cast within one second of an Interrupt cancels this hide.
+        CoroutinesHolder.AfterSeconds(ref _hideCoroutinePointer, 1f, () => {
             _shield.gameObject.SetActive(false);
         });
         _spikes.gameObject.SetActive(false);
