@@ -1487,10 +1487,9 @@ public class UIController : MonoBehaviour
         int Reward = 0;
         if (PlayerPrefs.GetInt("KingsChestNum") > 1)
         {
-            // Random.Range with int bounds excludes the upper bound, so the last entry of
-            // KingChestRewards is never picked; with four rewards only indices 0 to 2 can come
-            // out.
-            Reward = GameController.KingChestRewards[Random.Range(0, GameController.KingChestRewards.Length - 1)];
+            // Random.Range with int bounds excludes the upper bound, so any entry of
+            // KingChestRewards can come out.
+            Reward = GameController.KingChestRewards[Random.Range(0, GameController.KingChestRewards.Length)];
         }
         else if (PlayerPrefs.GetInt("KingsChestNum") < 2)
         {
