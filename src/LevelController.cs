@@ -360,9 +360,10 @@ public class LevelController : MonoBehaviour {
 		else{
 			PrevBlock = 0;
 		}
-		// Re-rolls until the block differs from the previous one; this never ends if the phase
-		// list holds only that block.
-		while (CurBlock == PrevBlock ) {
+		// Re-rolls until the block differs from the previous one, the one before an unlockable
+		// block too; this never ends if the phase list holds only that block.
+		int lastBlock = CurBlock;
+		while (CurBlock == lastBlock ) {
 			
 			CurBlock = Phases[GameController.Phase][Random.Range(0,Phases[GameController.Phase].Length)];
 		}
