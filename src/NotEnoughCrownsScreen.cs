@@ -52,11 +52,11 @@ public class NotEnoughCrownsScreen : MonoSingleton<NotEnoughCrownsScreen>
     }
 
     /// <summary>
-    /// All three texts are turned off here so the next Appear shows only one. The ad button is
-    /// never turned off here, so it can stay visible on a later prompt.
+    /// All three texts and the ad button are turned off here so the next Appear shows only its own.
     /// </summary>
     public void Hide()
     {
+        _freeChest.gameObject.SetActive(false);
         _crownsTest.gameObject.SetActive(false);
         _starsTest.gameObject.SetActive(false);
         _coinsTest.gameObject.SetActive(false);
