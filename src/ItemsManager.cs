@@ -81,9 +81,9 @@ public class ItemsManager : MonoBehaviour
     if (!showUi)
     {
       GameController.AvailableArmors[index] = true;
+      // Counted only when the armor was not playable yet.
+      if (!GameController.CharactersToPlay[index]) GameController.CharsToPlayCount++;
       GameController.CharactersToPlay[index] = true;
-      // Runs on every call without UI, even when the armor was already playable.
-      GameController.CharsToPlayCount++;
       
       PlayerPrefs.SetInt(GameController.CharacterList[index].Id, 0);
     }
