@@ -149,7 +149,7 @@ public class Monster : MonoBehaviour
 	void FixedUpdate ()
 	{
 		// Off-screen monsters are removed after about 4 seconds; becoming visible again clears the
-		// flag and stops the countdown.
+		// flag and restarts the countdown.
 		if (_toDestroy)
 		{
 			_toDestroyTimer += Time.deltaTime;
@@ -747,7 +747,7 @@ public class Monster : MonoBehaviour
 							}
 							NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 							NewDialog.Text.text = MockerySpeech;
-							NewDialog.Prnt = NewDialog.gameObject.transform;
+							NewDialog.Prnt = Mouth.gameObject.transform;
 						}
 					}
 				}
@@ -764,6 +764,7 @@ public class Monster : MonoBehaviour
 		if (_toDestroy)
 		{
 			_toDestroy = false;
+			_toDestroyTimer = 0;
 		}
 	}
 
