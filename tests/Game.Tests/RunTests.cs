@@ -65,6 +65,21 @@ public class RunTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void AHeroThatFallsInTheTutorialIsReplacedByOneHero()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("tap");
+            scene.Run("wait 1");
+            scene.Run("trigger Knight(Clone) FallTrigger");
+            scene.Run("wait 2");
+            Assert.True(GameController.Instance.IsTutorial);
+            Assert.Single(Object.FindObjectsOfType<CharacterController>());
+        });
+    }
+
+    [Fact]
     public void LaterStartShowsTheStartScreenAndTheSavedBestScore()
     {
         _game.Start(scene =>
@@ -314,6 +329,20 @@ public class RunTests : IClassFixture<Isolated>
             scene.Run("collide Knight(Clone) TowerChest(Clone)");
             scene.Run("wait 8");
             Assert.Equal(4, GameController.Coins);
+        });
+    }
+
+    [Fact]
+    public void TheTowersGiftToAPlayerOwningEveryHelmetShowsOneOfThem()
+    {
+        _game.Start(scene =>
+        {
+            StartFirstRun(scene);
+            var game = GameController.Instance;
+            for (var i = 2; i < game.CharacterList.Length; i++) game.ItemsManager.GiveArmor(i, false, "Shop");
+            var gift = System.Threading.Tasks.Task.Run(() => scene.Run("collide Knight(Clone) GiftTowerChest(Clone)"));
+            Assert.True(gift.Wait(10000));
+            Assert.True(game.UIController.PurchaseWindow.gameObject.activeSelf);
         });
     }
 
