@@ -418,6 +418,29 @@ public class MetaTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void TheChestTutorialsLastCloseKeepsTheBlockerUpForTheHelmetsTutorial()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            PastTutorial();
+            Store(LockedChestRarity.Tutorial);
+            GameData.LockedChests.GetChestSlotState(0).Value = ChestSlot.SlotState.Unlocked;
+            GameData.TutorialStage = Assets.Scripts.Tutorial.TutorialStage.LockedChestInProgress;
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("click _content/ChestSlot(Clone)");
+            scene.Run("wait 3");
+            scene.Run("click _content/_closeButton");
+            scene.Run("wait 2");
+            Assert.Equal(Assets.Scripts.Tutorial.TutorialStage.Helmets, GameData.TutorialStage);
+            Assert.Contains("TutorialController/_blocker", Windows());
+        });
+    }
+
+    [Fact]
     public void WithEverySlotTakenAChestIsRefusedAndNotCountedAsGathered()
     {
         _game.Start(scene => PastTutorial());

@@ -16,8 +16,8 @@ namespace Assets.Scripts.UI.Components
         public virtual void Show()
         {
             // Showing an already active object does nothing, so the appearance animation is not
-            // restarted.
-            if (gameObject.activeSelf) return;
+            // restarted, unless a hide is pending.
+            if (gameObject.activeSelf && _hideButtonCoroutinePointer == null) return;
 
             gameObject.SetActive(true);
             if (_showHideAnimator != null)
