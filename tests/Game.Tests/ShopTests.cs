@@ -90,6 +90,25 @@ public class ShopTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void TheHelmetsTutorialWithNoOtherHelmetToShowLeavesTheArmorWindowUsable()
+    {
+        _game.Start(scene =>
+        {
+            FinishFirstRun(scene);
+            Assets.Scripts.Services.GameData.TutorialStage = Assets.Scripts.Tutorial.TutorialStage.Helmets;
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("click _content/ArmorButton");
+            scene.Run("wait 3");
+            Assert.Contains("ArmorWindow", Windows());
+            Assert.True(GameController.Instance.UIController.BuyArmorButton.interactable);
+            Assert.True(GameController.Instance.UIController.ArmorWindowPlayButton.interactable);
+        });
+    }
+
+    [Fact]
     public void TestDriveLendsAHelmetForThreeRunsAndTakesItBack()
     {
         _game.Start(scene =>

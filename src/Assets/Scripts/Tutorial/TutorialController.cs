@@ -719,10 +719,14 @@ namespace Assets.Scripts.Tutorial
         {
             LevelController.ZoomedIn -= LevelControllerOnZoomedIn;
             // Picks the first unlocked helmet that is not the one in use. -1 means there is no
-            // other helmet to show, and no highlight is made.
+            // other helmet to show, and no highlight is made; the screen is unlocked again.
             var highlightedHelmetIndex = Array.FindIndex(MonoSingleton<GameController>.Instance.CharacterList, c => GameData.Characters.IsUnlocked(c.Id) && c.Id != MonoSingleton<GameController>.Instance.CharacterList[MonoSingleton<GameController>.Instance.CurCharIndex].Id);
             if (highlightedHelmetIndex == -1)
             {
+                _useHelmetButton.interactable = true;
+                _helmetsScrollRect.enabled = true;
+                _closeHelmetsScreenButton.interactable = true;
+                _buyHelmetButton.interactable = true;
                 return;
             }
 
