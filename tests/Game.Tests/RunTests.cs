@@ -128,6 +128,9 @@ public class RunTests : IClassFixture<Isolated>
             scene.Run("wait 4");
             Assert.Equal(2, GameController.Coins);
             Assert.Equal("2", GameController.Instance.UIController.CoinCounter.text);
+            // A kill long after the first one is no combo.
+            SpawnController.AllMonsters.First(m => m && !m.IsDead).Death();
+            Assert.Equal(1, Combo.Points.Value);
         });
     }
 

@@ -44,18 +44,18 @@ namespace Assets.Scripts.UI
         private void MonsterOnDied(Monster monster, GameObject source, DeathType arg3)
         {
             Points.Value++;
-            // start one after two monsters.
+            if (_comboTimer != null)
+            {
+                CoroutinesHolder.Instance.StopCoroutine(_comboTimer);
+            }
+            _comboTimer = CoroutinesHolder.Instance.AfterSeconds(_displayTime, () =>
+            {
+                Points.Value = 0;
+                if (_text) _text.text = string.Empty;
+            });
+            // shown from two monsters on.
             if (Points > 1)
             {
-                if (_comboTimer != null)
-                {
-                    CoroutinesHolder.Instance.StopCoroutine(_comboTimer);
-                }
-                _comboTimer = CoroutinesHolder.Instance.AfterSeconds(_displayTime, () =>
-                {
-                    _text.text = string.Empty;
-                    Points.Value = 0;
-                });
                 _text.text = LocalizationText.GetText(_localizationKey) + Points.Value;
                 _animator.Play("Flash");
             }
