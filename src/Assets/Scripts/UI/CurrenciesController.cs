@@ -36,9 +36,7 @@ namespace Assets.Scripts.UI
     private void StarsOnChanging(Extentions.SecureTypes.SecureInt32 previousValue, Extentions.SecureTypes.SecureInt32 value)
     {
       _starsValueLabel.text = value.ToString();
-      // Unlike the crowns handler, this does not check that the audio manager exists before using
-      // it.
-      if (value - previousValue > 0)
+      if (value - previousValue > 0 && UiAudioManager.UiAudioInstance)
       {
         UiAudioManager.UiAudioInstance.PlayCollectCurrency();
       }

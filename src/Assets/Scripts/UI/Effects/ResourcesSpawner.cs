@@ -54,8 +54,12 @@ namespace Assets.Scripts.UI.Effects
     /// </summary>
     public static List<ResourceElement> SpawnResourceElements(ResourceType resourceType, int resourceAmount, int resourcePerElement, RectTransform spawnOrigin)
     {
-      // resourcePerElement must be non-zero. An amount below it produces no elements and credits
-      // nothing.
+      // resourcePerElement must be non-zero. An amount below it makes one element of the whole
+      // amount.
+      if (resourceAmount > 0 && resourceAmount < resourcePerElement)
+      {
+        resourcePerElement = resourceAmount;
+      }
       var elementsCount = resourceAmount / resourcePerElement;
       var excess = resourceAmount % resourcePerElement;
       var elements = new List<ResourceElement>();
