@@ -246,10 +246,11 @@ namespace Assets.Scripts.UI.Leaderboards
                 record.ApplyTranslation();
             if (userProfile.Avatar == null)
             {
-                // The callback sets the sprite later, on whichever row this call returned.
+                // The callback sets the sprite later, on this row if it still shows this user.
                 userProfile.LoadAvatar(() =>
                 {
-                    record.Avatar = userProfile.Avatar;
+                    if (record.Id == userProfile.Id)
+                        record.Avatar = userProfile.Avatar;
                 });
             }
             else
@@ -298,7 +299,7 @@ namespace Assets.Scripts.UI.Leaderboards
             // Rows left over from an earlier, longer list are hidden.
             if (records.Count + 1 < _records.Count)
             {
-                var i = records.Count;
+                var i = records.Count + 1;
                 do
                 {
                     _records[i++].gameObject.SetActive(false);
@@ -327,7 +328,7 @@ namespace Assets.Scripts.UI.Leaderboards
             }
             else if (_currentPlayerPosition <= _maxRecordsAmount)
             {
-                var index = _records.Values.ToList().FindIndex(record => record.Score <= playerHighscore) + 1;
+                var index = _records.OrderBy(pair => pair.Key).Select(pair => pair.Value).ToList().FindIndex(record => record.Score <= playerHighscore) + 1;
                 index = index > 0 ? index : _records.Count + 1;
                 if (index != _currentPlayerPosition)
                 {
