@@ -458,6 +458,28 @@ public class MetaTests : IClassFixture<Isolated>
         });
     }
 
+    [Fact]
+    public void WithEverySlotTakenARunPausesUntilATapSwapsAStoredChestForTheNewOne()
+    {
+        _game.Start(scene => PastTutorial());
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            for (var i = 0; i < 4; i++) Store(LockedChestRarity.Common);
+            scene.Run("click GoButton");
+            scene.Run("wait 1");
+            var chest = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LockedChestRare"));
+            scene.Run("wait 1");
+            Scene.Contact(GameController.PlayerCharacter.gameObject, chest, false);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Contains("_occupiedTitle: Replace", Scene.Show());
+            Tap(SlotView(2));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(LockedChestRarity.Rare, GameData.LockedChests.GetLockedChestRarityBySlotIndex(2));
+            Assert.Equal(1, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare));
+        });
+    }
+
     // Daily quests
 
     [Fact]

@@ -164,13 +164,21 @@ namespace Assets.Scripts.UI.LockedChests
             // Takes the first empty slot in index order.
             var slot = _slots.Find(s => s.State == ChestSlot.SlotState.Empty);
 
-            // With no free slot the caller is told false at once; the "no room" label stays up for
-            // about 1.5 s in total while the panel hides.
+            // With no free slot the run pauses: a tap on a stored chest replaces it with this one,
+            // Continue leaves it, and the caller is told which. The hide below waits on scaled
+            // time, so it holds until then and ContinueGame replaces it.
             if (slot == null)
             {
                 _noPlaceLabel.SetActive(true);
-                _callback = null;
-                callback.SafeInvoke(false);
+                _encounteredChestRarity = rarity;
+                _callback = callback;
+                Time.timeScale = 0f;
+                GameController.IsGamePaused = true;
+                _continueButton.Show();
+                foreach (var chestSlot in _slots)
+                {
+                    chestSlot.UpdateState();
+                }
                 CoroutinesHolder.AfterSeconds(ref _hideCoroutinePointer, .5f, () =>
                 {
                     _slotsGroupAnimator.Play("InGameHide");
