@@ -30,9 +30,9 @@ namespace Assets.Scripts.UI.LockedChests
             {
                 _slotIndex = value;
                 var time = TimeSpan.FromSeconds(SingletonResourcesAsset<LockedChestsDescriptions>.Instance[GameData.LockedChests.GetLockedChestRarityBySlotIndex(value)].UnlockTime);
-                // Over 60 minutes the label shows hours and minutes, otherwise minutes and
+                // From 60 minutes the label shows hours and minutes, otherwise minutes and
                 // seconds. TimeSpan.Hours drops whole days, so 25 hours shows as "1 h.".
-                _unlockDurationLabel.text = time.TotalMinutes > 60 ? string.Format("{0} {1} {2} {3}", time.Hours, LocalizationText.GetText("h. "), time.Minutes, LocalizationText.GetText("m. ")) : string.Format("{0} {1} {2} {3}", time.Minutes, LocalizationText.GetText("m. "), time.Seconds, LocalizationText.GetText("s. "));
+                _unlockDurationLabel.text = time.TotalMinutes >= 60 ? string.Format("{0} {1} {2} {3}", time.Hours, LocalizationText.GetText("h. "), time.Minutes, LocalizationText.GetText("m. ")) : string.Format("{0} {1} {2} {3}", time.Minutes, LocalizationText.GetText("m. "), time.Seconds, LocalizationText.GetText("s. "));
             }
         }
 

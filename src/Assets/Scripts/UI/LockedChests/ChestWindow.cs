@@ -195,9 +195,9 @@ namespace Assets.Scripts.UI.LockedChests
                 _unlockPriceContainer.SetActive(!GameData.Tutorial.IsFreeUnlockAvailable(_description.Type));
                 _unlockPrice.text = _description.UnlockPrice.ToString();
                 var time = TimeSpan.FromSeconds(_description.UnlockTime);
-                // Over an hour shows hours and minutes, otherwise minutes and seconds. For example
+                // An hour or more shows hours and minutes, otherwise minutes and seconds. For example
                 // 5400 s gives "1 h. 30 m." and 90 s gives "1 m. 30 s.". Whole days are dropped.
-                _unlockTime.text = time.TotalMinutes > 60
+                _unlockTime.text = time.TotalMinutes >= 60
                     ? $"{time.Hours} {LocalizationText.GetText("h. ")} {time.Minutes} {LocalizationText.GetText("m. ")}"
                     : $"{time.Minutes} {LocalizationText.GetText("m. ")} {time.Seconds} {LocalizationText.GetText("s. ")}";
                 _timeToUnlockContainer.SetActive(true);

@@ -28,10 +28,10 @@ namespace Assets.Scripts.UI.LockedChests
             _finalTimestamp = finalTimestamp;
             _unlockTime = unlockTime;
 
+            enabled = true;
             // Update is called at once so the bar, label and Price are correct before the first
             // frame.
             Update();
-            enabled = true;
         }
 
         private void Update()
