@@ -78,7 +78,10 @@ public class MetaTests : IClassFixture<Isolated>
             Assert.InRange((GameData.NextGiftTime.Value - Now()).TotalSeconds, 170, 180);
             Assert.Contains("KingsChestWindow/_nextRewardTimeLabel: 3 minutes", Scene.Show());
 
-            scene.Run("click KingsChestWindow/_watchAdButton");
+            // A second tap before the ad shows doubles the coins only once.
+            var watchAd = Scene.Find("KingsChestWindow/_watchAdButton").GetComponent<ButtonComponent>();
+            Tap(watchAd);
+            Tap(watchAd);
             scene.Run("wait 3");
             Assert.Equal(200, (int)GameData.Resources.Coins);
             Assert.Equal(200, GameController.Coins);

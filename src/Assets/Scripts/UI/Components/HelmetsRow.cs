@@ -72,7 +72,8 @@ namespace Assets.Scripts.UI.Components
         public override void Show()
         {
             base.Show();
-            // A new coroutine starts on every call without stopping an earlier one.
+            // An earlier call's coroutine is stopped before a new one starts.
+            CoroutinesHolder.Stop(ref _displayCoroutinePointer);
             _displayCoroutinePointer = DisplayHelmets();
             MonoSingleton<CoroutinesHolder>.Instance.StartCoroutine(_displayCoroutinePointer);
         }

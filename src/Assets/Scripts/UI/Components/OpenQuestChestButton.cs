@@ -26,6 +26,7 @@ namespace Assets.Scripts.UI.Components
         {
             base.OnDestroy();
             Click -= OnClick;
+            AdManager.AdFinished -= AdManagerOnAdFinished;
         }
 
         public override void Show()
@@ -63,8 +64,9 @@ namespace Assets.Scripts.UI.Components
             }
             else
             {
-                // The handler removes itself only when the matching tag arrives. If that ad never
-                // finishes, the subscription stays.
+                // The handler removes itself when the matching tag arrives. If that ad never
+                // finishes, the subscription stays until the next click or destroy.
+                AdManager.AdFinished -= AdManagerOnAdFinished;
                 AdManager.AdFinished += AdManagerOnAdFinished;
                 AdManager.Instance.ShowRewardedAd("DoubleQuestReward");
             }

@@ -24,6 +24,14 @@ namespace Assets.Scripts.UI.Components
             CurrentPremiumPackOnChanged(MonoSingleton<PremiumPackManager>.Instance.CurrentPremiumPack);
         }
 
+        private void OnDestroy()
+        {
+            if (!MonoSingleton<PremiumPackManager>.IsDisposed)
+            {
+                MonoSingleton<PremiumPackManager>.Instance.CurrentPremiumPack.Changed -= CurrentPremiumPackOnChanged;
+            }
+        }
+
         private void CurrentPremiumPackOnChanged(PremiumPackDescription premiumPackDescription)
         {
             // The old pack is always hidden first, even when the same pack comes back, so a change

@@ -17,12 +17,13 @@ namespace Assets.Scripts.UI.Components.GifRecording
         private TextLocalizator _statusTextLocalizator;
 
         /// <summary>
-        /// Subscribing only while enabled keeps the hidden window from reacting; the label is not
-        /// refreshed on enable, only on the next state change.
+        /// Subscribing only while enabled keeps the hidden window from reacting; the label is
+        /// refreshed on enable and on each state change.
         /// </summary>
         private void OnEnable()
         {
             _recordGifs.State.Changed += IsGifRecordingActivatedOnChanged;
+            IsGifRecordingActivatedOnChanged(_recordGifs.State.Value);
         }
 
         private void OnDisable()

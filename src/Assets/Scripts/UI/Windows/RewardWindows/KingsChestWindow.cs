@@ -223,7 +223,9 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
         
         private void WatchAdButtonOnClick(ButtonComponent buttonComponent)
         {
-            // Subscribes before the ad starts so a quickly raised finish event is not missed.
+            // Subscribes before the ad starts so a quickly raised finish event is not missed, and
+            // once only, whatever an earlier tap left subscribed.
+            AdManager.AdFinished -= AdManagerOnAdFinished;
             AdManager.AdFinished += AdManagerOnAdFinished;
             MonoSingleton<AdManager>.Instance.ShowRewardedAd(ExpectedAdTag);
         }
