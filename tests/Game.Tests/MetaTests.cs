@@ -81,7 +81,10 @@ public class MetaTests : IClassFixture<Isolated>
             Assert.InRange((GameData.NextGiftTime.Value - Now()).TotalSeconds, 170, 180);
             Assert.Contains("KingsChestWindow/_nextRewardTimeLabel: 3 minutes", Scene.Show());
 
-            scene.Run("click KingsChestWindow/_watchAdButton");
+            // A second tap before the ad shows doubles the coins only once.
+            var watchAd = Scene.Find("KingsChestWindow/_watchAdButton").GetComponent<ButtonComponent>();
+            Tap(watchAd);
+            Tap(watchAd);
             scene.Run("wait 3");
             Assert.Equal(200, (int)GameData.Resources.Coins);
             Assert.Equal(200, GameController.Coins);
@@ -428,6 +431,29 @@ public class MetaTests : IClassFixture<Isolated>
     }
 
     [Fact]
+    public void TheChestTutorialsLastCloseKeepsTheBlockerUpForTheHelmetsTutorial()
+    {
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            PastTutorial();
+            Store(LockedChestRarity.Tutorial);
+            GameData.LockedChests.GetChestSlotState(0).Value = ChestSlot.SlotState.Unlocked;
+            GameData.TutorialStage = Assets.Scripts.Tutorial.TutorialStage.LockedChestInProgress;
+        });
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            scene.Run("click _content/ChestSlot(Clone)");
+            scene.Run("wait 3");
+            scene.Run("click _content/_closeButton");
+            scene.Run("wait 2");
+            Assert.Equal(Assets.Scripts.Tutorial.TutorialStage.Helmets, GameData.TutorialStage);
+            Assert.Contains("TutorialController/_blocker", Windows());
+        });
+    }
+
+    [Fact]
     public void WithEverySlotTakenAChestIsRefusedAndNotCountedAsGathered()
     {
         _game.Start(scene => PastTutorial());
@@ -442,6 +468,28 @@ public class MetaTests : IClassFixture<Isolated>
             Assert.Equal(0, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare));
             Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(LockedChestRarity.Common, GameData.LockedChests.GetLockedChestRarityBySlotIndex(i)));
             Assert.NotNull(Scene.Find("ChestPanel/_noPlaceLabel"));
+        });
+    }
+
+    [Fact]
+    public void WithEverySlotTakenARunPausesUntilATapSwapsAStoredChestForTheNewOne()
+    {
+        _game.Start(scene => PastTutorial());
+        _game.Start(scene =>
+        {
+            scene.Run("wait 1");
+            for (var i = 0; i < 4; i++) Store(LockedChestRarity.Common);
+            scene.Run("click GoButton");
+            scene.Run("wait 1");
+            var chest = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LockedChestRare"));
+            scene.Run("wait 1");
+            Scene.Contact(GameController.PlayerCharacter.gameObject, chest, false);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Contains("_occupiedTitle: Replace", Scene.Show());
+            Tap(SlotView(2));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(LockedChestRarity.Rare, GameData.LockedChests.GetLockedChestRarityBySlotIndex(2));
+            Assert.Equal(1, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare));
         });
     }
 
