@@ -51,6 +51,7 @@ public partial class Scene
         Set(slot, "_progress", UnlockProgress(slot.transform));
         Set(chestPanel, "_slotPrefab", slot);
         Set(chestPanel, "_slotsCount", 4);
+        Buttons(chestPanel, "_continueButton");
         var chestWindow = _sceneObjects[typeof(ChestWindow)];
         Set(chestWindow, "_progress", UnlockProgress(chestWindow.transform));
         Set(chestWindow, "_starsRewardLabel", MetaLabel(chestWindow.transform, ResourceType.Stars));

@@ -465,9 +465,12 @@ public class MetaTests : IClassFixture<Isolated>
             scene.Run("wait 1");
             Scene.Contact(GameController.PlayerCharacter.gameObject, chest.gameObject, false);
             Assert.True(chest.IsOpen);
+            Assert.NotNull(Scene.Find("ChestPanel/_noPlaceLabel"));
+            // The game waits for the player's choice; Continue keeps the stored chests.
+            scene.Run("click ChestPanel/_continueButton");
+            Assert.Equal(1f, Time.timeScale);
             Assert.Equal(0, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare));
             Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(LockedChestRarity.Common, GameData.LockedChests.GetLockedChestRarityBySlotIndex(i)));
-            Assert.NotNull(Scene.Find("ChestPanel/_noPlaceLabel"));
         });
     }
 
