@@ -454,28 +454,7 @@ public class MetaTests : IClassFixture<Isolated>
     }
 
     [Fact]
-    public void WithEverySlotTakenAChestIsRefusedAndNotCountedAsGathered()
-    {
-        _game.Start(scene => PastTutorial());
-        _game.Start(scene =>
-        {
-            scene.Run("wait 1");
-            for (var i = 0; i < 4; i++) Store(LockedChestRarity.Common);
-            var chest = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LockedChestRare")).GetComponent<ChestScript>();
-            scene.Run("wait 1");
-            Scene.Contact(GameController.PlayerCharacter.gameObject, chest.gameObject, false);
-            Assert.True(chest.IsOpen);
-            Assert.NotNull(Scene.Find("ChestPanel/_noPlaceLabel"));
-            // The game waits for the player's choice; Continue keeps the stored chests.
-            scene.Run("click ChestPanel/_continueButton");
-            Assert.Equal(1f, Time.timeScale);
-            Assert.Equal(0, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare));
-            Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(LockedChestRarity.Common, GameData.LockedChests.GetLockedChestRarityBySlotIndex(i)));
-        });
-    }
-
-    [Fact]
-    public void WithEverySlotTakenARunPausesUntilATapSwapsAStoredChestForTheNewOne()
+    public void WithEverySlotTakenAChestWaitsUntilContinueRefusesItOrATapSwapsAStoredChestForIt()
     {
         _game.Start(scene => PastTutorial());
         _game.Start(scene =>
@@ -484,11 +463,22 @@ public class MetaTests : IClassFixture<Isolated>
             for (var i = 0; i < 4; i++) Store(LockedChestRarity.Common);
             scene.Run("click GoButton");
             scene.Run("wait 1");
-            var chest = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LockedChestRare"));
+            var chest = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LockedChestRare")).GetComponent<ChestScript>();
             scene.Run("wait 1");
-            Scene.Contact(GameController.PlayerCharacter.gameObject, chest, false);
+            Scene.Contact(GameController.PlayerCharacter.gameObject, chest.gameObject, false);
+            Assert.True(chest.IsOpen);
+            Assert.NotNull(Scene.Find("ChestPanel/_noPlaceLabel"));
             Assert.Equal(0f, Time.timeScale);
             Assert.Contains("_occupiedTitle: Replace", Scene.Show());
+            // Continue keeps the stored chests.
+            scene.Run("click ChestPanel/_continueButton");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(0, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Rare));
+            Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(LockedChestRarity.Common, GameData.LockedChests.GetLockedChestRarityBySlotIndex(i)));
+            // The next chest met takes the place of the stored chest that a tap picks.
+            chest = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LockedChestRare")).GetComponent<ChestScript>();
+            scene.Run("wait 1");
+            Scene.Contact(GameController.PlayerCharacter.gameObject, chest.gameObject, false);
             Tap(SlotView(2));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(LockedChestRarity.Rare, GameData.LockedChests.GetLockedChestRarityBySlotIndex(2));
