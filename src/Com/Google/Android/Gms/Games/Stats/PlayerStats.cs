@@ -1,6 +1,3 @@
-using Com.Google.Android.Gms.Games.Stats;
-using UnityEngine;
-
 namespace Com.Google.Android.Gms.Games.Stats
 {
 	/// <summary>

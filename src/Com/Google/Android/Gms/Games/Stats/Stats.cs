@@ -1,5 +1,4 @@
 using Com.Google.Android.Gms.Common.Api;
-using UnityEngine;
 
 namespace Com.Google.Android.Gms.Games.Stats
 {
@@ -7,7 +6,7 @@ namespace Com.Google.Android.Gms.Games.Stats
 	/// Loads player statistics asynchronously.
 	/// </summary>
 	public interface Stats {
-		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient apiClient, bool forceReload);
 	}
 
 	/// <summary>
