@@ -41,7 +41,7 @@ namespace Assets.Scripts.UI
             Monster.Died += MonsterOnDied;
         }
 
-        private void MonsterOnDied(Monster monster, GameObject source, DeathType arg3)
+        private void MonsterOnDied(Monster monster, GameObject source, DeathType deathType)
         {
             Points.Value++;
             if (_comboTimer != null)
