@@ -96,7 +96,7 @@ namespace Assets.Scripts.UI.LockedChests
             {
                 // Replacing is only allowed on an occupied slot during a pause; any other tap
                 // during a run does nothing.
-                if (GameController.IsGamePaused && (ChestSlot.SlotState) slot.State == ChestSlot.SlotState.Occupied)
+                if (GameController.IsGamePaused && slot.State == ChestSlot.SlotState.Occupied)
                 {
                     // ContinueGame runs first so the slot redraw from SetChest sees the unpaused
                     // flags and picks the "Unlock" title instead of "Replace".
