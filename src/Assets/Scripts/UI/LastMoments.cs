@@ -56,13 +56,13 @@ namespace Assets.Scripts.UI
             // a 200x100 frame on a 300x150 base gives 300x150.
             if (texture.width > texture.height)
             {
-                var del = texture.width / (float)texture.height;
-                _rectTransform.sizeDelta = new Vector2(_height * del, _height);
+                var ratio = texture.width / (float)texture.height;
+                _rectTransform.sizeDelta = new Vector2(_height * ratio, _height);
             }
             else
             {
-                var del = texture.height / (float)texture.width;
-                _rectTransform.sizeDelta = new Vector2(_width, _width * del);
+                var ratio = texture.height / (float)texture.width;
+                _rectTransform.sizeDelta = new Vector2(_width, _width * ratio);
             }
         }
 
