@@ -131,11 +131,11 @@ namespace Assets.Scripts.UI.Leaderboards
             UpdateRecords();
         }
 
-        public void Show(bool flag, bool showCloseButton = true)
+        public void Show(bool isVisible, bool showCloseButton = true)
         {
-            gameObject.SetActive(flag);
+            gameObject.SetActive(isVisible);
             _closeButton.gameObject.SetActive(showCloseButton);
-            if (flag)
+            if (isVisible)
             {
                 _windowAnimator.Play("Appear");
             }
@@ -152,9 +152,9 @@ namespace Assets.Scripts.UI.Leaderboards
             MonoSingleton<SocialNetworksManager>.Instance.Authenticate(SocialNetworkType.Facebook, OnLoggedInToFacebook);
         }
 
-        private void OnLoggedInToFacebook(bool flag)
+        private void OnLoggedInToFacebook(bool isLoggedIn)
         {
-            if (flag)
+            if (isLoggedIn)
             {
                 _connectButton.onClick.RemoveListener(OnConnectButtonClick);
                 _connectButton.gameObject.SetActive(false);
