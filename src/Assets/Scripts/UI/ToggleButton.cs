@@ -36,9 +36,9 @@ namespace Assets.Scripts.UI
             State.Changed -= StateOnChanged;
         }
 
-        private void StateOnChanged(bool flag)
+        private void StateOnChanged(bool isPressed)
         {
-            _image.sprite = flag ? _pressed : _normal;
+            _image.sprite = isPressed ? _pressed : _normal;
         }
 
         void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
