@@ -48,9 +48,9 @@ namespace Assets.Scripts.UI
             _videoRecorder.Share();
         }
 
-        private void RecordToggleStateOnChanged(bool flag)
+        private void RecordToggleStateOnChanged(bool isOn)
         {
-            if (flag)
+            if (isOn)
             {
                 _videoRecorder.StartRecording();
             }
