@@ -83,13 +83,13 @@ namespace Assets.Scripts.UI.Weapons
 			_level.text = level.ToString();
 		}
 
-		private void IsActiveOnChanged(bool flag)
+		private void IsActiveOnChanged(bool isActive)
 		{
-			_selectionFrame.gameObject.SetActive(flag);
+			_selectionFrame.gameObject.SetActive(isActive);
 			// The select button only appears from level 3 on, and is disabled while the weapon is
 			// already active.
 			_button.gameObject.SetActive(_weapon.Level.Value >= 3);
-			_button.interactable = !flag;
+			_button.interactable = !isActive;
 		}
 	}
 }
