@@ -326,7 +326,7 @@ public class SleepingIntroOrk : MonoBehaviour
 						{
 							Destroy(NewDialog.gameObject);
 						}
-						NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+						NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 						NewDialog.Text.text = text;
 						NewDialog.Prnt = Mouth.gameObject.transform;
 						_speechTimer = _speechTimeout;
@@ -344,7 +344,7 @@ public class SleepingIntroOrk : MonoBehaviour
 			{
 				Destroy(NewDialog.gameObject);
 			}
-			NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+			NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 			NewDialog.Text.text = _text;
 			NewDialog.Prnt = Mouth.gameObject.transform;
 			// Killer taunts show a bubble 1.3 times larger and skip the speech cooldown check.
@@ -370,7 +370,7 @@ public class SleepingIntroOrk : MonoBehaviour
 							{
 								Destroy(NewDialog.gameObject);
 							}
-							NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+							NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 							NewDialog.Text.text = _text;
 							NewDialog.Prnt = Mouth.gameObject.transform;
 							_speechTimer = _speechTimeout;
@@ -401,7 +401,7 @@ public class SleepingIntroOrk : MonoBehaviour
 						{
 							Destroy(NewDialog.gameObject);
 						}
-						NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+						NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 						NewDialog.Text.text = _text;
 						NewDialog.Prnt = NewDialog.gameObject.transform;
 					}
