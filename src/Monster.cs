@@ -658,7 +658,7 @@ public class Monster : MonoBehaviour
 						{
 							Destroy(NewDialog.gameObject);
 						}
-						NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+						NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 						NewDialog.Text.text = MockerySpeech;
 
 						NewDialog.Prnt = Mouth.gameObject.transform;
@@ -681,7 +681,7 @@ public class Monster : MonoBehaviour
 				{
 					Destroy(NewDialog.gameObject);
 				}
-				NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+				NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 				NewDialog.Text.text = MockerySpeech;
 
 				NewDialog.Prnt = Mouth.gameObject.transform;
@@ -711,7 +711,7 @@ public class Monster : MonoBehaviour
 								{
 									Destroy(NewDialog.gameObject);
 								}
-								NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+								NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 
 								NewDialog.Text.text = MockerySpeech;
 
@@ -745,7 +745,7 @@ public class Monster : MonoBehaviour
 							{
 								Destroy(NewDialog.gameObject);
 							}
-							NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+							NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
 							NewDialog.Text.text = MockerySpeech;
 							NewDialog.Prnt = Mouth.gameObject.transform;
 						}
