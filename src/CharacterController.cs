@@ -746,7 +746,7 @@ public class CharacterController : MonoBehaviour {
 		_anim.SetBool("Dashing", false);
 		_rigidbody.velocity = new Vector2(0f, 0f);
 		if( NestBoxBird != null ) {
-			NestboxBirdScript nbScript = (NestboxBirdScript)Instantiate(NestBoxBird, transform.position, Quaternion.identity);
+			NestboxBirdScript nbScript = Instantiate(NestBoxBird, transform.position, Quaternion.identity);
 			nbScript.Player = this;
 		}
 	}
@@ -915,12 +915,12 @@ public class CharacterController : MonoBehaviour {
 	}
 	
 	private void SpawnSparks() {
-		HeroSparksScript newSparks = (HeroSparksScript)Instantiate( Sparks, CharacterControllerTransform.position, Quaternion.identity);
+		HeroSparksScript newSparks = Instantiate( Sparks, CharacterControllerTransform.position, Quaternion.identity);
 		newSparks.Prnt = CharacterControllerTransform;
 	}
 
 	private void SlowMo() {
-		BigEyes = (GameObject)Instantiate( this.LevelController.GameController.BigEyes, CharacterControllerTransform.position, Quaternion.identity);
+		BigEyes = Instantiate( this.LevelController.GameController.BigEyes, CharacterControllerTransform.position, Quaternion.identity);
 		BigEyes.transform.parent = CharacterControllerTransform;
 		BigEyes.transform.localPosition = new Vector3( 0.11f, 0.35f, -0.1f );
 		
