@@ -368,7 +368,7 @@ public class LevelController : MonoBehaviour {
 			CurBlock = Phases[GameController.Phase][Random.Range(0,Phases[GameController.Phase].Length)];
 		}
 		if (!LevelBlocksList[CurBlock]){
-			LevelBlocksList[CurBlock] = (LevelBlock)GameObject.Instantiate(LevelBlocksListPrefs[CurBlock], LevelBlocksListPrefs[CurBlock].transform.position, Quaternion.identity);
+			LevelBlocksList[CurBlock] = GameObject.Instantiate(LevelBlocksListPrefs[CurBlock], LevelBlocksListPrefs[CurBlock].transform.position, Quaternion.identity);
 			LevelBlocksList[CurBlock].LevelController = this;
 		}
 		LevelBlocksList[CurBlock].gameObject.SetActive(true);
@@ -406,7 +406,7 @@ public class LevelController : MonoBehaviour {
 			UnlockableBlockNum = Random.Range(1, GameController.HeroTower.TowerLevel+5);
 		}
 		if (!UnlockableBlocksInst[UnlockableBlockNum]){
-			UnlockableBlocksInst[UnlockableBlockNum] = (LevelBlock)GameObject.Instantiate(UnlockableBlocks[UnlockableBlockNum], UnlockableBlocks[UnlockableBlockNum].transform.position, Quaternion.identity);
+			UnlockableBlocksInst[UnlockableBlockNum] = GameObject.Instantiate(UnlockableBlocks[UnlockableBlockNum], UnlockableBlocks[UnlockableBlockNum].transform.position, Quaternion.identity);
 		}
 		UnlockableBlocksInst[UnlockableBlockNum].gameObject.SetActive(true);
 		UnlockableBlocksInst[UnlockableBlockNum].LevelController = this;
@@ -415,18 +415,18 @@ public class LevelController : MonoBehaviour {
 	
 	public void SecondPlanObjSet(){
 		// Islands spawn 21 units ahead at a random whole-number height from -5 to 4.
-		MountainScript _newObj = (MountainScript)GameObject.Instantiate(SecondPlanIslands[UnityEngine.Random.Range(0,SecondPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
+		MountainScript _newObj = GameObject.Instantiate(SecondPlanIslands[UnityEngine.Random.Range(0,SecondPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
 		_newObj.LevelController = this; 
 		CurSecondPlanIslandsList.Add(_newObj);
 	}
 	public void ThirdPlanObjSet(){
-		MountainScript _newObj = (MountainScript)GameObject.Instantiate(ThirdPlanIslands[UnityEngine.Random.Range(0,ThirdPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
+		MountainScript _newObj = GameObject.Instantiate(ThirdPlanIslands[UnityEngine.Random.Range(0,ThirdPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
 		_newObj.LevelController = this; 
 		CurSecondPlanIslandsList.Add(_newObj);
 	}
 	public void FourthPlanObjSet(){
 		// Placed at z = 2, further back than the other island planes.
-		MountainScript _newObj = (MountainScript)GameObject.Instantiate(FourthPlanIslands[UnityEngine.Random.Range(0,FourthPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),2),Quaternion.identity);
+		MountainScript _newObj = GameObject.Instantiate(FourthPlanIslands[UnityEngine.Random.Range(0,FourthPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),2),Quaternion.identity);
 		_newObj.LevelController = this; 
 		CurSecondPlanIslandsList.Add(_newObj);
 	}
@@ -435,7 +435,7 @@ public class LevelController : MonoBehaviour {
 		_introBlockN = _introBlockNum;
 		// Setting game over stops normal follow so the intro logic alone moves the camera.
 		_isGameOver = true;
-		IntroBlock =  (LevelBlock)GameObject.Instantiate(UnlockableBlocks[_introBlockNum],UnlockableBlocks[_introBlockNum].transform.position, Quaternion.identity);
+		IntroBlock =  GameObject.Instantiate(UnlockableBlocks[_introBlockNum],UnlockableBlocks[_introBlockNum].transform.position, Quaternion.identity);
 		IntroBlock.gameObject.SetActive(true);
 		VertSpeed = 0;
 		IntroTimer = 5;
