@@ -415,20 +415,20 @@ public class LevelController : MonoBehaviour {
 	
 	public void SecondPlanObjSet(){
 		// Islands spawn 21 units ahead at a random whole-number height from -5 to 4.
-		MountainScript _newObj = GameObject.Instantiate(SecondPlanIslands[UnityEngine.Random.Range(0,SecondPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
-		_newObj.LevelController = this; 
-		CurSecondPlanIslandsList.Add(_newObj);
+		MountainScript island = GameObject.Instantiate(SecondPlanIslands[UnityEngine.Random.Range(0,SecondPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
+		island.LevelController = this; 
+		CurSecondPlanIslandsList.Add(island);
 	}
 	public void ThirdPlanObjSet(){
-		MountainScript _newObj = GameObject.Instantiate(ThirdPlanIslands[UnityEngine.Random.Range(0,ThirdPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
-		_newObj.LevelController = this; 
-		CurSecondPlanIslandsList.Add(_newObj);
+		MountainScript island = GameObject.Instantiate(ThirdPlanIslands[UnityEngine.Random.Range(0,ThirdPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),0),Quaternion.identity);
+		island.LevelController = this; 
+		CurSecondPlanIslandsList.Add(island);
 	}
 	public void FourthPlanObjSet(){
 		// Placed at z = 2, further back than the other island planes.
-		MountainScript _newObj = GameObject.Instantiate(FourthPlanIslands[UnityEngine.Random.Range(0,FourthPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),2),Quaternion.identity);
-		_newObj.LevelController = this; 
-		CurSecondPlanIslandsList.Add(_newObj);
+		MountainScript island = GameObject.Instantiate(FourthPlanIslands[UnityEngine.Random.Range(0,FourthPlanIslands.Length)], LevelControllerTransform.position+new Vector3(21,UnityEngine.Random.Range(-5,5),2),Quaternion.identity);
+		island.LevelController = this; 
+		CurSecondPlanIslandsList.Add(island);
 	}
 	
 	public void ShowIntroBlock(int _introBlockNum){
