@@ -37,7 +37,7 @@ namespace Assets.Scripts.Player.Weapons
             // KnivesOffsets.
             for (int i = 0; i <= _levelParameters[(int)Level-1].KnivesOffsets.Length - 1; i++) 
             {
-                ThrowingKnifeShellScript momo = Instantiate(_levelParameters[(int)Level-1].KnivesProjectiles[i], Owner.CachedTransform.position + _levelParameters[(int)Level-1].KnivesOffsets[i], _levelParameters[(int)Level-1].KnivesProjectiles[i].transform.rotation);
+                Instantiate(_levelParameters[(int)Level-1].KnivesProjectiles[i], Owner.CachedTransform.position + _levelParameters[(int)Level-1].KnivesOffsets[i], _levelParameters[(int)Level-1].KnivesProjectiles[i].transform.rotation);
             }
             if (!GameData.Settings.IsSoundsTurnedOff)
             {
