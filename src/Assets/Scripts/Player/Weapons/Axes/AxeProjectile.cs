@@ -26,7 +26,7 @@ namespace Assets.Scripts.Player.Weapons.Axes
         public float Acceleration;
         private Quaternion _startRotation;
 
-        private bool _goF;
+        private bool _isFlyingForward;
 
         [SerializeField] private float _attackDistance;
 
@@ -52,7 +52,7 @@ namespace Assets.Scripts.Player.Weapons.Axes
             _rigidbody.AddForce(new Vector2(VertForce, 0));
             _rigidbody.AddTorque(-1000);
             _startRotation = _transform.rotation;
-            _goF = true;
+            _isFlyingForward = true;
 
             if (!GameData.Settings.IsSoundsTurnedOff)
             {
@@ -72,16 +72,16 @@ namespace Assets.Scripts.Player.Weapons.Axes
                 _transform.rotation = _startRotation;
                 CoroutinesHolder.Instance.AfterSeconds(0.2f, () =>
                 {
-                    _goF = false;
+                    _isFlyingForward = false;
                 });
             }
             // The axe also returns once it is more than one unit behind the owner.
             if (deltaPos.x > 1f)
             {
-                _goF = false;
+                _isFlyingForward = false;
             }
 
-            if (!_goF)
+            if (!_isFlyingForward)
             {
                 if (!_rigidbody.isKinematic)
                 {
@@ -125,7 +125,7 @@ namespace Assets.Scripts.Player.Weapons.Axes
             // It tumbles for 1.2 s and then returns to the owner.
             CoroutinesHolder.Instance.AfterSeconds(1.2f, () =>
             {
-                _goF = false;
+                _isFlyingForward = false;
             });
         }
 
