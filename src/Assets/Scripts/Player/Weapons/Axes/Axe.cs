@@ -43,7 +43,7 @@ namespace Assets.Scripts.Player.Weapons.Axes
             {
                 // A returning axe frees its slot. Once all axes are back, the prefab sequence
                 // starts over from the first.
-                axeProjectile.Initialize(Owner, (AxeProjectile obj) => {
+                axeProjectile.Initialize(Owner, (AxeProjectile caughtAxe) => {
                     if (_curProjectiles > 0) {
                         _curProjectiles --;
                     }
