@@ -153,9 +153,9 @@ namespace Assets.Scripts.Player.Weapons
         /// Adds this level's damage on activation and removes the same amount on deactivation, so
         /// the owner's damage stays balanced.
         /// </summary>
-        private void IsActiveOnChanged(bool flag)
+        private void IsActiveOnChanged(bool isActive)
         {
-            if (flag) Owner.Damage += _levelParameters[(int)Level - 1].Damage;
+            if (isActive) Owner.Damage += _levelParameters[(int)Level - 1].Damage;
             else Owner.Damage -= _levelParameters[(int)Level - 1].Damage;
         }
 
