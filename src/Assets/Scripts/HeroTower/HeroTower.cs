@@ -104,9 +104,9 @@ namespace Assets.Scripts.HeroTower
                  } );
         }
 
-        private void ShowUnlockable(int num)
+        private void ShowUnlockable(int towerLevel)
         {
-            GameController.SetIntroBlock(num);
+            GameController.SetIntroBlock(towerLevel);
         }
 
     }
