@@ -88,7 +88,7 @@ namespace Assets.Scripts.Localization
 
                 var key = node.Attributes.GetNamedItem("name").Value;
                 var text = string.Empty;
-                foreach (XmlNode lanuagesNode in node as XmlNode)
+                foreach (XmlNode lanuagesNode in node)
                 {
                     if (lanuagesNode.LocalName == Language.Value)
                     {
@@ -119,7 +119,7 @@ namespace Assets.Scripts.Localization
             doc.XmlResolver = null;
             // This throws if the resource is missing or not a TextAsset.
             var reader = new StringReader((UnityEngine.Resources.Load("WIllLocalTexts") as UnityEngine.TextAsset).text);
-            doc.LoadXml(((TextReader)reader).ReadToEnd());
+            doc.LoadXml(reader.ReadToEnd());
 
             if (doc == null)
             {
