@@ -896,32 +896,32 @@ namespace Assets.Scripts.Tutorial
         /// Moves an object under _content so it is drawn above the blocker. worldPositionStays=true
         /// keeps it at the same place on screen.
         /// </summary>
-        private void HighlightObject(Transform obj)
+        private void HighlightObject(Transform target)
         {
             // Only the first parent and index are stored. Later calls do not overwrite them with
             // _content, and entries are never removed, so the same object always goes back to that
             // first parent.
-            if (!_previousParentInfos.ContainsKey(obj))
+            if (!_previousParentInfos.ContainsKey(target))
             {
-                _previousParentInfos.Add(obj, new PreviousParentInfo
+                _previousParentInfos.Add(target, new PreviousParentInfo
                                               {
-                                                  ParentTransform = obj.transform.parent, SiblingIndex = obj.transform.GetSiblingIndex()
+                                                  ParentTransform = target.transform.parent, SiblingIndex = target.transform.GetSiblingIndex()
                                               });
             }
 
-            obj.transform.SetParent(_content, true);
+            target.transform.SetParent(_content, true);
         }
 
         /// <summary>
         /// Puts the object back under its recorded parent and sibling index. An object that was
         /// never highlighted is left alone.
         /// </summary>
-        private void RemoveObjectHighlight(Transform obj)
+        private void RemoveObjectHighlight(Transform target)
         {
-            if (_previousParentInfos.ContainsKey(obj))
+            if (_previousParentInfos.ContainsKey(target))
             {
-                obj.transform.SetParent(_previousParentInfos[obj].ParentTransform, true);
-                obj.transform.SetSiblingIndex(_previousParentInfos[obj].SiblingIndex);
+                target.transform.SetParent(_previousParentInfos[target].ParentTransform, true);
+                target.transform.SetSiblingIndex(_previousParentInfos[target].SiblingIndex);
             }
         }
 
