@@ -42,7 +42,7 @@ public class Boiler : MonoBehaviour
         }
         else
         {
-            _lavaDrops[_dropNum] = Object.Instantiate(_lavaDropPref, transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity) as LavaDrop;
+            _lavaDrops[_dropNum] = Object.Instantiate(_lavaDropPref, transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 			_lavaDrops[_dropNum].transform.parent = gameObject.transform;
         }
 	    if (_dropNum < _lavaDrops.Length-1)
