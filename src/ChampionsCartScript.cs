@@ -82,7 +82,7 @@ public class ChampionsCartScript : MonoBehaviour {
 	/// Spawns a cup one unit up and right of the cart and hands it the same player.
 	/// </summary>
 	public void GenerateCup () {
-		ChampionsCupScript lCup = (ChampionsCupScript)Instantiate (Cup, _transform.position + new Vector3 (1f, 1f, 0f), Quaternion.identity);
+		ChampionsCupScript lCup = Instantiate (Cup, _transform.position + new Vector3 (1f, 1f, 0f), Quaternion.identity);
 		lCup.Player = Player;
 	}
 }
