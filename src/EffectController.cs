@@ -27,38 +27,38 @@ public class EffectController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (BlackCloud) {
-			_newBlackCloud = (BlackCloudScript)Instantiate(BlackCloud, transform.position + new Vector3(0f, 3f, -1f), Quaternion.identity);
+			_newBlackCloud = Instantiate(BlackCloud, transform.position + new Vector3(0f, 3f, -1f), Quaternion.identity);
 			_newBlackCloud.Character = Player;
 		}
 		if (Crown) {
-			_newCrowm = (Crown)Instantiate(Crown, transform.position + new Vector3(0f, 1f, -1f), Quaternion.identity);
+			_newCrowm = Instantiate(Crown, transform.position + new Vector3(0f, 1f, -1f), Quaternion.identity);
 			_newCrowm.Character = Player;
 		}
 
 		if (Bless) {
-			_newBless = (BlessEffectScript)Instantiate(Bless, transform.position, Quaternion.identity);
+			_newBless = Instantiate(Bless, transform.position, Quaternion.identity);
 			_newBless.Player = Player;
 		}
 
 		if (Heart) {
-			_newHeart = (RomantikHeartScript)Instantiate(Heart, transform.position + new Vector3(-0.5f, 1.4f, 0f), Quaternion.identity);
+			_newHeart = Instantiate(Heart, transform.position + new Vector3(-0.5f, 1.4f, 0f), Quaternion.identity);
 			_newHeart.Player = Player;
 		}
 
 		if (TowerGuard) {
-			_newTowerGuard = (TowerGuardScript)Instantiate(TowerGuard, transform.position + new Vector3(0f, 1f, 0.001f), Quaternion.identity);
+			_newTowerGuard = Instantiate(TowerGuard, transform.position + new Vector3(0f, 1f, 0.001f), Quaternion.identity);
 			_newTowerGuard.Player = Player;
 		}
 
 		if (Cart) {
-			_newCart = (ChampionsCartScript)Instantiate(Cart, transform.position + new Vector3(-2f, 1.7f, 0f), Quaternion.identity);
+			_newCart = Instantiate(Cart, transform.position + new Vector3(-2f, 1.7f, 0f), Quaternion.identity);
 			_newCart.Player = Player;
 			// The player keeps a link to its cart.
 			Player.Cart = _newCart;
 		}
 
 		if (PiggyCoin) {
-			_newPiggyCoin = (PiggyCoinEffectScript)Instantiate(PiggyCoin, transform.position + new Vector3(0f, 1f, 0.1f), Quaternion.identity);
+			_newPiggyCoin = Instantiate(PiggyCoin, transform.position + new Vector3(0f, 1f, 0.1f), Quaternion.identity);
 			_newPiggyCoin.Character = Player;
 		}
 	}
