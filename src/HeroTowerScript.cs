@@ -44,15 +44,15 @@ public class HeroTowerScript : MonoBehaviour {
         for (int i = 0; i <= TowerLevel; i++){
             
             if (i == 0){
-                Tower.Add((TowerBlock)Instantiate(Blocks[TowerCode[i + 1]], transform.position, Quaternion.identity));
+                Tower.Add(Instantiate(Blocks[TowerCode[i + 1]], transform.position, Quaternion.identity));
                 Tower[i].transform.parent = transform;
             } else if (i < TowerLevel) {
-                Tower.Add((TowerBlock)Instantiate(Blocks[TowerCode[i + 1]], Tower[Tower.Count - 1].Connection.transform.position, Quaternion.identity));
+                Tower.Add(Instantiate(Blocks[TowerCode[i + 1]], Tower[Tower.Count - 1].Connection.transform.position, Quaternion.identity));
                 Tower[i].transform.parent = transform;
 
             }
         }
-        TowerPeak = (TowerBlock)Instantiate(Blocks[0], transform.position, Quaternion.identity);
+        TowerPeak = Instantiate(Blocks[0], transform.position, Quaternion.identity);
         // The peak sits on the top floor and is parented to it, so it moves with that floor.
         TowerPeak.transform.position = Tower[Tower.Count - 1].Connection.transform.position;
         TowerPeak.transform.parent = Tower[Tower.Count - 1].transform;
@@ -67,11 +67,11 @@ public class HeroTowerScript : MonoBehaviour {
     public void UpgradeTower() {
         if (Tower.Count == 0) {
             // The -0.01 in z places the new floor slightly nearer the camera.
-            Tower.Add((TowerBlock)Instantiate(Blocks[TowerCode[1]], transform.position - new Vector3(0, 1.9f, -0.01f), Quaternion.identity));
-            TowerPeak = (TowerBlock)Instantiate(Blocks[0], transform.position, Quaternion.identity);
+            Tower.Add(Instantiate(Blocks[TowerCode[1]], transform.position - new Vector3(0, 1.9f, -0.01f), Quaternion.identity));
+            TowerPeak = Instantiate(Blocks[0], transform.position, Quaternion.identity);
         } else {
             // TowerCode needs at least Tower.Count + 2 entries, or this index is out of range.
-            Tower.Add((TowerBlock)Instantiate(Blocks[TowerCode[Tower.Count + 1]], Tower[Tower.Count - 1].Connection.transform.position - new Vector3(0, 1.9f, -0.01f), Quaternion.identity));
+            Tower.Add(Instantiate(Blocks[TowerCode[Tower.Count + 1]], Tower[Tower.Count - 1].Connection.transform.position - new Vector3(0, 1.9f, -0.01f), Quaternion.identity));
         }
         TowerPeak.transform.position = Tower[Tower.Count - 1].Connection.transform.position;
         TowerPeak.transform.parent = Tower[Tower.Count - 1].transform;
