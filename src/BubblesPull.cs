@@ -21,8 +21,7 @@ public class BubblesPull : MonoBehaviour
         ObjectList.Clear();
         for (int i = 0; i < _pullSize; i++)
         {
-            var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as BloodScript;
-            ObjectList.Add(prefab);
+            ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
             ObjectList[i].gameObject.transform.parent = gameObject.transform;
         }
     }
