@@ -17,7 +17,7 @@ public class DustScript : MonoBehaviour {
 		int randomHorForce = Random.Range(-300,300);
 		// The vertical force lies between VertForce and twice VertForce.
 		float randomVertForce = Random.Range(VertForce, VertForce*2);
-		GetComponent<Rigidbody2D>().AddForce( new Vector2( (float)randomHorForce, randomVertForce));
+		GetComponent<Rigidbody2D>().AddForce( new Vector2( randomHorForce, randomVertForce));
 	}
 	
 	// Update is called once per frame
