@@ -55,31 +55,29 @@ public class BoulderPartScript : MonoBehaviour
             SetRigidBody();
 		}
 		_boxCollider.enabled = true;
-		_rigidbody.velocity *= (float) 0;
+		_rigidbody.velocity *= 0;
 		LifeTime = Random.Range(0.1f, MaxLifeTime);
-		float vetricalShotPower=0;
+		float horizontalShotPower=0;
         if (!_isBloodCube)
         {
-            vetricalShotPower = Random.Range(-VertForce, VertForce);
+            horizontalShotPower = Random.Range(-VertForce, VertForce);
         }
         else
         {
             // Blood cubes use a fixed ±400 spread instead of VertForce.
-            vetricalShotPower = Random.Range(-400, 400);
+            horizontalShotPower = Random.Range(-400, 400);
         }
-        var horizontalShotPower = Random.Range(400, 900);
+        var verticalShotPower = Random.Range(400, 900);
 
-        // The names are swapped: the random spread is applied along x and the 400–900 push along
-        // y, so parts fly upward.
-        _rigidbody.AddForce(_v2x * vetricalShotPower + _v2y * horizontalShotPower);
-		float rndForce2 = Random.Range(-50,50);
-		_rigidbody.AddTorque(rndForce2);
+        // The random spread is applied along x and the 400–900 push along y, so parts fly upward.
+        _rigidbody.AddForce(_v2x * horizontalShotPower + _v2y * verticalShotPower);
+		_rigidbody.AddTorque(Random.Range(-50,50));
 	}
 
 	void ReturnToStar() {
 		_transform.position = _startPos;
-		LifeTimer = (float) 0;
-		_rigidbody.velocity *= (float) 0;
+		LifeTimer = 0;
+		_rigidbody.velocity *= 0;
 		this.gameObject.SetActive (false);
 	}
 
