@@ -25,10 +25,8 @@ public class HelmScript : MonoBehaviour
 		gameObject.GetComponent<Transform> ().parent = null;
 		_rigidbody.isKinematic = false;
 
-		int rndForce = Random.Range (-700, 700);
-		_rigidbody.AddTorque(rndForce);
-        int rndForce2 = Random.Range(-600, 600);
-        _rigidbody.AddForce(new Vector2(rndForce2,650));
+		_rigidbody.AddTorque(Random.Range (-700, 700));
+        _rigidbody.AddForce(new Vector2(Random.Range(-600, 600),650));
 		Destroy (gameObject,3);
 	}
 }
