@@ -36,14 +36,13 @@ public class CoinScript : MonoBehaviour
 		LifeTime = Random.Range(1f, 2f);
 		LifeTimer = 0f;
 		_speed = 0f;
-		int V = Random.Range(-50, 50);
-		float F = Random.Range(VertForce, VertForce * 1.2f);
+		int horizontalForce = Random.Range(-50, 50);
+		float verticalForce = Random.Range(VertForce, VertForce * 1.2f);
 		_rigidbody = GetComponent<Rigidbody2D>();
 		_rigidbody.isKinematic = false;
 		_rigidbody.velocity = Vector2.zero;
-		_rigidbody.AddForce(new Vector2(V, F));
-		int T = Random.Range(-100, 100);
-		_rigidbody.AddTorque(T);
+		_rigidbody.AddForce(new Vector2(horizontalForce, verticalForce));
+		_rigidbody.AddTorque(Random.Range(-100, 100));
 		_transform = transform;
 	}
 
