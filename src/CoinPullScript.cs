@@ -30,7 +30,7 @@ public class CoinPullScript : MonoBehaviour
     }
 
     private static List<CoinScript> CoinsStatic = new List<CoinScript>();
-    private static int _curBloodNum;
+    private static int _curCoinNum;
 
     public static void CoinSpawn(int count, Vector3 pos)
     {
@@ -38,14 +38,14 @@ public class CoinPullScript : MonoBehaviour
         // next index used is 1.
         for (int i = 1; i <= count; i++)
         {
-            _curBloodNum += 1;
-            CoinsStatic[_curBloodNum].transform.position = pos;
-            CoinsStatic[_curBloodNum].gameObject.SetActive(true);
-            CoinsStatic[_curBloodNum].Shot();
+            _curCoinNum += 1;
+            CoinsStatic[_curCoinNum].transform.position = pos;
+            CoinsStatic[_curCoinNum].gameObject.SetActive(true);
+            CoinsStatic[_curCoinNum].Shot();
             // Wraps before the end of the list, so older coins are reused even while they are
             // still active.
-            if (_curBloodNum == CoinsStatic.Count - 1)
-                _curBloodNum = 0;
+            if (_curCoinNum == CoinsStatic.Count - 1)
+                _curCoinNum = 0;
 
         }
 
