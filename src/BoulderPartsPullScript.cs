@@ -8,7 +8,7 @@ public class BoulderPartsPullScript : MonoBehaviour
 {
     [SerializeField]
     private BloodScript BoulderPart;
-    private static int _curBloodNum;
+    private static int _curPartNum;
     void Start()
     {
         BoulderPartList.Clear();
@@ -31,12 +31,12 @@ public class BoulderPartsPullScript : MonoBehaviour
         // pieces that are still active.
         for (int i = 0; i <= count ; i++)
         {
-            _curBloodNum += 1;
-            BoulderPartList[_curBloodNum].transform.position = pos;
-            BoulderPartList[_curBloodNum].gameObject.SetActive(true);
-            BoulderPartList[_curBloodNum].Shot();
-            if (_curBloodNum == BoulderPartList.Count - 1)
-                _curBloodNum = 0;
+            _curPartNum += 1;
+            BoulderPartList[_curPartNum].transform.position = pos;
+            BoulderPartList[_curPartNum].gameObject.SetActive(true);
+            BoulderPartList[_curPartNum].Shot();
+            if (_curPartNum == BoulderPartList.Count - 1)
+                _curPartNum = 0;
 
         }
     }
