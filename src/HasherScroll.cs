@@ -17,7 +17,7 @@ public class HasherScroll : Scroll {
     /// after Interrupt.
     /// </summary>
     IEnumerator _interruptPointer;
-    IEnumerator _interruptPointer2;
+    IEnumerator _hidePointer;
 
     private Animator _animator;
     private AudioSource _audioSource;
@@ -49,7 +49,7 @@ public class HasherScroll : Scroll {
     {
         // Only the pending hide is cancelled, so the axes stay visible; a running auto-stop from
         // Use still fires.
-        CoroutinesHolder.Stop(ref _interruptPointer2);
+        CoroutinesHolder.Stop(ref _hidePointer);
         _axes.gameObject.SetActive(true);
         _animator.Play("HasherCast");
         _animator.SetBool("Break", false);
@@ -73,7 +73,7 @@ public class HasherScroll : Scroll {
     {
         _collider.gameObject.SetActive(false);
         // The axes stay visible for one second so the stop animation can play.
-        CoroutinesHolder.AfterSeconds(ref _interruptPointer2, 1f, () =>
+        CoroutinesHolder.AfterSeconds(ref _hidePointer, 1f, () =>
         {
             _axes.gameObject.SetActive(false);
         });
@@ -84,7 +84,7 @@ public class HasherScroll : Scroll {
     {
         // The auto-stop and the hide are cancelled so they cannot touch a destroyed object.
         CoroutinesHolder.Stop(ref _interruptPointer);
-        CoroutinesHolder.Stop(ref _interruptPointer2);
+        CoroutinesHolder.Stop(ref _hidePointer);
     }
 
 }
