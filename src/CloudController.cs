@@ -17,9 +17,9 @@ public class CloudController : MonoBehaviour {
     /// Only active clouds are moved back to their start.
     /// </summary>
     public void Reset() {
-        foreach (MountainScript _c in CloudList) {
-            if (_c.gameObject.activeSelf)
-                _c.GoToStart();
+        foreach (MountainScript cloud in CloudList) {
+            if (cloud.gameObject.activeSelf)
+                cloud.GoToStart();
         }
     }
 }
