@@ -193,10 +193,10 @@ namespace Assets.Scripts.UI.Components
         /// The base handler forces interactability from the fill state; it is restored so a quest
         /// stays clickable regardless of fill.
         /// </summary>
-        protected override void IsFilledOnChanged(bool flag)
+        protected override void IsFilledOnChanged(bool isFilled)
         {
             var isInteractable = IsInteractable;
-            base.IsFilledOnChanged(flag);
+            base.IsFilledOnChanged(isFilled);
             IsInteractable = isInteractable;
             AdditionalButton.gameObject.SetActive(IsInteractable);
         }

@@ -94,9 +94,9 @@ namespace Assets.Scripts.UI.Components
             OnButtonClick();
         }
 
-        protected virtual void IsFilledOnChanged(bool flag)
+        protected virtual void IsFilledOnChanged(bool isFilled)
         {
-            if (flag)
+            if (isFilled)
             {
                 IsInteractable = true;
 

@@ -60,11 +60,11 @@ namespace Assets.Scripts.UI.Components
         /// <summary>
         /// A full bar shows the claim text; otherwise the countdown label is shown.
         /// </summary>
-        protected override void IsFilledOnChanged(bool flag)
+        protected override void IsFilledOnChanged(bool isFilled)
         {
-            base.IsFilledOnChanged(flag);
+            base.IsFilledOnChanged(isFilled);
             
-            if (flag)
+            if (isFilled)
             {
                 _timeoutLabel.gameObject.SetActive(false);
                 _textLabel.gameObject.SetActive(true);

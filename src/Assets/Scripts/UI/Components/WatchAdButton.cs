@@ -93,11 +93,11 @@ namespace Assets.Scripts.UI.Components
             NextAdTimeChanged(GameSettings.NextAdTime.Value);
         }
 
-        protected override void IsFilledOnChanged(bool flag)
+        protected override void IsFilledOnChanged(bool isFilled)
         {
-            base.IsFilledOnChanged(flag);
+            base.IsFilledOnChanged(isFilled);
             
-            if (flag)
+            if (isFilled)
             {
                 _notReadyTextGroup.SetActive(false);
                 _textLabel.gameObject.SetActive(true);
