@@ -28,9 +28,9 @@ namespace Assets.Scripts.UI.Components
             State.Changed += StateOnChanged;
         }
 
-        private void StateOnChanged(bool flag)
+        private void StateOnChanged(bool isOn)
         {
-            _animator.SetBool("IsOn", flag);
+            _animator.SetBool("IsOn", isOn);
         }
 
         private void OnEnable()

@@ -121,37 +121,37 @@ namespace Assets.Scripts.UI.Windows
             Application.OpenURL("http://studio.example/privacy");
         }
 
-        private void SoundToggleStateOnChanged(bool flag)
+        private void SoundToggleStateOnChanged(bool isOn)
         {
-            GameData.Settings.IsSoundsTurnedOff = !flag;
+            GameData.Settings.IsSoundsTurnedOff = !isOn;
             UiAudioManager.UiAudioInstance.UpdateState();
         }
 
-        private void BloodToggleStateOnChanged(bool flag)
+        private void BloodToggleStateOnChanged(bool isOn)
         {
-            GameData.Settings.IsBloodTurnedOff = !flag;
-            GameController.IsNoBlood = !flag;
+            GameData.Settings.IsBloodTurnedOff = !isOn;
+            GameController.IsNoBlood = !isOn;
         }
 
-        private void MusicToggleStateOnChanged(bool flag)
+        private void MusicToggleStateOnChanged(bool isOn)
         {
-            GameData.Settings.IsMusicTurnedOff = !flag;
+            GameData.Settings.IsMusicTurnedOff = !isOn;
             MusicScript.Instance.UpdateState();
         }
 
-        private void OrientationToggleStateOnChanged(bool flag)
+        private void OrientationToggleStateOnChanged(bool isOn)
         {
             // Turning the lock on stores the current screen orientation; turning it off stores
             // AutoRotation.
-            var screenOrientation = flag ? Screen.orientation : ScreenOrientation.AutoRotation;
+            var screenOrientation = isOn ? Screen.orientation : ScreenOrientation.AutoRotation;
             GameData.Settings.ScreenOrientation = screenOrientation;
         }
 
-        private void SaveProgressToggleStateOnChanged(bool flag)
+        private void SaveProgressToggleStateOnChanged(bool isOn)
         {
             // The toggle is forced off without raising the handler until the sync reports its
             // result.
-            if (flag)
+            if (isOn)
             {
                 _saveProgressToggle.State.Changed -= SaveProgressToggleStateOnChanged;
                 _saveProgressToggle.State.Value = false;

@@ -31,9 +31,9 @@ namespace Assets.Scripts.UI.Components.GifRecording
             _recordGifs.State.Changed -= IsGifRecordingActivatedOnChanged;
         }
 
-        private void IsGifRecordingActivatedOnChanged(bool flag)
+        private void IsGifRecordingActivatedOnChanged(bool isEnabled)
         {
-            _statusTextLocalizator.SetLocalizationKey(flag ? _localizationKeyEnabled : _localizationKeyDisabled);
+            _statusTextLocalizator.SetLocalizationKey(isEnabled ? _localizationKeyEnabled : _localizationKeyDisabled);
         }
     }
 }
