@@ -143,8 +143,7 @@ namespace Assets.Scripts.UI.Windows
         {
             // Turning the lock on stores the current screen orientation; turning it off stores
             // AutoRotation.
-            var screenOrientation = isOn ? Screen.orientation : ScreenOrientation.AutoRotation;
-            GameData.Settings.ScreenOrientation = screenOrientation;
+            GameData.Settings.ScreenOrientation = isOn ? Screen.orientation : ScreenOrientation.AutoRotation;
         }
 
         private void SaveProgressToggleStateOnChanged(bool isOn)
