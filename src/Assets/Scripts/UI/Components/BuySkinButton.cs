@@ -131,8 +131,7 @@ namespace Assets.Scripts.UI.Components
                         Debug.LogError("Unable to find product with Id: " + productId);
                         return;
                     }
-                    var localizedPriceString = product.metadata.localizedPriceString;
-                    _skinPriceLabel.text = localizedPriceString;
+                    _skinPriceLabel.text = product.metadata.localizedPriceString;
                 }
             }
             else
