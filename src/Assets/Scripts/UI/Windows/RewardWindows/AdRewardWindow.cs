@@ -52,13 +52,13 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
 				// chance, e.g. 30 gives rolls 0 to 29 out of 100.
 				if (availableRewards.Count > 0 && Random.Range(0, 100) < _helmetsDroprate)
 				{
-					var rewardIndex = 0;
+					var droprateSum = 0;
 					// Weighted pick: with droprates 10 and 30, rolls 0 to 9 choose the first and
 					// 10 to 39 the second.
-					var dropRate = Random.Range(0, availableRewards.Sum(t => t.Droprate));
+					var roll = Random.Range(0, availableRewards.Sum(t => t.Droprate));
 					foreach (var reward in availableRewards)
 					{
-						if (dropRate >= rewardIndex && dropRate < reward.Droprate + rewardIndex)
+						if (roll >= droprateSum && roll < reward.Droprate + droprateSum)
 						{
 							_helmetBanner.Show(reward.HelmetId);
 
@@ -72,7 +72,7 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
 
 							break;
 						}
-						rewardIndex += reward.Droprate;
+						droprateSum += reward.Droprate;
 					}
 				}
 				else
