@@ -109,9 +109,9 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
 
         protected virtual void OnEnable()
         {
-            foreach (var reward in _rewardLabels)
+            foreach (var rewardLabel in _rewardLabels)
             {
-                reward.gameObject.SetActive(false);
+                rewardLabel.gameObject.SetActive(false);
             }
 
             CloseButton.Hide(true);
@@ -122,10 +122,10 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
         {
             CloseButton.Hide(true);
 
-            foreach (var reward in _rewardLabels)
+            foreach (var rewardLabel in _rewardLabels)
             {
-                reward.Value = 0;
-                reward.gameObject.SetActive(false);
+                rewardLabel.Value = 0;
+                rewardLabel.gameObject.SetActive(false);
             }
         }
     }
