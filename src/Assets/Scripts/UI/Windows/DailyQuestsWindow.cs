@@ -32,9 +32,9 @@ namespace Assets.Scripts.UI.Windows
 		private TutorialController _tutorialController;
 		private IEnumerator _hideWindowCoroutinePointer;
 		/// <summary>
-		/// Capacity 3 is only a starting size; Initialize adds one view per quest model.
+		/// The capacity is only a starting size; Initialize adds one view per quest model.
 		/// </summary>
-		private readonly List<DailyQuestView> _views = new List<DailyQuestView>(3);
+		private readonly List<DailyQuestView> _views = new List<DailyQuestView>(DailyQuestsManager.MaxDailyQuestsCount);
 		private bool _isInteractive;
 
 		public event Action Closed;
