@@ -340,7 +340,7 @@ public class GameController : MonoSingleton<GameController> {
                     isGameOver = false;
                     OnGameOver(true);
 					GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, "Level", Points);
-                    GameAnalyticsSDK.GameAnalytics.NewDesignEvent("GameNum", (float)PlayerSessionNum);
+                    GameAnalyticsSDK.GameAnalytics.NewDesignEvent("GameNum", PlayerSessionNum);
                     if (CameraScript._portrait)
                     {
                         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Camera_portrait");
@@ -442,7 +442,7 @@ public class GameController : MonoSingleton<GameController> {
 
     public void PrincessSaving()
     {
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PrincessSaving", (float)PlayerSessionNum);
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PrincessSaving", PlayerSessionNum);
     }
 
     /// <summary>
@@ -533,14 +533,14 @@ public class GameController : MonoSingleton<GameController> {
         // character.
         if (PlayerPrefs.GetInt("PlayerSessionNum") == 0) {
             if (LevelBlock_Tutorial == null) {
-                LevelBlock_Tutorial = Instantiate(LevelBlock_Tutorial_Pref, LevelBlock_Tutorial_Pref.transform.position, Quaternion.identity) as LevelBlock;
+                LevelBlock_Tutorial = Instantiate(LevelBlock_Tutorial_Pref, LevelBlock_Tutorial_Pref.transform.position, Quaternion.identity);
             }
 
             if (PlayerCharacter) {
                 PlayerCharacter.Destr();
             }
 
-            PlayerCharacter = Instantiate(CharacterList[CurCharIndex], TutorialSpawn.transform.position, Quaternion.identity) as CharacterController;
+            PlayerCharacter = Instantiate(CharacterList[CurCharIndex], TutorialSpawn.transform.position, Quaternion.identity);
         } else {
             if (LevelBlock_Tutorial) {
                 Destroy(LevelBlock_Tutorial.gameObject);
@@ -554,9 +554,9 @@ public class GameController : MonoSingleton<GameController> {
             // With no tower, the hero spawns at a fixed ground point. Otherwise it spawns just
             // left of the top tower block's connection.
             if (HeroTower.Tower.Count == 0) {
-                PlayerCharacter = Instantiate(CharacterList[CurCharIndex], new Vector3(-1.55f, -1.45f, -0.1f), Quaternion.identity) as CharacterController;
+                PlayerCharacter = Instantiate(CharacterList[CurCharIndex], new Vector3(-1.55f, -1.45f, -0.1f), Quaternion.identity);
             } else {
-                PlayerCharacter = Instantiate(CharacterList[CurCharIndex], new Vector3(HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.x - 0.2f, HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.y, -0.1f), Quaternion.identity) as CharacterController;            
+                PlayerCharacter = Instantiate(CharacterList[CurCharIndex], new Vector3(HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.x - 0.2f, HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.y, -0.1f), Quaternion.identity);            
             }
         }
 
@@ -568,9 +568,9 @@ public class GameController : MonoSingleton<GameController> {
 
         // Once the gift tower chest is opened, the ordinary tower chest takes its place.
         if (GameData.IsTowerGiftChestOpened) {
-            TowerChest = Instantiate(TowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity) as ChestScript;
+            TowerChest = Instantiate(TowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity);
         } else {
-            TowerChest = Instantiate(GiftTowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity) as ChestScript;
+            TowerChest = Instantiate(GiftTowerChestPref, TowerChestSpawn.transform.position, Quaternion.identity);
         }
 
 
@@ -601,7 +601,7 @@ public class GameController : MonoSingleton<GameController> {
     }
 
     public void StartKigsGoldQuest() {
-        GiftChest = Instantiate(GiftChestTemplate, GiftSpawnPoint.transform.position, Quaternion.identity) as GiftChest;
+        GiftChest = Instantiate(GiftChestTemplate, GiftSpawnPoint.transform.position, Quaternion.identity);
         GiftChest.GameController = this;
         GiftChest.GetComponent<Animator>().Play("Spawn");
 
@@ -768,9 +768,9 @@ public class GameController : MonoSingleton<GameController> {
 
 
         if (HeroTower.Tower.Count == 0) {
-            PlayerCharacter = Instantiate(CharacterList[FittingCharInd], new Vector3(-1.55f, -3.2f, -0.1f), Quaternion.identity) as CharacterController;
+            PlayerCharacter = Instantiate(CharacterList[FittingCharInd], new Vector3(-1.55f, -3.2f, -0.1f), Quaternion.identity);
 		} else {
-            PlayerCharacter = Instantiate(CharacterList[FittingCharInd], new Vector3(HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.x - 0.2f, HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.y, -0.1f), Quaternion.identity) as CharacterController;            
+            PlayerCharacter = Instantiate(CharacterList[FittingCharInd], new Vector3(HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.x - 0.2f, HeroTower.Tower[HeroTower.Tower.Count - 1].Connection.transform.position.y, -0.1f), Quaternion.identity);            
         }
 
 
@@ -887,7 +887,7 @@ public class GameController : MonoSingleton<GameController> {
 
         SPAndroidShare.ShareByteArray(_bytes, "Will Hero", "https://play.google.com/store/apps/details?id=com.Landeza.WillHero", false, true);
 
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("ShareButton", (float)PlayerSessionNum);
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("ShareButton", PlayerSessionNum);
     }
 
     public void CustomShare() {
@@ -915,7 +915,7 @@ public class GameController : MonoSingleton<GameController> {
 
     public void SetExclam() {
         
-        ExclamScript _currExclam = Instantiate(Exclam, PlayerCharacter.transform.position, Quaternion.identity) as ExclamScript;
+        ExclamScript _currExclam = Instantiate(Exclam, PlayerCharacter.transform.position, Quaternion.identity);
         _currExclam.parent = PlayerCharacter;
 	}
 
