@@ -251,9 +251,9 @@ public class GameController : MonoSingleton<GameController> {
         KittenStatic = KittenPublic;
 
         if (PlayerPrefs.HasKey("NextIntroTime")) {
-            DateTime _currTime = DateTime.Parse(PlayerPrefs.GetString("NextIntroTime"));
+            DateTime nextIntroTime = DateTime.Parse(PlayerPrefs.GetString("NextIntroTime"));
 
-            if (_currTime > DateTime.Now) {
+            if (nextIntroTime > DateTime.Now) {
                 IsIntroPlayed = true;
                 UIController.ShowStartMenu();
             }
@@ -946,14 +946,14 @@ public class GameController : MonoSingleton<GameController> {
         isGameStarted = false;
         
         GameData.IsTowerGiftChestOpened = true;
-        int _randNum = 0;
+        int giftArmorIndex = 0;
 
         // Draws from index 2 upward until an unowned skin comes up. If every skin from 2 on is
         // owned, the first draw is given though it is owned.
-        while (_randNum == 0 || (AvailableArmors[_randNum] && Array.IndexOf(AvailableArmors, false, 2) != -1)) {
-            _randNum = UnityEngine.Random.Range(2, CharacterList.Length);
+        while (giftArmorIndex == 0 || (AvailableArmors[giftArmorIndex] && Array.IndexOf(AvailableArmors, false, 2) != -1)) {
+            giftArmorIndex = UnityEngine.Random.Range(2, CharacterList.Length);
         }
 
-        UIController.ShowPurchaseWindow(_randNum);
+        UIController.ShowPurchaseWindow(giftArmorIndex);
     }
 }
