@@ -579,8 +579,7 @@ public class UIController : MonoBehaviour
 
                 var purchasetypes = i.PurchaseType;
                 MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
-                string PriceWithWalutes = mi.MarketPriceAndCurrency;
-                ArmorPrice.text = PriceWithWalutes;
+                ArmorPrice.text = mi.MarketPriceAndCurrency;
             }
         }
     }
@@ -930,11 +929,11 @@ public class UIController : MonoBehaviour
             // Stretches the longer side by the aspect ratio, starting from the size saved in
             // Start, so repeated calls don't keep growing it. Example: 1920x1080 gives a rate of
             // about 1.78 on the width.
-            float modRate = (float)tex.width / (float)tex.height;
+            float modRate = (float)tex.width / tex.height;
             _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _myRT.rect.width * modRate);
 
         } else {
-            float modRate = (float)tex.height / (float)tex.width;
+            float modRate = (float)tex.height / tex.width;
             _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _myRT.rect.height * modRate);
         }
 
@@ -976,14 +975,14 @@ public class UIController : MonoBehaviour
 
         if (tex.width > tex.height)
         {
-            float modRate = (float)tex.width / (float)tex.height;
+            float modRate = (float)tex.width / tex.height;
             _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _sRT1.rect.width * modRate);
             _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _sRT2.rect.width * modRate);
 
         }
         else
         {
-            float modRate = (float)tex.height / (float)tex.width;
+            float modRate = (float)tex.height / tex.width;
             _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _sRT1.rect.height * modRate);
             _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _sRT2.rect.height * modRate);
         }
@@ -1289,7 +1288,7 @@ public class UIController : MonoBehaviour
         AdRewarCoins.text = GameController.AdManager.CoinsForAd.ToString();
         _animAdRewardWin.Play("DropDown");
         // The store balance and the in-game counter are both credited so they stay equal.
-        StoreInventory.GiveItem("coins", Convert.ToInt32(GameController.AdManager.CoinsForAd));
+        StoreInventory.GiveItem("coins", GameController.AdManager.CoinsForAd);
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins",
             GameController.AdManager.CoinsForAd, "ADS_Reward", "Coins");
         GameController.Coins += GameController.AdManager.CoinsForAd;
@@ -1504,8 +1503,8 @@ public class UIController : MonoBehaviour
         if (GameController.Coins > StoreInventory.GetItemBalance("coins"))
         {
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins",
-                GameController.Coins - (int)StoreInventory.GetItemBalance("coins"), "Gift", "Coins");
-            StoreInventory.GiveItem("coins", GameController.Coins - (int)StoreInventory.GetItemBalance("coins"));
+                GameController.Coins - StoreInventory.GetItemBalance("coins"), "Gift", "Coins");
+            StoreInventory.GiveItem("coins", GameController.Coins - StoreInventory.GetItemBalance("coins"));
         }
         GameData.Resources.Coins.Value = GameController.Coins;
 
@@ -1750,8 +1749,7 @@ public class UIController : MonoBehaviour
 
             var purchasetypes = i.PurchaseType;
             MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
-            string PriceWithWalutes = mi.MarketPriceAndCurrency;
-            BuyItemPrice.text = PriceWithWalutes;
+            BuyItemPrice.text = mi.MarketPriceAndCurrency;
         }
     }
 
@@ -1772,8 +1770,7 @@ public class UIController : MonoBehaviour
 
         var purchasetypes = i.PurchaseType;
         MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
-        string PriceWithWalutes = mi.MarketPriceAndCurrency;
-        BuyPyggyPrice.text = PriceWithWalutes;
+        BuyPyggyPrice.text = mi.MarketPriceAndCurrency;
     }
 
     public void BuyPiggy()
