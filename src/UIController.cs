@@ -160,9 +160,9 @@ public class UIController : MonoBehaviour
     public Image ShareScreenshot;
     private Animator _animShareScreenshotBack;
     private Animator _animShareScreenshot;
-    private Rect _scrn1StartRect;
-    private Rect _scrn2StartRect;
-    private Rect _scrn3StartRect;
+    private Rect _shareBackStartRect;
+    private Rect _shareScreenshotStartRect;
+    private Rect _highScoreShotStartRect;
 
     public Text BestScore;
 
@@ -336,9 +336,9 @@ public class UIController : MonoBehaviour
 
     void Start() {
 
-        _scrn1StartRect = ShareScreenshotBack.GetComponent<Image>().rectTransform.rect;
-        _scrn2StartRect = ShareScreenshot.GetComponent<Image>().rectTransform.rect;
-        _scrn3StartRect = HighScoreScreenShot.GetComponent<Image>().rectTransform.rect;
+        _shareBackStartRect = ShareScreenshotBack.GetComponent<Image>().rectTransform.rect;
+        _shareScreenshotStartRect = ShareScreenshot.GetComponent<Image>().rectTransform.rect;
+        _highScoreShotStartRect = HighScoreScreenShot.GetComponent<Image>().rectTransform.rect;
 
         _armorWinAnim = ArmorWindow.GetComponent<Animator>();
         _settingsWinAnim = SettingsWindow.GetComponent<Animator>();
@@ -921,20 +921,20 @@ public class UIController : MonoBehaviour
     public void NewHighScore(Texture2D tex, bool _isHS) {
         HideGameOverMenu();
         NewHighscoreWindow.gameObject.SetActive(true);
-        RectTransform _myRT = HighScoreScreenShot.GetComponent<Image>().rectTransform;
-        _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _scrn3StartRect.width);
-        _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _scrn3StartRect.height);
+        RectTransform screenshotRect = HighScoreScreenShot.GetComponent<Image>().rectTransform;
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _highScoreShotStartRect.width);
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _highScoreShotStartRect.height);
 
         if (tex.width > tex.height) {
             // Stretches the longer side by the aspect ratio, starting from the size saved in
             // Start, so repeated calls don't keep growing it. Example: 1920x1080 gives a rate of
             // about 1.78 on the width.
             float modRate = (float)tex.width / tex.height;
-            _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _myRT.rect.width * modRate);
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, screenshotRect.rect.width * modRate);
 
         } else {
             float modRate = (float)tex.height / tex.width;
-            _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _myRT.rect.height * modRate);
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, screenshotRect.rect.height * modRate);
         }
 
 
@@ -962,29 +962,29 @@ public class UIController : MonoBehaviour
 
         ShareScreenshotBack.gameObject.SetActive(true);
 
-        RectTransform _sRT1 = ShareScreenshotBack.GetComponent<Image>().rectTransform;
-        RectTransform _sRT2 = ShareScreenshot.GetComponent<Image>().rectTransform;
+        RectTransform backRect = ShareScreenshotBack.GetComponent<Image>().rectTransform;
+        RectTransform screenshotRect = ShareScreenshot.GetComponent<Image>().rectTransform;
 
         // The size is reset to the starting rect before scaling; otherwise the rate would stack on
         // each share.
-        _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _scrn1StartRect.width);
-        _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _scrn2StartRect.width);
-        _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _scrn1StartRect.height);
-        _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _scrn2StartRect.height);
+        backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _shareBackStartRect.width);
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _shareScreenshotStartRect.width);
+        backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _shareBackStartRect.height);
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _shareScreenshotStartRect.height);
 
 
         if (tex.width > tex.height)
         {
             float modRate = (float)tex.width / tex.height;
-            _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _sRT1.rect.width * modRate);
-            _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _sRT2.rect.width * modRate);
+            backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, backRect.rect.width * modRate);
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, screenshotRect.rect.width * modRate);
 
         }
         else
         {
             float modRate = (float)tex.height / tex.width;
-            _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _sRT1.rect.height * modRate);
-            _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _sRT2.rect.height * modRate);
+            backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, backRect.rect.height * modRate);
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, screenshotRect.rect.height * modRate);
         }
 
         
