@@ -226,7 +226,7 @@ public class UIController : MonoBehaviour
     public Button ShareBotButton;
     private Animator _animShareBotButton;
 
-    private bool _NewArmorBunnerCount;
+    private bool _isRateLineDue;
 
     public GameObject RateLine;
     private Animator _animRateLine;
@@ -550,15 +550,15 @@ public class UIController : MonoBehaviour
         _uncheckedArmor = 0;
     }
 
-    public void CheckArmor(int Number) {
+    public void CheckArmor(int armorIndex) {
         // Clicking the armor that is already selected does nothing, which skips another fitting
         // and store lookup, unless its buy button no longer matches whether it is owned.
-        if (ActiveArmorButton != Number || BuyArmorButton.gameObject.activeSelf == GameController.AvailableArmors[Number]) {
-            ActiveArmorButton = Number;
-            CurArmorName.text = LocalizationText.GetText(GameController.CharacterList[Number].Name);
-            GameController.CharacterFitting(Number);
+        if (ActiveArmorButton != armorIndex || BuyArmorButton.gameObject.activeSelf == GameController.AvailableArmors[armorIndex]) {
+            ActiveArmorButton = armorIndex;
+            CurArmorName.text = LocalizationText.GetText(GameController.CharacterList[armorIndex].Name);
+            GameController.CharacterFitting(armorIndex);
 
-            if (GameController.AvailableArmors[Number]) {
+            if (GameController.AvailableArmors[armorIndex]) {
                 ArmorWindowPlayButton.gameObject.SetActive(true);
                 BuyArmorButton.gameObject.SetActive(false);
             }
@@ -567,17 +567,17 @@ public class UIController : MonoBehaviour
                 ArmorWindowPlayButton.gameObject.SetActive(false);
 
                 // The Red Dragon is sold for 300 stars, outside the store, as on BuySkinButton.
-                if (GameController.CharacterList[Number].Id == "red_dragon_armor") {
+                if (GameController.CharacterList[armorIndex].Id == "red_dragon_armor") {
                     ArmorPrice.text = "300";
                     return;
                 }
 
                 // This cast assumes the armor is sold through the market; any other purchase type
                 // fails here.
-                PurchasableVirtualItem i =
-                    (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[Number].Id);
+                PurchasableVirtualItem storeItem =
+                    (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[armorIndex].Id);
 
-                var purchasetypes = i.PurchaseType;
+                var purchasetypes = storeItem.PurchaseType;
                 MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
                 ArmorPrice.text = mi.MarketPriceAndCurrency;
             }
@@ -823,10 +823,10 @@ public class UIController : MonoBehaviour
             && Random.Range(1, 10) == 1 && GameController.PlayerSessionNum > 10) {
             // The rate-us banner needs a new armor or high score flag and a value above 2 stored
             // under the current character's id.
-            if (_NewArmorBunnerCount && PlayerPrefs.GetInt(GameController.PlayerCharacter.Id) > 2) {
+            if (_isRateLineDue && PlayerPrefs.GetInt(GameController.PlayerCharacter.Id) > 2) {
                 RateLine.gameObject.SetActive(true);
                 _animRateLine.Play("Appear");
-                _NewArmorBunnerCount = false;
+                _isRateLineDue = false;
                 return;
             }
             //Item test drive offer
@@ -884,22 +884,22 @@ public class UIController : MonoBehaviour
             }
             else if (Random.Range(1, 5) > 1) {
                 ToNextKingsRewardLine.gameObject.SetActive(true);
-                System.TimeSpan _ts = new System.TimeSpan();
-                _ts = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
+                System.TimeSpan timeToGift = new System.TimeSpan();
+                timeToGift = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
                 // After the first few chests the bar spans the whole gift interval. Before that it
                 // fills only in the last 180 seconds, and with more time left its value is not
                 // updated.
                 if (GameController.KingsChestNum > 2)
                 {
-                    ToNextKRSlider.value = Mathf.Floor(40f * (GameController.GiftInterval - (float)_ts.TotalSeconds) / GameController.GiftInterval);
+                    ToNextKRSlider.value = Mathf.Floor(40f * (GameController.GiftInterval - (float)timeToGift.TotalSeconds) / GameController.GiftInterval);
                 }
-                else if (_ts.TotalSeconds < 180)
+                else if (timeToGift.TotalSeconds < 180)
                 {
-                    ToNextKRSlider.value = Mathf.Floor(40f * (180f - (float)_ts.TotalSeconds) / 180f);
+                    ToNextKRSlider.value = Mathf.Floor(40f * (180f - (float)timeToGift.TotalSeconds) / 180f);
                 }
                 _animToNextKingsRewardLine.Play("Appear");
                 // Only hours and minutes are printed; days are dropped.
-                TimeToKingsRewardLineTimer.text = _ts.Hours.ToString() + "h. " + _ts.Minutes.ToString() + "m.";
+                TimeToKingsRewardLineTimer.text = timeToGift.Hours.ToString() + "h. " + timeToGift.Minutes.ToString() + "m.";
                 //We aren’t offering an ad reward if it isn’t ready
                 if (GameController.PlayerSessionNum > 10 && GameSettings.NextAdTime.Value < UnbiasedTime.Instance.Now()
                     && ADManager.IsRewardReady){
@@ -955,7 +955,7 @@ public class UIController : MonoBehaviour
         }
 
         // A high score also arms the rate-us banner for a later game over.
-        if (_isHS) _NewArmorBunnerCount = true;
+        if (_isHS) _isRateLineDue = true;
     }
 
     public void ScrnShare(Texture2D tex){
@@ -1108,7 +1108,7 @@ public class UIController : MonoBehaviour
         // set.
         if (GameController.PlayerSessionNum > 10 && PlayerPrefs.GetInt(GameController.PlayerCharacter.Id) == 0)
         {
-            _NewArmorBunnerCount = true;
+            _isRateLineDue = true;
         }
 
     }
@@ -1353,20 +1353,20 @@ public class UIController : MonoBehaviour
             StoreInventory.GiveItem(GameController.CharacterList[_armorIndex].Id, 1);
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Armor", 1, "Wheel", GameController.CharacterList[_armorIndex].Id);
 
-            int amOf = 0;
+            int ownedArmors = 0;
             // Counts owned armors, leaving out the last index; owning 2 or 3 fires the first and
             // second armor events.
             for (int i = 0; i < GameController.AvailableArmors.Length - 1; i++) {
-                if (GameController.AvailableArmors[i]) amOf++;
+                if (GameController.AvailableArmors[i]) ownedArmors++;
             }
-            if (amOf == 2) GameAnalytics.NewDesignEvent("FirstArmor");
-            if (amOf == 3) GameAnalytics.NewDesignEvent("SecondArmor");
+            if (ownedArmors == 2) GameAnalytics.NewDesignEvent("FirstArmor");
+            if (ownedArmors == 3) GameAnalytics.NewDesignEvent("SecondArmor");
 
             GameController.AvailableArmors[_armorIndex] = true;
             YouFoundText.text = LocalizationText.GetText("You Found");
 
             CongratsText.gameObject.SetActive(true);
-            _NewArmorBunnerCount = true;
+            _isRateLineDue = true;
         }
         else
         {
@@ -1408,7 +1408,7 @@ public class UIController : MonoBehaviour
 
         GameController.AvailableArmors[1] = true;
 
-        _NewArmorBunnerCount = true;
+        _isRateLineDue = true;
 
         GameController.CurCharIndex = 1;
 
@@ -1555,20 +1555,20 @@ public class UIController : MonoBehaviour
         // The next gift time must be scheduled before the countdown below is computed, or the
         // countdown would use the old time.
         GameController.ScheduleGift();
-        System.TimeSpan _ts = new System.TimeSpan();
+        System.TimeSpan timeToGift = new System.TimeSpan();
         // If the time has already passed, the countdown is clamped to zero so it never shows
         // negative values.
         if (GameController.NextGiftTime < UnbiasedTime.Instance.Now())
         {
-            _ts = new System.TimeSpan(0, 0, 0);
+            timeToGift = new System.TimeSpan(0, 0, 0);
         }
         else
         {
-            _ts = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
+            timeToGift = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
         }
         // Hours come from TimeSpan.Hours, so a wait of a day or more loses its day part in this
         // text.
-        KingsChestWinTimeText.text = _ts.Hours.ToString() + "h. " + _ts.Minutes.ToString() + "m. " + _ts.Seconds.ToString() + "s.";
+        KingsChestWinTimeText.text = timeToGift.Hours.ToString() + "h. " + timeToGift.Minutes.ToString() + "m. " + timeToGift.Seconds.ToString() + "s.";
     }
     #endregion
 
@@ -1744,10 +1744,10 @@ public class UIController : MonoBehaviour
 
             // Assumes every armor is sold through the market; an item with another purchase type
             // fails this cast.
-            PurchasableVirtualItem i =
+            PurchasableVirtualItem storeItem =
                 (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[item].Id);
 
-            var purchasetypes = i.PurchaseType;
+            var purchasetypes = storeItem.PurchaseType;
             MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
             BuyItemPrice.text = mi.MarketPriceAndCurrency;
         }
@@ -1765,10 +1765,10 @@ public class UIController : MonoBehaviour
     {
         BuyPiggyBankLine.gameObject.SetActive(true);
         _animBuyPiggyBankLine.Play("Appear");
-        PurchasableVirtualItem i =
+        PurchasableVirtualItem storeItem =
             (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[1].Id);
 
-        var purchasetypes = i.PurchaseType;
+        var purchasetypes = storeItem.PurchaseType;
         MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
         BuyPyggyPrice.text = mi.MarketPriceAndCurrency;
     }
@@ -1863,14 +1863,14 @@ public class UIController : MonoBehaviour
                 }
             }else if(GameSettings.NextAdTime.Value > UnbiasedTime.Instance.Now() 
                 && ADManager.IsRewardReady){
-                System.TimeSpan _ts = new System.TimeSpan();
-                _ts = GameSettings.NextAdTime.Value - UnbiasedTime.Instance.Now();
-                if(_ts.TotalSeconds < 180)
+                System.TimeSpan timeToAd = new System.TimeSpan();
+                timeToAd = GameSettings.NextAdTime.Value - UnbiasedTime.Instance.Now();
+                if(timeToAd.TotalSeconds < 180)
                 {
                     GetCoinsRoulettBar.gameObject.SetActive(true);
-                    GetCoinsRoulettBar.value = Mathf.Floor(40f * (180f - (float)_ts.TotalSeconds) / 180f);
+                    GetCoinsRoulettBar.value = Mathf.Floor(40f * (180f - (float)timeToAd.TotalSeconds) / 180f);
                     // Only minutes are printed, so any wait under one minute reads "0m.".
-                    GetCoinsRoulettBarText.text = _ts.Minutes.ToString() + "m.";
+                    GetCoinsRoulettBarText.text = timeToAd.Minutes.ToString() + "m.";
                     _animGetCoinsRoulettBar.Play("Appear");
                 }
             }
