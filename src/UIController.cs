@@ -160,9 +160,9 @@ public class UIController : MonoBehaviour
     public Image ShareScreenshot;
     private Animator _animShareScreenshotBack;
     private Animator _animShareScreenshot;
-    private Rect _scrn1StartRect;
-    private Rect _scrn2StartRect;
-    private Rect _scrn3StartRect;
+    private Rect _shareBackStartRect;
+    private Rect _shareScreenshotStartRect;
+    private Rect _highScoreShotStartRect;
 
     public Text BestScore;
 
@@ -226,7 +226,7 @@ public class UIController : MonoBehaviour
     public Button ShareBotButton;
     private Animator _animShareBotButton;
 
-    private bool _NewArmorBunnerCount;
+    private bool _isRateLineDue;
 
     public GameObject RateLine;
     private Animator _animRateLine;
@@ -336,9 +336,9 @@ public class UIController : MonoBehaviour
 
     void Start() {
 
-        _scrn1StartRect = ShareScreenshotBack.GetComponent<Image>().rectTransform.rect;
-        _scrn2StartRect = ShareScreenshot.GetComponent<Image>().rectTransform.rect;
-        _scrn3StartRect = HighScoreScreenShot.GetComponent<Image>().rectTransform.rect;
+        _shareBackStartRect = ShareScreenshotBack.GetComponent<Image>().rectTransform.rect;
+        _shareScreenshotStartRect = ShareScreenshot.GetComponent<Image>().rectTransform.rect;
+        _highScoreShotStartRect = HighScoreScreenShot.GetComponent<Image>().rectTransform.rect;
 
         _armorWinAnim = ArmorWindow.GetComponent<Animator>();
         _settingsWinAnim = SettingsWindow.GetComponent<Animator>();
@@ -550,15 +550,15 @@ public class UIController : MonoBehaviour
         _uncheckedArmor = 0;
     }
 
-    public void CheckArmor(int Number) {
+    public void CheckArmor(int armorIndex) {
         // Clicking the armor that is already selected does nothing, which skips another fitting
         // and store lookup, unless its buy button no longer matches whether it is owned.
-        if (ActiveArmorButton != Number || BuyArmorButton.gameObject.activeSelf == GameController.AvailableArmors[Number]) {
-            ActiveArmorButton = Number;
-            CurArmorName.text = LocalizationText.GetText(GameController.CharacterList[Number].Name);
-            GameController.CharacterFitting(Number);
+        if (ActiveArmorButton != armorIndex || BuyArmorButton.gameObject.activeSelf == GameController.AvailableArmors[armorIndex]) {
+            ActiveArmorButton = armorIndex;
+            CurArmorName.text = LocalizationText.GetText(GameController.CharacterList[armorIndex].Name);
+            GameController.CharacterFitting(armorIndex);
 
-            if (GameController.AvailableArmors[Number]) {
+            if (GameController.AvailableArmors[armorIndex]) {
                 ArmorWindowPlayButton.gameObject.SetActive(true);
                 BuyArmorButton.gameObject.SetActive(false);
             }
@@ -567,20 +567,19 @@ public class UIController : MonoBehaviour
                 ArmorWindowPlayButton.gameObject.SetActive(false);
 
                 // The Red Dragon is sold for 300 stars, outside the store, as on BuySkinButton.
-                if (GameController.CharacterList[Number].Id == "red_dragon_armor") {
+                if (GameController.CharacterList[armorIndex].Id == "red_dragon_armor") {
                     ArmorPrice.text = "300";
                     return;
                 }
 
                 // This cast assumes the armor is sold through the market; any other purchase type
                 // fails here.
-                PurchasableVirtualItem i =
-                    (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[Number].Id);
+                PurchasableVirtualItem storeItem =
+                    (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[armorIndex].Id);
 
-                var purchasetypes = i.PurchaseType;
+                var purchasetypes = storeItem.PurchaseType;
                 MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
-                string PriceWithWalutes = mi.MarketPriceAndCurrency;
-                ArmorPrice.text = PriceWithWalutes;
+                ArmorPrice.text = mi.MarketPriceAndCurrency;
             }
         }
     }
@@ -824,10 +823,10 @@ public class UIController : MonoBehaviour
             && Random.Range(1, 10) == 1 && GameController.PlayerSessionNum > 10) {
             // The rate-us banner needs a new armor or high score flag and a value above 2 stored
             // under the current character's id.
-            if (_NewArmorBunnerCount && PlayerPrefs.GetInt(GameController.PlayerCharacter.Id) > 2) {
+            if (_isRateLineDue && PlayerPrefs.GetInt(GameController.PlayerCharacter.Id) > 2) {
                 RateLine.gameObject.SetActive(true);
                 _animRateLine.Play("Appear");
-                _NewArmorBunnerCount = false;
+                _isRateLineDue = false;
                 return;
             }
             //Item test drive offer
@@ -885,22 +884,22 @@ public class UIController : MonoBehaviour
             }
             else if (Random.Range(1, 5) > 1) {
                 ToNextKingsRewardLine.gameObject.SetActive(true);
-                System.TimeSpan _ts = new System.TimeSpan();
-                _ts = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
+                System.TimeSpan timeToGift = new System.TimeSpan();
+                timeToGift = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
                 // After the first few chests the bar spans the whole gift interval. Before that it
                 // fills only in the last 180 seconds, and with more time left its value is not
                 // updated.
                 if (GameController.KingsChestNum > 2)
                 {
-                    ToNextKRSlider.value = Mathf.Floor(40f * (GameController.GiftInterval - (float)_ts.TotalSeconds) / GameController.GiftInterval);
+                    ToNextKRSlider.value = Mathf.Floor(40f * (GameController.GiftInterval - (float)timeToGift.TotalSeconds) / GameController.GiftInterval);
                 }
-                else if (_ts.TotalSeconds < 180)
+                else if (timeToGift.TotalSeconds < 180)
                 {
-                    ToNextKRSlider.value = Mathf.Floor(40f * (180f - (float)_ts.TotalSeconds) / 180f);
+                    ToNextKRSlider.value = Mathf.Floor(40f * (180f - (float)timeToGift.TotalSeconds) / 180f);
                 }
                 _animToNextKingsRewardLine.Play("Appear");
                 // Only hours and minutes are printed; days are dropped.
-                TimeToKingsRewardLineTimer.text = _ts.Hours.ToString() + "h. " + _ts.Minutes.ToString() + "m.";
+                TimeToKingsRewardLineTimer.text = timeToGift.Hours.ToString() + "h. " + timeToGift.Minutes.ToString() + "m.";
                 //We aren’t offering an ad reward if it isn’t ready
                 if (GameController.PlayerSessionNum > 10 && GameSettings.NextAdTime.Value < UnbiasedTime.Instance.Now()
                     && ADManager.IsRewardReady){
@@ -922,20 +921,20 @@ public class UIController : MonoBehaviour
     public void NewHighScore(Texture2D tex, bool _isHS) {
         HideGameOverMenu();
         NewHighscoreWindow.gameObject.SetActive(true);
-        RectTransform _myRT = HighScoreScreenShot.GetComponent<Image>().rectTransform;
-        _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _scrn3StartRect.width);
-        _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _scrn3StartRect.height);
+        RectTransform screenshotRect = HighScoreScreenShot.GetComponent<Image>().rectTransform;
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _highScoreShotStartRect.width);
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _highScoreShotStartRect.height);
 
         if (tex.width > tex.height) {
             // Stretches the longer side by the aspect ratio, starting from the size saved in
             // Start, so repeated calls don't keep growing it. Example: 1920x1080 gives a rate of
             // about 1.78 on the width.
-            float modRate = (float)tex.width / (float)tex.height;
-            _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _myRT.rect.width * modRate);
+            float modRate = (float)tex.width / tex.height;
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, screenshotRect.rect.width * modRate);
 
         } else {
-            float modRate = (float)tex.height / (float)tex.width;
-            _myRT.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _myRT.rect.height * modRate);
+            float modRate = (float)tex.height / tex.width;
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, screenshotRect.rect.height * modRate);
         }
 
 
@@ -956,36 +955,36 @@ public class UIController : MonoBehaviour
         }
 
         // A high score also arms the rate-us banner for a later game over.
-        if (_isHS) _NewArmorBunnerCount = true;
+        if (_isHS) _isRateLineDue = true;
     }
 
     public void ScrnShare(Texture2D tex){
 
         ShareScreenshotBack.gameObject.SetActive(true);
 
-        RectTransform _sRT1 = ShareScreenshotBack.GetComponent<Image>().rectTransform;
-        RectTransform _sRT2 = ShareScreenshot.GetComponent<Image>().rectTransform;
+        RectTransform backRect = ShareScreenshotBack.GetComponent<Image>().rectTransform;
+        RectTransform screenshotRect = ShareScreenshot.GetComponent<Image>().rectTransform;
 
         // The size is reset to the starting rect before scaling; otherwise the rate would stack on
         // each share.
-        _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _scrn1StartRect.width);
-        _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _scrn2StartRect.width);
-        _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _scrn1StartRect.height);
-        _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _scrn2StartRect.height);
+        backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _shareBackStartRect.width);
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _shareScreenshotStartRect.width);
+        backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _shareBackStartRect.height);
+        screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _shareScreenshotStartRect.height);
 
 
         if (tex.width > tex.height)
         {
-            float modRate = (float)tex.width / (float)tex.height;
-            _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _sRT1.rect.width * modRate);
-            _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _sRT2.rect.width * modRate);
+            float modRate = (float)tex.width / tex.height;
+            backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, backRect.rect.width * modRate);
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, screenshotRect.rect.width * modRate);
 
         }
         else
         {
-            float modRate = (float)tex.height / (float)tex.width;
-            _sRT1.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _sRT1.rect.height * modRate);
-            _sRT2.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _sRT2.rect.height * modRate);
+            float modRate = (float)tex.height / tex.width;
+            backRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, backRect.rect.height * modRate);
+            screenshotRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, screenshotRect.rect.height * modRate);
         }
 
         
@@ -1109,7 +1108,7 @@ public class UIController : MonoBehaviour
         // set.
         if (GameController.PlayerSessionNum > 10 && PlayerPrefs.GetInt(GameController.PlayerCharacter.Id) == 0)
         {
-            _NewArmorBunnerCount = true;
+            _isRateLineDue = true;
         }
 
     }
@@ -1289,7 +1288,7 @@ public class UIController : MonoBehaviour
         AdRewarCoins.text = GameController.AdManager.CoinsForAd.ToString();
         _animAdRewardWin.Play("DropDown");
         // The store balance and the in-game counter are both credited so they stay equal.
-        StoreInventory.GiveItem("coins", Convert.ToInt32(GameController.AdManager.CoinsForAd));
+        StoreInventory.GiveItem("coins", GameController.AdManager.CoinsForAd);
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins",
             GameController.AdManager.CoinsForAd, "ADS_Reward", "Coins");
         GameController.Coins += GameController.AdManager.CoinsForAd;
@@ -1354,20 +1353,20 @@ public class UIController : MonoBehaviour
             StoreInventory.GiveItem(GameController.CharacterList[_armorIndex].Id, 1);
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Armor", 1, "Wheel", GameController.CharacterList[_armorIndex].Id);
 
-            int amOf = 0;
+            int ownedArmors = 0;
             // Counts owned armors, leaving out the last index; owning 2 or 3 fires the first and
             // second armor events.
             for (int i = 0; i < GameController.AvailableArmors.Length - 1; i++) {
-                if (GameController.AvailableArmors[i]) amOf++;
+                if (GameController.AvailableArmors[i]) ownedArmors++;
             }
-            if (amOf == 2) GameAnalytics.NewDesignEvent("FirstArmor");
-            if (amOf == 3) GameAnalytics.NewDesignEvent("SecondArmor");
+            if (ownedArmors == 2) GameAnalytics.NewDesignEvent("FirstArmor");
+            if (ownedArmors == 3) GameAnalytics.NewDesignEvent("SecondArmor");
 
             GameController.AvailableArmors[_armorIndex] = true;
             YouFoundText.text = LocalizationText.GetText("You Found");
 
             CongratsText.gameObject.SetActive(true);
-            _NewArmorBunnerCount = true;
+            _isRateLineDue = true;
         }
         else
         {
@@ -1409,7 +1408,7 @@ public class UIController : MonoBehaviour
 
         GameController.AvailableArmors[1] = true;
 
-        _NewArmorBunnerCount = true;
+        _isRateLineDue = true;
 
         GameController.CurCharIndex = 1;
 
@@ -1504,8 +1503,8 @@ public class UIController : MonoBehaviour
         if (GameController.Coins > StoreInventory.GetItemBalance("coins"))
         {
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins",
-                GameController.Coins - (int)StoreInventory.GetItemBalance("coins"), "Gift", "Coins");
-            StoreInventory.GiveItem("coins", GameController.Coins - (int)StoreInventory.GetItemBalance("coins"));
+                GameController.Coins - StoreInventory.GetItemBalance("coins"), "Gift", "Coins");
+            StoreInventory.GiveItem("coins", GameController.Coins - StoreInventory.GetItemBalance("coins"));
         }
         GameData.Resources.Coins.Value = GameController.Coins;
 
@@ -1556,20 +1555,20 @@ public class UIController : MonoBehaviour
         // The next gift time must be scheduled before the countdown below is computed, or the
         // countdown would use the old time.
         GameController.ScheduleGift();
-        System.TimeSpan _ts = new System.TimeSpan();
+        System.TimeSpan timeToGift = new System.TimeSpan();
         // If the time has already passed, the countdown is clamped to zero so it never shows
         // negative values.
         if (GameController.NextGiftTime < UnbiasedTime.Instance.Now())
         {
-            _ts = new System.TimeSpan(0, 0, 0);
+            timeToGift = new System.TimeSpan(0, 0, 0);
         }
         else
         {
-            _ts = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
+            timeToGift = GameController.NextGiftTime - UnbiasedTime.Instance.Now();
         }
         // Hours come from TimeSpan.Hours, so a wait of a day or more loses its day part in this
         // text.
-        KingsChestWinTimeText.text = _ts.Hours.ToString() + "h. " + _ts.Minutes.ToString() + "m. " + _ts.Seconds.ToString() + "s.";
+        KingsChestWinTimeText.text = timeToGift.Hours.ToString() + "h. " + timeToGift.Minutes.ToString() + "m. " + timeToGift.Seconds.ToString() + "s.";
     }
     #endregion
 
@@ -1745,13 +1744,12 @@ public class UIController : MonoBehaviour
 
             // Assumes every armor is sold through the market; an item with another purchase type
             // fails this cast.
-            PurchasableVirtualItem i =
+            PurchasableVirtualItem storeItem =
                 (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[item].Id);
 
-            var purchasetypes = i.PurchaseType;
+            var purchasetypes = storeItem.PurchaseType;
             MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
-            string PriceWithWalutes = mi.MarketPriceAndCurrency;
-            BuyItemPrice.text = PriceWithWalutes;
+            BuyItemPrice.text = mi.MarketPriceAndCurrency;
         }
     }
 
@@ -1767,13 +1765,12 @@ public class UIController : MonoBehaviour
     {
         BuyPiggyBankLine.gameObject.SetActive(true);
         _animBuyPiggyBankLine.Play("Appear");
-        PurchasableVirtualItem i =
+        PurchasableVirtualItem storeItem =
             (PurchasableVirtualItem)StoreInfo.GetItemByItemId(GameController.CharacterList[1].Id);
 
-        var purchasetypes = i.PurchaseType;
+        var purchasetypes = storeItem.PurchaseType;
         MarketItem mi = ((PurchaseWithMarket)purchasetypes).MarketItem;
-        string PriceWithWalutes = mi.MarketPriceAndCurrency;
-        BuyPyggyPrice.text = PriceWithWalutes;
+        BuyPyggyPrice.text = mi.MarketPriceAndCurrency;
     }
 
     public void BuyPiggy()
@@ -1866,14 +1863,14 @@ public class UIController : MonoBehaviour
                 }
             }else if(GameSettings.NextAdTime.Value > UnbiasedTime.Instance.Now() 
                 && ADManager.IsRewardReady){
-                System.TimeSpan _ts = new System.TimeSpan();
-                _ts = GameSettings.NextAdTime.Value - UnbiasedTime.Instance.Now();
-                if(_ts.TotalSeconds < 180)
+                System.TimeSpan timeToAd = new System.TimeSpan();
+                timeToAd = GameSettings.NextAdTime.Value - UnbiasedTime.Instance.Now();
+                if(timeToAd.TotalSeconds < 180)
                 {
                     GetCoinsRoulettBar.gameObject.SetActive(true);
-                    GetCoinsRoulettBar.value = Mathf.Floor(40f * (180f - (float)_ts.TotalSeconds) / 180f);
+                    GetCoinsRoulettBar.value = Mathf.Floor(40f * (180f - (float)timeToAd.TotalSeconds) / 180f);
                     // Only minutes are printed, so any wait under one minute reads "0m.".
-                    GetCoinsRoulettBarText.text = _ts.Minutes.ToString() + "m.";
+                    GetCoinsRoulettBarText.text = timeToAd.Minutes.ToString() + "m.";
                     _animGetCoinsRoulettBar.Play("Appear");
                 }
             }
