@@ -23,7 +23,7 @@ public class MillSpawnerScript : MonoBehaviour
 	{
 		if (SpawnObject == null)
 		{
-			SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity)as GameObject;
+			SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity);
 		}
 		SpawnObject.transform.parent = this.transform;
 	}
