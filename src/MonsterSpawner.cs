@@ -43,7 +43,7 @@ public class MonsterSpawner : MonoBehaviour
 	{
 		if(Monster)
 		{
-			SpawnedMonster = (Monster)Instantiate(Monster, transform.position, Quaternion.identity);
+			SpawnedMonster = Instantiate(Monster, transform.position, Quaternion.identity);
 
 			if (SetVertSpeed)
 			{
@@ -99,7 +99,7 @@ public class MonsterSpawner : MonoBehaviour
 
 		if(OtherObject)
 		{
-			SpawnedObject = (GameObject)Instantiate(OtherObject, transform.position, Quaternion.identity);
+			SpawnedObject = Instantiate(OtherObject, transform.position, Quaternion.identity);
 		}
 	}
 
