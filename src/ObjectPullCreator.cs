@@ -25,11 +25,11 @@ public class ObjectPullCreator : MonoBehaviour
     {		
         if (_rabbitPullPref && !BloodManagerScript.RabbitsPull)
         {
-            BloodManagerScript.RabbitsPull = (RabbitPullScript)Instantiate(_rabbitPullPref, _rabbitPullPref.transform.position, Quaternion.identity);
+            BloodManagerScript.RabbitsPull = Instantiate(_rabbitPullPref, _rabbitPullPref.transform.position, Quaternion.identity);
         }
         if (_boulderPartsPullPref && !BloodManagerScript.BoulderPull)
         {
-            BloodManagerScript.BoulderPull = (BoulderPartsPullScript)Instantiate(_boulderPartsPullPref, _boulderPartsPullPref.transform.position, Quaternion.identity);
+            BloodManagerScript.BoulderPull = Instantiate(_boulderPartsPullPref, _boulderPartsPullPref.transform.position, Quaternion.identity);
         }
     }
 	
