@@ -38,15 +38,15 @@ public class SpawnController : MonoBehaviour {
 		for (int i = 0; i < block.SpawnPointList.Length; i++){
 			MonsterSpawnPoint point = block.SpawnPointList[i];
 			if (i == chestPoint){
-				ChestScript chest = (ChestScript)Instantiate(Chest, point.transform.position, Quaternion.identity);
+				ChestScript chest = Instantiate(Chest, point.transform.position, Quaternion.identity);
 				chest.GameController = LevelController.GameController;
 				_curMonsters.Add(chest.gameObject);
 			}
 			else if (i == lockedChestPoint){
-				_curMonsters.Add((GameObject)Instantiate(lockedChest, point.transform.position, Quaternion.identity));
+				_curMonsters.Add(Instantiate(lockedChest, point.transform.position, Quaternion.identity));
 			}
 			else if (point.Monster){
-				_curMonsters.Add((GameObject)Instantiate(point.Monster, point.transform.position, Quaternion.identity));
+				_curMonsters.Add(Instantiate(point.Monster, point.transform.position, Quaternion.identity));
 			}
 		}
 	}
@@ -54,7 +54,7 @@ public class SpawnController : MonoBehaviour {
 	public void GoldSet() {
 		LevelBlock block = LevelController.LevelBlocksList[LevelController.CurBlock];
 		foreach (GoldSpawnPoint point in block.GoldSpawnPointList){
-			_curGold.Add((GameObject)Instantiate(point.FlGold, point.transform.position, Quaternion.identity));
+			_curGold.Add(Instantiate(point.FlGold, point.transform.position, Quaternion.identity));
 		}
 	}
 
