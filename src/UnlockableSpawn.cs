@@ -11,7 +11,7 @@ public class UnlockableSpawn : MonoBehaviour {
     void OnEnable () {
         // Each enable replaces the earlier copy, keeping one child at a time.
         if(SpawnObject) Destroy(SpawnObject.gameObject);
-        SpawnObject = (GameObject)Instantiate(SpawnRef,transform.position,Quaternion.identity);
+        SpawnObject = Instantiate(SpawnRef,transform.position,Quaternion.identity);
         SpawnObject.transform.parent = transform;
     }
 }
