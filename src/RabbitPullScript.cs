@@ -15,8 +15,7 @@ public class RabbitPullScript : MonoBehaviour
         ObjectList.Clear();
         for (int i = 0; i < 50; i++)
         {
-            var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as SheepScript;
-            ObjectList.Add(prefab);
+            ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
             ObjectList[i].gameObject.transform.parent = gameObject.transform;
             ObjectList[i].gameObject.SetActive(false);
         }
