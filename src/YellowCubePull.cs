@@ -18,8 +18,7 @@ public class YellowCubePull : MonoBehaviour
         ObjectList.Clear();
         for (int i = 0; i < 100; i++)
         {
-            var prefab = Instantiate(Object, Object.transform.position, Quaternion.identity) as BloodScript;
-            ObjectList.Add(prefab);
+            ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
             ObjectList[ i ].gameObject.transform.parent = gameObject.transform;
         }
     }
