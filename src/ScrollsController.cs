@@ -92,8 +92,7 @@ public class ScrollsController : MonoBehaviour
 	{
 		// The upper bound of Random.Range for ints is exclusive, so at level 3 this gives 1, 2 or
 		// 3. AllScrolls needs more entries than the highest level.
-		var rnd = Random.Range(1, Assets.Scripts.Services.GameData.Tower.CurrentLevel+1);
-		return rnd;
+		return Random.Range(1, Assets.Scripts.Services.GameData.Tower.CurrentLevel+1);
 	}
 
 	public void GameOver ()
