@@ -64,7 +64,7 @@ public class LavaDrop : MonoBehaviour {
 		_remainingLifetime = _lifetime;
 		_transform.localPosition = _startPos;
 		this.gameObject.SetActive(false);
-		_rigidbody2D.velocity *= (float) 0;
+		_rigidbody2D.velocity *= 0;
         // The gravity is read before it is zeroed below, so the delayed restore gets the falling
         // value back.
         var startGravity = _rigidbody2D.gravityScale;
