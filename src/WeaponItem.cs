@@ -41,12 +41,12 @@ public class WeaponItem : MonoBehaviour
         {
             // Leaves out the empty slot so a pickup always yields a real weapon; an empty list
             // would make the index pick fail.
-            var rndWpn = GameController.PlayerCharacter.AvailableWeaponTypes
+            var weaponTypes = GameController.PlayerCharacter.AvailableWeaponTypes
                 .Where(type => type != WeaponType.None)
                 .ToList();
 
             Opened.SafeInvoke(GameController.PlayerCharacter, 
-                rndWpn[Random.Range(0, rndWpn.Count())].ToAcquirableObjectType());
+                weaponTypes[Random.Range(0, weaponTypes.Count())].ToAcquirableObjectType());
         }
     }
 }
