@@ -17,11 +17,11 @@ public class TreesController : MonoBehaviour {
         // Each Awake renews the static lists with this controller's entries.
         TreesStatic.Clear();
         TreeHoldersStatic.Clear();
-        foreach (Sprite _t in Trees){
-            TreesStatic.Add(_t);
+        foreach (Sprite treeSprite in Trees){
+            TreesStatic.Add(treeSprite);
         }
-        foreach (TreeHolder _tH in TreeHolders){
-            TreeHoldersStatic.Add(_tH);
+        foreach (TreeHolder treeHolder in TreeHolders){
+            TreeHoldersStatic.Add(treeHolder);
         }
 	}
 }
@@ -54,27 +54,27 @@ public class TreeHolder : MonoBehaviour {
         
         for (int i = 0; i < Trees.Count; i++) {
             if (i == 0){
-                int _num = Random.Range(0, TreesController.TreesStatic.Count);
-                TreesNum.Add(_num);
-                Trees[i].GetComponent<SpriteRenderer>().sprite = TreesController.TreesStatic[_num];
+                int treeNum = Random.Range(0, TreesController.TreesStatic.Count);
+                TreesNum.Add(treeNum);
+                Trees[i].GetComponent<SpriteRenderer>().sprite = TreesController.TreesStatic[treeNum];
             }
             else if (i > 0){
-                int _num = Random.Range(0, TreesController.TreesStatic.Count);
-                int _cycPr = 0;
+                int treeNum = Random.Range(0, TreesController.TreesStatic.Count);
+                int tries = 0;
                 // Rerolls duplicates; if there are more slots than distinct sprites, it gives up
                 // after 1000 tries and leaves the rest unchanged.
-                while (TreesNum.Any(n => n == _num)) {
-                    _num = Random.Range(0, TreesController.TreesStatic.Count);
-                    _cycPr += 1;
-                    if (_cycPr > 1000){
+                while (TreesNum.Any(n => n == treeNum)) {
+                    treeNum = Random.Range(0, TreesController.TreesStatic.Count);
+                    tries += 1;
+                    if (tries > 1000){
                         Debug.Log("Fail to set trees, " + TreesNum.Count);
-                        foreach (int _n in TreesNum)
-                            Debug.Log(_n);
+                        foreach (int chosenNum in TreesNum)
+                            Debug.Log(chosenNum);
                         return;
                     }
                 }
-                TreesNum.Add(_num);
-                Trees[i].GetComponent<SpriteRenderer>().sprite = TreesController.TreesStatic[_num];
+                TreesNum.Add(treeNum);
+                Trees[i].GetComponent<SpriteRenderer>().sprite = TreesController.TreesStatic[treeNum];
             }
         }
     }
