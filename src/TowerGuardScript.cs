@@ -46,8 +46,8 @@ public class TowerGuardScript : MonoBehaviour {
 	private float _curCombo;
 	public float MaxCombo;
 
-    private Transform _crownTransform;
-    private Vector3 _baseCrownScale;
+    private Transform _guardTransform;
+    private Vector3 _baseGuardScale;
 
 	public ParticleSystem _particles;
 	// Use this for initialization
@@ -56,8 +56,8 @@ public class TowerGuardScript : MonoBehaviour {
         _guardAnim = GuardSprite.GetComponent<Animator>();
         _playerRigidBody = Player.GetComponent<Rigidbody2D>();
 		_rigidbody = GetComponent<Rigidbody2D>();
-        _crownTransform = GuardSprite.transform;
-        _baseCrownScale = _crownTransform.localScale;
+        _guardTransform = GuardSprite.transform;
+        _baseGuardScale = _guardTransform.localScale;
 	}
 	
 	// Update is called once per frame
