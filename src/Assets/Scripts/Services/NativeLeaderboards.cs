@@ -15,9 +15,9 @@ namespace Assets.Scripts.Services
         {
             // Authentication is requested on every call; the leaderboard UI opens only if it
             // succeeds.
-            MonoSingleton<SocialNetworksManager>.Instance.Authenticate(SocialNetworkType.GooglePlayGames, flag =>
+            MonoSingleton<SocialNetworksManager>.Instance.Authenticate(SocialNetworkType.GooglePlayGames, isAuthenticated =>
             {
-                if (flag)
+                if (isAuthenticated)
                     Social.ShowLeaderboardUI();
             });
         }
@@ -25,9 +25,9 @@ namespace Assets.Scripts.Services
         public void RepScore(int points)
         {
             // The score is dropped when authentication fails; nothing retries it later.
-            MonoSingleton<SocialNetworksManager>.Instance.Authenticate(SocialNetworkType.GooglePlayGames, flag =>
+            MonoSingleton<SocialNetworksManager>.Instance.Authenticate(SocialNetworkType.GooglePlayGames, isAuthenticated =>
             {
-                if (flag)
+                if (isAuthenticated)
                 {
                     Social.ReportScore(points, _leaderboardId, success =>
                     {

@@ -33,9 +33,9 @@ namespace Assets.Scripts.Services.ContentSharing.Video
         {
             // Signs in to Google Play Games first. The listener is registered and the overlay
             // opened only after a successful sign-in.
-            SocialNetworksManager.Instance.Authenticate(SocialNetworkType.GooglePlayGames, flag =>
+            SocialNetworksManager.Instance.Authenticate(SocialNetworkType.GooglePlayGames, isAuthenticated =>
             {
-                if (flag)
+                if (isAuthenticated)
                 {
                     // _isSubscribed stops the listener being registered twice, whether Start
                     // already did it or StartRecording runs again.
