@@ -45,13 +45,13 @@ namespace Assets.Scripts.Services.SocialNetworking
         /// Unsubscribes first, so each Login call delivers one result, then stores the flag so
         /// Facebook sign-in is retried on the next start.
         /// </summary>
-        private void OnLoggedInToFacebook(bool flag)
+        private void OnLoggedInToFacebook(bool isLoggedIn)
         {
             FacebookManager.LoggedIn -= OnLoggedInToFacebook;
-            GameSettings.Instance.IsConnectedToFacebook = flag;
+            GameSettings.Instance.IsConnectedToFacebook = isLoggedIn;
 
             foreach (var callback in _authenticationCallbacks[SocialNetworkType.Facebook])
-                callback.SafeInvoke(flag);
+                callback.SafeInvoke(isLoggedIn);
 
             _authenticationCallbacks[SocialNetworkType.Facebook].Clear();
         }
@@ -115,9 +115,9 @@ namespace Assets.Scripts.Services.SocialNetworking
                         // the queue and get the same result.
                         if (_authenticationCallbacks[socialNetworkType].Count == 1)
                         {
-                            Social.localUser.Authenticate(flag =>
+                            Social.localUser.Authenticate(isAuthenticated =>
                                                             {
-                                                                if (flag)
+                                                                if (isAuthenticated)
                                                                 {
                                                                     // After one success, later launches sign in again
                                                                     // automatically.
@@ -133,7 +133,7 @@ namespace Assets.Scripts.Services.SocialNetworking
                                                                 }
 
                                                                 foreach (var cb in _authenticationCallbacks[socialNetworkType])
-                                                                    cb.SafeInvoke(flag);
+                                                                    cb.SafeInvoke(isAuthenticated);
 
                                                                 _authenticationCallbacks[socialNetworkType].Clear();
                                                             });
@@ -155,7 +155,7 @@ namespace Assets.Scripts.Services.SocialNetworking
 
             // Distinct keeps enum members that share a value from adding the same key twice, which
             // would throw.
-            foreach (var socialNetworkType in ((SocialNetworkType[]) Enum.GetValues(typeof(SocialNetworkType))).Cast<SocialNetworkType>().Distinct())
+            foreach (var socialNetworkType in ((SocialNetworkType[]) Enum.GetValues(typeof(SocialNetworkType))).Distinct())
                 _authenticationCallbacks.Add(socialNetworkType, new List<Action<bool>>());
 
             FacebookManager.Initialize();
