@@ -165,24 +165,24 @@ namespace Assets.Scripts.Services.ServerAPI
         /// </summary>
         private IEnumerator RunRequest(string route,
                                        object requestModel,
-                                       System.Action<string> onSuccessfullResponce)
+                                       System.Action<string> onResponse)
         {
             var encoding = new UTF8Encoding();
-            var encodedUrl = _serverAdress + route;
+            var url = _serverAdress + route;
             var rawData = encoding.GetBytes(JsonMapper.ToJson(requestModel));
 
             // Passing a body makes WWW send a POST; the header tells the server to read it as
             // JSON.
-            var www = new WWW(encodedUrl, rawData, new Dictionary<string, string> {{"Content-Type", "application/json"}});
+            var www = new WWW(url, rawData, new Dictionary<string, string> {{"Content-Type", "application/json"}});
 
             yield return www;
 
             if (www.error == null)
-                onSuccessfullResponce.SafeInvoke(www.text);
+                onResponse.SafeInvoke(www.text);
             else
             {
                 Debug.Log("WWW Error: " + www.error);
-                onSuccessfullResponce.SafeInvoke(null);
+                onResponse.SafeInvoke(null);
             }
         }
 
