@@ -140,10 +140,10 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 								updated = true;
 							}
 
-							var localExcept = localHelmetsIds.Except(cloudGameProgress.AvailableHelmetsIds).ToList();
-							if (localExcept.Any())
+							var helmetsMissingInCloud = localHelmetsIds.Except(cloudGameProgress.AvailableHelmetsIds).ToList();
+							if (helmetsMissingInCloud.Any())
 							{
-								cloudGameProgress.AvailableHelmetsIds.AddRange(localExcept);
+								cloudGameProgress.AvailableHelmetsIds.AddRange(helmetsMissingInCloud);
 								updated = true;
 							}
 
@@ -198,7 +198,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
 							if (updated)
 							{
-								_progressSavingSystem.Save(cloudGameProgress, flag => callback.SafeInvoke(flag));
+								_progressSavingSystem.Save(cloudGameProgress, saveResult => callback.SafeInvoke(saveResult));
 								GameData.ProgressSynchronization.GameProgressSyncAccountId = _progressSavingSystem.UserId;
 								GameData.ProgressSynchronization.GameProgressSyncAccountName = _progressSavingSystem.Username;
 							}
