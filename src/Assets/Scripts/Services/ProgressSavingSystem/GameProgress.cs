@@ -235,7 +235,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 			switch (revision)
 			{
 				case 1:
-					var gpFromFirstRevision = new GameProgress
+					return new GameProgress
 					{
 						Revision = revision,
 						Highscore = BitConverter.ToInt32(byteArray, 2),
@@ -250,10 +250,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						AvailableHelmetsIds = ConvertByteArrayToAvailableHelmets(byteArray,26)
 					};
 
-					return gpFromFirstRevision;
-
 				case 2:
-					var gpFromSecondRevision = new GameProgress
+					return new GameProgress
 					{
 						Revision = revision,
 						Highscore = BitConverter.ToInt32(byteArray, 2),
@@ -268,12 +266,10 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						AvailableHelmetsIds = ConvertByteArrayToAvailableHelmets(byteArray, 27)
 					};
 
-					return gpFromSecondRevision;
-
                 // Any unknown revision, including newer ones, is parsed with the revision 3
                 // layout.
                 default:
-					var defaultGP = new GameProgress
+					return new GameProgress
 					{
 						Revision = revision,
 						Highscore = BitConverter.ToInt32(byteArray, 2),
@@ -287,8 +283,6 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						AvailableHelmetsIds = ConvertByteArrayToAvailableHelmets(byteArray, ByteArraySize)
 
 					};
-
-					return defaultGP;
 			}
 		}
 	}
