@@ -133,9 +133,7 @@ namespace Assets.Scripts.Services
                 using (var reader = new System.IO.BinaryReader(file))
                 {
                     var bytes = reader.ReadAllBytes();
-                    var data = bytes.ToObject() as FacebookData;
-
-                    return data;
+                    return bytes.ToObject() as FacebookData;
                 }
             }
             set
