@@ -19,10 +19,10 @@ namespace Assets.Scripts.Services.ContentSharing
         /// </summary>
         public void ShareScreenshot(RenderTexture renderTexture)
         {
-            var result = renderTexture.ToTexture2D();
-            byte[] pngData = result.EncodeToPNG();
+            var texture = renderTexture.ToTexture2D();
+            byte[] pngData = texture.EncodeToPNG();
             StuckPixel.SPAndroidShare.ShareByteArray(pngData, "Will Hero",_androidAppLink);
-            Destroy(result);
+            Destroy(texture);
             GameAnalyticsSDK.GameAnalytics.NewDesignEvent("ShareButton", (float)GameSettings.GameSessionsAmount);
         }
 
