@@ -40,7 +40,7 @@ namespace Assets.Scripts.Services
             var appId = "YOUR_FYBER_APP_ID";
             var securityToken = "YOUR_FYBER_SECURITY_TOKEN";
             FyberPlugin.FyberLogger.EnableLogging(true);
-            var settings = Fyber.With(appId).WithSecurityToken(securityToken).Start();
+            Fyber.With(appId).WithSecurityToken(securityToken).Start();
             // The first rewarded video is requested 5 seconds after the SDK starts. Later requests
             // come from round ends and from finished videos.
             CoroutinesHolder.Instance.AfterSeconds(5, RequestRew);
