@@ -899,25 +899,25 @@ namespace Assets.Scripts.Services
                 // Copies the values of the old plain-PlayerPrefs format into the checked format.
                 // The old key names are reused, so the checked values overwrite them.
                 IsTowerGiftChestOpened = PlayerPrefs.GetInt("GiftTowerChest", 0) == 1;
-                var nextGiftTimeString = PlayerPrefs.GetString("NextGiftTime", "0");
+                var storedDateString = PlayerPrefs.GetString("NextGiftTime", "0");
                 // The old format kept dates as ToBinary numbers written as text. A "0" or empty
                 // string becomes one hour ago.
-                NextGiftTime.Value = nextGiftTimeString == "0" || string.IsNullOrEmpty(nextGiftTimeString)
+                NextGiftTime.Value = storedDateString == "0" || string.IsNullOrEmpty(storedDateString)
                     ? UnbiasedTime.Instance.Now().AddHours(-1)
-                    : DateTime.FromBinary(Convert.ToInt64(nextGiftTimeString));
+                    : DateTime.FromBinary(Convert.ToInt64(storedDateString));
 
                 Highscore = PlayerPrefs.GetInt("BestScore", 0);
                 // Converts three quest slots, each with its id, its next date and its progress
                 // counter.
-                for (var i = 0; i < 3; i++)
+                for (var i = 0; i < DailyQuestsManager.MaxDailyQuestsCount; i++)
                 {
                     var id = PlayerPrefs.GetInt(string.Format("DailyQuest{0}Id", i), -1);
                     DailyQuests.SetQuestId(i, id);
 
-                    nextGiftTimeString = PlayerPrefs.GetString(string.Format("NextDailyQuest{0}AvailabilityDate", i), "0");
-                    DailyQuests.SetNextDailyQuestDateTime(i, nextGiftTimeString == "0" || string.IsNullOrEmpty(nextGiftTimeString)
+                    storedDateString = PlayerPrefs.GetString(string.Format("NextDailyQuest{0}AvailabilityDate", i), "0");
+                    DailyQuests.SetNextDailyQuestDateTime(i, storedDateString == "0" || string.IsNullOrEmpty(storedDateString)
                         ? UnbiasedTime.Instance.Now().AddHours(-1)
-                        : DateTime.FromBinary(Convert.ToInt64(nextGiftTimeString)));
+                        : DateTime.FromBinary(Convert.ToInt64(storedDateString)));
 
                     if (id != -1)
                     {
