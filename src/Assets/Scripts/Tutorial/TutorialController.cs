@@ -715,6 +715,17 @@ namespace Assets.Scripts.Tutorial
             GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Helmets_Tutorial_Open_Button_Clicked");
         }
 
+        /// <summary>
+        /// Undoes the lock that HelmetsButtonOnClick puts on the helmet screen.
+        /// </summary>
+        private void UnlockHelmetsScreen()
+        {
+            _useHelmetButton.interactable = true;
+            _helmetsScrollRect.enabled = true;
+            _closeHelmetsScreenButton.interactable = true;
+            _buyHelmetButton.interactable = true;
+        }
+
         private void LevelControllerOnZoomedIn()
         {
             LevelController.ZoomedIn -= LevelControllerOnZoomedIn;
@@ -723,10 +734,7 @@ namespace Assets.Scripts.Tutorial
             var highlightedHelmetIndex = Array.FindIndex(MonoSingleton<GameController>.Instance.CharacterList, c => GameData.Characters.IsUnlocked(c.Id) && c.Id != MonoSingleton<GameController>.Instance.CharacterList[MonoSingleton<GameController>.Instance.CurCharIndex].Id);
             if (highlightedHelmetIndex == -1)
             {
-                _useHelmetButton.interactable = true;
-                _helmetsScrollRect.enabled = true;
-                _closeHelmetsScreenButton.interactable = true;
-                _buyHelmetButton.interactable = true;
+                UnlockHelmetsScreen();
                 return;
             }
 
@@ -735,10 +743,7 @@ namespace Assets.Scripts.Tutorial
             MonoSingleton<CoroutinesHolder>.Instance.AfterNewAnimationComplete(_helmetsScreenAnimator, () =>
                                                                                                         {
                                                                                                             _blocker.Show();
-                                                                                                            _useHelmetButton.interactable = true;
-                                                                                                            _helmetsScrollRect.enabled = true;
-                                                                                                            _closeHelmetsScreenButton.interactable = true;
-                                                                                                            _buyHelmetButton.interactable = true;
+                                                                                                            UnlockHelmetsScreen();
 
                                                                                                             MonoSingleton<GameController>.Instance.UIController.CenterArmorWindowOnHelmet(highlightedHelmetIndex, false);
                                                                                                             _highlightedHelmetButton = MonoSingleton<GameController>.Instance.UIController.ArmorWindowHelmets.ElementAt(highlightedHelmetIndex).GetComponent<Button>();
